@@ -1,0 +1,57 @@
+using System;
+using System.Runtime.Serialization;
+using System.Runtime.InteropServices;
+
+namespace Sage.Messaging
+{
+
+    /// <summary>
+    /// Message exception for errors thrown while parsing an XML message response.
+    /// </summary>
+    [Serializable]
+    [ComVisible(false)]
+    public class MessageResponseParseException : MessagingBaseException
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Protected serialization constructor.
+        /// </summary>
+        /// <param name="info">SerializationInfo</param>
+        /// <param name="context">StreamingContext</param>
+        protected MessageResponseParseException(System.Runtime.Serialization.SerializationInfo info, 
+			System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
+
+        /// <summary>
+        /// Creates an MessageResponseParseException.
+        /// </summary>
+
+        public MessageResponseParseException() : base() { }
+
+        /// <summary>
+        /// Creates an exception with a specific exception message. In this
+        /// version of the constructor, the StackTrace of the current thread
+        /// is appended to the message.
+        /// </summary>
+        /// <param name="errMsg">The error message.</param>
+
+        public MessageResponseParseException(String errMsg ) :
+            base( errMsg )
+        { }
+
+        /// <summary>
+        /// Constructor that conforms to .NET guidelines for
+        /// custom exceptions.
+        /// </summary>
+        /// <param name="errMsg">A brief description of the error encountered.</param>
+        /// <param name="inner">The Exception tha is the cause of the current Exception.</param>
+
+        public MessageResponseParseException(String errMsg, Exception inner) :
+            base(errMsg, inner)
+        { }
+        #endregion
+    }
+
+}

@@ -1,0 +1,55 @@
+namespace VelraZo.DMQueryProviders
+{
+	using VelraZo.DMQuery;
+	using VelraZo.DMCommon;
+	using VelraZo.DMServiceExtensions;
+
+	using Sage.Diagnostics;
+
+	/// <summary>
+	/// Provides methods for returning file links for Project Management Drawing.
+	/// </summary>
+	public class PJDrawingQueryProvider : PJQueryProviderBase
+	{
+		#region Constructors
+
+		/// <summary>
+		/// ctor
+		/// </summary>
+		public PJDrawingQueryProvider(string dataFolder, string uid, string pwd, short fileNum, short recordNum, VelraZo.DMBusiness.DocumentManager dm) : base(dataFolder, uid, pwd, fileNum, recordNum, dm)
+		{
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// For Drawings, we just need to return the Drawing for which the 
+		/// job number and drawing number matches.
+		/// </summary>
+		/// <param name="q"></param>
+		public override void AddQueryConditions(Query q)
+		{
+			// Validation comes first so a null query fails before the job lookup touches the
+			// database.
+			ArgumentValidator.ValidateNonNullReference(q, "q", "PJDrawingQueryProvider.AddQueryConditions");
+			
+			//get job number from job table - we need this for filtering by column
+			string jobNum = GetPJJobNum(GetField("DRJOB"));
+
+			string documentNum = GetField("DRNUM");
+
+			// The type string must match the document type name exactly, or nothing is found.
+			q.AddCondition("CP_DM_TYPE", ComparisonOperators.Equal, "Drawing"); //hard coded type
+			// The drawing number narrows the match within the type; the And joins make all three
+			// conditions required.
+			q.AddCondition(JoinOperators.And, "TS_DM_DrawingNumber", ComparisonOperators.Equal, documentNum);
+			// If the job lookup returns no string, jobNum is null and this condition compares the
+			// job column against null.
+			q.AddCondition(JoinOperators.And, "TS_JC_Job", ComparisonOperators.Equal, jobNum);
+		}
+
+		#endregion		
+	}
+}

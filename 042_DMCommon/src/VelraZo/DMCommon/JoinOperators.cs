@@ -1,0 +1,13 @@
+namespace VelraZo.DMCommon
+{
+  /// <summary>
+  /// Defines Logical JoinOperators which are maintained as part of DocuVault's updated 
+  /// XML configuration file
+  /// </summary>
+  public enum JoinOperators
+  {
+    None,
+    And,
+    Or
+  }
+}

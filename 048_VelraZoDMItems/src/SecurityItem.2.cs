@@ -1,0 +1,45 @@
+using System;
+
+namespace VelraZo.DMItems
+{
+    /// <summary>
+    /// Types of security permissions that can be granted in DM
+    /// </summary>
+    public enum DmSecurityPermissionTypes
+    {
+        /// <summary>
+        /// The numeric values are fixed, so renumbering changes what stored permissions mean.
+        /// </summary>
+        PermissionNone    = 0,
+        PermissionAccess  = 1,
+        PermissionRead    = 2,
+        PermissionWrite   = 3,
+        PermissionClone   = 4,
+        PermissionDelete  = 5,
+        PermissionSecure  = 6,
+        PermissionQuery   = 7,
+        PermissionRoute   = 8
+    }
+
+    /// <summary>
+    /// Entries must be cloneable and must round-trip through ToXml and FromXml.
+    /// </summary>
+    public interface ISecurityItem : System.ICloneable
+    {
+        string Name { get; set ; }
+        PermissionItemCollection Permissions { get ; set ;}
+        string SageId { get; set; }
+        bool IsRole { get; }
+
+        string ToXml();
+        /// <summary>
+        /// Lightweight implementation adequate for creation of binary members with 'items'
+        /// </summary>
+        void FromXml(string xml, bool getExtraSecurityInfoFromSecurityServices);
+       
+        /// <summary>
+        /// Redeclared with new so implementers must supply their own equality for security entries.
+        /// </summary>
+        new bool Equals(object obj);
+    }
+}
