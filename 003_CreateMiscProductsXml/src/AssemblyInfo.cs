@@ -20,7 +20,8 @@ using System.Reflection;
 //
 [assembly: AssemblyVersion("9.6.0.0")]
 
-#if !TEST
+#if NO_KEYS // key files absent: built unsigned (see the .csproj)
+#elif !TEST
 	#warning Not test
     [assembly: AssemblyKeyFile("..\\..\\..\\..\\keys\\bribefen.snk")]
 #else

@@ -23,9 +23,8 @@ namespace Sage.Services
             // SIMManaged area of the ProductManifest.  Otherwise, return as expected.
 
             string version = string.Empty;
-            // Contains, not StartsWith: a name with the prefix anywhere is routed to the
-            // SIMManagedProducts lookup.
-            if (productname.Contains(SIM_MANAGED_PRODUCTS_PREFIX))
+            // Only a name that starts with the prefix is routed to the SIMManagedProducts lookup.
+            if (productname.StartsWith(SIM_MANAGED_PRODUCTS_PREFIX))
             {
                 version = GetSIMManagedProductVersion(suitename, suiteversion, productname);
             }
@@ -167,10 +166,9 @@ namespace Sage.Services
             string SIMManagedProductNameTrimmed = string.Empty;
 
             // if this string contains the SIM Managed prefix, then strip off the prefix
-            if (SIMManagedProductName.Contains(SIM_MANAGED_PRODUCTS_PREFIX))
+            if (SIMManagedProductName.StartsWith(SIM_MANAGED_PRODUCTS_PREFIX))
             {
-                // Removes the prefix's length from the start, which assumes the prefix is at
-                // position 0; "SIMManagedProducts.A" becomes "A".
+                // Removes the prefix from the start; "SIMManagedProducts.A" becomes "A".
                 SIMManagedProductNameTrimmed = SIMManagedProductName.Remove(0, SIM_MANAGED_PRODUCTS_PREFIX.Length);
 
                 // set up the XPath search statement for the ProductManifest xml structure

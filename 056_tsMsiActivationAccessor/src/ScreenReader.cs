@@ -49,7 +49,7 @@ namespace tsMsiActivationAccessor
 				try
 				{
 					fs = new FileStream(scrFile, FileMode.Open, FileAccess.Read);
-					br = new BinaryReader(fs);
+					br = new BinaryReader(fs, System.Text.Encoding.GetEncoding(1252)); // the layout is single-byte ANSI text
 
 					// Fixed binary layout read in order; each field's offset depends on the widths
 					// before it, so reordering or resizing any read shifts every later field.

@@ -145,7 +145,9 @@ namespace tsMsiActivationAccessor
 				// create a Windows Installer object and open the database
 				Guid clsid = new Guid(PROGID_WINDOWSINSTALLER);
 				Guid iid = new Guid(PROGID_WINDOWSINSTALLER);
-				Installer installer = (Installer)CoCreateInstance(clsid, null, CLSCTX.CLSCTX_INPROC_SERVER, iid);
+				Installer installer;
+				try { installer = (Installer)CoCreateInstance(clsid, null, CLSCTX.CLSCTX_INPROC_SERVER, iid); }
+				catch (DllNotFoundException) { installer = (Installer)Activator.CreateInstance(typeof(Installer)); } // no ole32 (Mono): the automation class itself
 				Database db = installer.OpenDatabase(strMsiFileName, 0);						
 
 				// open a view to retrieve activation info about each feature

@@ -218,7 +218,9 @@ namespace tsMsiActivationAccessor
 				Guid clsid = new Guid(PROGID_WINDOWSINSTALLER);
 				// The same GUID is passed as both class id and interface id.
 				Guid iid = new Guid(PROGID_WINDOWSINSTALLER);
-				Installer windowsInstallerClass = (Installer) CoCreateInstance(clsid,null, CLSCTX.CLSCTX_INPROC_SERVER, iid);
+				Installer windowsInstallerClass;
+				try { windowsInstallerClass = (Installer) CoCreateInstance(clsid,null, CLSCTX.CLSCTX_INPROC_SERVER, iid); }
+				catch (DllNotFoundException) { windowsInstallerClass = (Installer)Activator.CreateInstance(typeof(Installer)); } // no ole32 (Mono): the automation class itself
 				// Mode 0 opens the database read-only.
 				Database msiDatabase = (Database) windowsInstallerClass.OpenDatabase(strMsiFileName, 0); //surprisingly magic number is correct value for MsiOpenDatabaseModes.msiOpenDatabaseModeReadOnly);
 				currentView = (View) msiDatabase.OpenView(FEATURE_ALLMISCPRODUCTS_QUERY);

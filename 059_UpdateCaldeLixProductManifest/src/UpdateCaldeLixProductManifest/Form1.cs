@@ -89,6 +89,7 @@ namespace UpdateCaldeLixProductManifest
 
                 else {
                     // Caught below and only logged, so StartMethod is not run.
+                    Environment.ExitCode = Convert.ToInt32(StartClass.exitCodeEnum.InvalidNumberOfParams);
                     throw new Exception(string.Format("invalid # ({0}) of arguments", args.Length));
                     
                 }

@@ -132,7 +132,7 @@ namespace Sage.Services
 		}
 
         /// <summary>
-        /// Picks the accounting folder from HKLM\SOFTWARE\Timberline\General. If WSInstallMode is
+        /// Picks the accounting folder from HKLM\SOFTWARE\Solvinor\General. If WSInstallMode is
         /// present, it uses "Workstation Directory". If not, it uses "Workstation System Directory"
         /// and falls back to "System Directory". Returns an empty string when the key or value is
         /// missing or reading it throws.
@@ -143,7 +143,7 @@ namespace Sage.Services
 			string accountingFolder = string.Empty;
 			try
 			{
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Timberline\\General");
+                RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Solvinor\\General");
 				if(regKey != null)
 				{
 					//check to see if its a Standalone install
@@ -205,7 +205,7 @@ namespace Sage.Services
 			string estimatingFolder = String.Empty;
 			try
 			{
-				RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Timberline\\General");
+				RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Solvinor\\General");
 				if(regKey != null)
 				{
                     // Use the common registry location and key
@@ -245,7 +245,7 @@ namespace Sage.Services
 
 			try
 			{
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Timberline\\General");
+                RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Solvinor\\General");
 				if (regKey != null) 
 				{
 					sharedFolder = regKey.GetValue("Shared Directory").ToString();
@@ -496,9 +496,8 @@ namespace Sage.Services
 
 						string strFeaturePackRevision = "";
 						string strPackRevision = " Rev 1";
-						// With suite version 9.2.0 this gives "9.2.0 Rev 1". ver.Build is -1 when
-						// only Major.Minor was passed.
-						product.Version = string.Format("{0}.{1}.{2}{3}{4}", ver.Major, ver.Minor, ver.Build, strFeaturePackRevision, strPackRevision);
+						// With suite version 9.2.0 (or 9.2) this gives "9.2.0 Rev 1".
+						product.Version = string.Format("{0}.{1}.{2}{3}{4}", ver.Major, ver.Minor, Math.Max(ver.Build, 0), strFeaturePackRevision, strPackRevision);
 
 						WriteLogString(string.Format("File: {0}\t\t\tVersion Info: {1}", strMiscProductFile, fileInfo.FileVersion));
 

@@ -379,9 +379,8 @@ namespace Sage.Services
                             string strRev = " Rev 1"; // by default, its the first revision
 
 							// strPatch is always empty and the revision is always " Rev 1", so
-							// suite version "9.2.0" gives "9.2.0 Rev 1". If the suite version has
-							// only two parts, Build is -1, giving "9.2.-1 Rev 1".
-							product.Version = string.Format("{0}.{1}.{2}{3}{4}",verProductSuiteVersion.Major,verProductSuiteVersion.Minor,verProductSuiteVersion.Build,strPatch,strRev);
+							// suite version "9.2.0" (or "9.2") gives "9.2.0 Rev 1".
+							product.Version = string.Format("{0}.{1}.{2}{3}{4}",verProductSuiteVersion.Major,verProductSuiteVersion.Minor,Math.Max(verProductSuiteVersion.Build, 0),strPatch,strRev);
                             WriteLogString(string.Format("File: {0}\t\t\tVersion Info: {1}", strVersionInfoFile, fvi.FileVersion));
                             if (bNewProduct == false)
                             {
