@@ -6,8 +6,6 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Globalization;
 using DVMaintain = DocuVaultMaintain.Resources.DVMaintain;
-using IO = DocuVaultMaintain.DatabaseRepair.IO;
-using DATETIME = DocuVaultMaintain.DatabaseRepair.DATETIME;
 
 namespace DocuVaultMaintain
 {

@@ -50,6 +50,7 @@ namespace DocuVaultMaintain {
 
         CypressService _cypress = new CypressService();
         AutoResetEvent _event = new AutoResetEvent(false);
+        bool _serviceResult;
 
         public MainForm()
         {
@@ -403,7 +404,7 @@ namespace DocuVaultMaintain {
         /// </summary>
         private void ExecCypressDelegate(object o) {
             CypressHandler h = o as CypressHandler;
-            h();
+            _serviceResult = h();
             _event.Set();
         }
 
@@ -438,10 +439,10 @@ namespace DocuVaultMaintain {
                     MethodInfo mi = this.GetType().GetMethod(uargs, BindingFlags.NonPublic | BindingFlags.Instance);
                     userCanceled = !(bool)mi.Invoke(this, null);
 
-                    // Options are concatenated with no separator, so each option string must carry
-                    // its own spacing.
+                    // Each option is appended after a space, so it cannot run into args or the
+                    // option before it.
                     foreach(string arg in _options) {
-                        psi.Arguments += arg;
+                        psi.Arguments += " " + arg;
                     }
                 }
 
@@ -529,21 +530,20 @@ namespace DocuVaultMaintain {
         }
         
         private void StopDocuVault() {
-            // Assigning Text wipes the box, including command output already appended in the same
-            // ExecCommand call.
+            // Assigning Text wipes the box, dropping the output of the previous command.
             _outputTextBox.Text = Resources.DVMaintain.msgStoppingDv;
             _outputTextBox.Refresh();
             ServiceThreadFunc(new System.Threading.WaitCallback(ExecCypressDelegate), 
                               new CypressHandler(_cypress.Stop));
-            _outputTextBox.AppendText(Resources.DVMaintain.msgDvStopped);
+            _outputTextBox.AppendText(_serviceResult ? Resources.DVMaintain.msgDvStopped : Resources.DVMaintain.msgNewline);
         }
 
         private void StartDocuVault() {
-            _outputTextBox.Text = Resources.DVMaintain.msgStartingDv;
+            _outputTextBox.AppendText(Resources.DVMaintain.msgStartingDv);
             _outputTextBox.Refresh();
             ServiceThreadFunc(new System.Threading.WaitCallback(ExecCypressDelegate), 
                               new CypressHandler(_cypress.Start));
-            _outputTextBox.AppendText(Resources.DVMaintain.msgDvStarted);
+            _outputTextBox.AppendText(_serviceResult ? Resources.DVMaintain.msgDvStarted : Resources.DVMaintain.msgNewline);
         }
 
         /// <summary>

@@ -202,8 +202,6 @@ namespace DocuVaultMaintain {
                     _options.Add("-repack_table DDOC_INX_TABLES");
                 }
                 if (chkIgnoreTimeStamp.Checked) {
-                    // The leading space is needed because MainForm appends options without a
-                    // separator.
                     _options.Add(" ignore_timestamp");
                 }
             }

@@ -370,6 +370,7 @@ namespace Sage.DMDemoUtil
             {
                 // Only the message is shown; the stack trace is dropped.
                 Console.WriteLine(string.Format("\nError executing DmDemoUtil:\n\t{0}", e.Message));
+                Environment.ExitCode = 1;
                 Console.WriteLine("\nPress <Enter> key to close.");
                 Console.ReadLine();
             }
