@@ -7,6 +7,7 @@ using System.ComponentModel;
 namespace AxCYPRESSINBOXLib
 {
     #region _DCypressInboxEvents Stubs
+#if DUPLICATE_TYPES // built once: AxInterop.CYPRESSINBOXLib.cs holds the shapes that 008's event interface and 040 read
     public delegate void _DCypressInboxEvents_OnButtonClickedEventHandler(object sender, _DCypressInboxEvents_OnButtonClickedEvent e);
     /// <summary>
     /// ClassInterface(None) means COM gets no generated class interface for these args; they are
@@ -646,6 +647,7 @@ namespace AxCYPRESSINBOXLib
         {
         }
     }
+#endif
     #endregion
 
 
@@ -657,7 +659,7 @@ namespace AxCYPRESSINBOXLib
     [System.ComponentModel.DesignTimeVisible(true)]
     [AxHost.Clsid("{9f73a958-3084-11d3-8c1b-006008b059ff}")]
     [System.ComponentModel.DefaultEvent("OnButtonClicked")]
-    public class AxCypressInbox : System.Windows.Forms.AxHost
+    public partial class AxCypressInbox : System.Windows.Forms.AxHost
     {
             /// <summary>
             /// ocx is null until AttachInterfaces runs. Each proxy checks it first and throws
@@ -2014,6 +2016,7 @@ namespace AxCYPRESSINBOXLib
             /// </summary>
             private AxHost.ConnectionPointCookie cookie;
 
+#if DUPLICATE_TYPES // built once: the public AxCypressInboxEventMulticaster in AxCypress.Inbox.cs, whose signatures match the event interface
             // This class implements a type-safe and event-safe bridge between 
             // the unmanaged COM connection point semantics and the managed 
             // event representation.
@@ -2167,6 +2170,7 @@ namespace AxCYPRESSINBOXLib
                     }
 
             };
+#endif
             /// <summary>
             /// Handlers run synchronously on the thread the control fires the event on, in
             /// subscription order. An exception from a handler propagates out of the multicaster
@@ -2188,7 +2192,7 @@ namespace AxCYPRESSINBOXLib
                             OnEmail(sender, e);
             }
             /// <summary>
-            /// The multicaster reads e.bCancel after this returns, so handlers must set it before
+            /// The multicaster reads e.pvRetCode after this returns, so handlers must set it before
             /// returning. Deferring the change to a later callback has no effect.
             /// </summary>
             internal void RaiseOnOnPrint(object sender, AxCYPRESSINBOXLib._DCypressInboxEvents_OnPrintEvent e)
@@ -2217,7 +2221,7 @@ namespace AxCYPRESSINBOXLib
                             AfterPageChange(sender, e);
             }
             /// <summary>
-            /// Handlers must set e.bCancel before returning. The value is copied back to the
+            /// Handlers must set e.pvlRetCode before returning. The value is copied back to the
             /// control only once, right after this call.
             /// </summary>
             internal void RaiseOnOnFax(object sender, AxCYPRESSINBOXLib._DCypressInboxEvents_OnFaxEvent e)
@@ -2236,8 +2240,8 @@ namespace AxCYPRESSINBOXLib
                             OnInactiveStampDblClicked(sender, e);
             }
             /// <summary>
-            /// Handlers must set e.bStampAllowed before returning. It is read back immediately
-            /// after this call.
+            /// e.lStampAllowed only informs the handlers; nothing is read back from it after this
+            /// call.
             /// </summary>
             internal void RaiseOnOnStampAllowed(object sender, AxCYPRESSINBOXLib._DCypressInboxEvents_OnStampAllowedEvent e)
             {

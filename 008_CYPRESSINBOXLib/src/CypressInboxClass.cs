@@ -265,5 +265,88 @@ namespace CYPRESSINBOXLib {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(-552)]
         public virtual extern void AboutBox();
+        
+        /// <summary>
+        /// The control's properties and events, forwarded by the runtime like the methods above.
+        /// </summary>
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
+        public virtual extern string RecipDbase { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(2)]
+        public virtual extern int RecipID { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(3)]
+        public virtual extern double FolderID { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
+        public virtual extern double DticID { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
+        public virtual extern short ShowAllRecip { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(6)]
+        public virtual extern short ShowStickyNote { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(7)]
+        public virtual extern short ShowRecentDTIC { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(8)]
+        public virtual extern string LogonDomain { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(9)]
+        public virtual extern string DticLink { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(10)]
+        public virtual extern string ToolbarButtons { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(11)]
+        public virtual extern string DocuVault { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(12)]
+        public virtual extern short FontLoading { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(13)]
+        public virtual extern string TreeBGColor { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(14)]
+        public virtual extern string ListBGColor { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(15)]
+        public virtual extern string DocBGColor { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(16)]
+        public virtual extern string ColHdrCreator { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(17)]
+        public virtual extern string ColHdrCreated { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(18)]
+        public virtual extern string ColHdrTitle { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(19)]
+        public virtual extern string ColHdrSubject { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(20)]
+        public virtual extern int ImageQuality { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(21)]
+        public virtual extern string LogonDlgTitle { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(22)]
+        public virtual extern string LogoffDlgTitle { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(23)]
+        public virtual extern short ToolbarPos { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(24)]
+        public virtual extern short EmailClient { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(44)]
+        public virtual extern short LogoffOnLeave { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(45)]
+        public virtual extern int ToolbarVisible { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(52)]
+        public virtual extern int RefreshInterval { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(53)]
+        public virtual extern string InitOutputRecipCrit { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(54)]
+        public virtual extern string DocumentTitle { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(55)]
+        public virtual extern string DocumentTicketTitle { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(56)]
+        public virtual extern int EnableDocLevelMetaData { get; set; }
+        [System.Runtime.InteropServices.DispIdAttribute(68)]
+        public virtual extern bool ShowBrowserTree { get; set; }
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnButtonClickedEventHandler OnButtonClicked;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnRouteEventHandler OnRoute;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnEmailEventHandler OnEmail;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnPrintEventHandler OnPrint;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_BeforeDocumentChangeEventHandler BeforeDocumentChange;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_AfterDocumentChangeEventHandler AfterDocumentChange;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnStampActivateEventHandler OnStampActivate;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_AfterPageChangeEventHandler AfterPageChange;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnFaxEventHandler OnFax;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnSelectionChangedEventHandler OnSelectionChanged;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnInactiveStampDblClickedEventHandler OnInactiveStampDblClicked;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnStampAllowedEventHandler OnStampAllowed;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_RequestActivatingStampEventHandler RequestActivatingStamp;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_OnInactiveStampClickedEventHandler OnInactiveStampClicked;
+        public virtual extern event CYPRESSINBOXLib._DCypressInboxEvents_AfterTicketViewChangeEventHandler AfterTicketViewChange;
     }
 }

@@ -1,4 +1,5 @@
 namespace CYPRESSINBOXLib {
+#if DUPLICATE_TYPES // built once: Interop.CYPRESSINBOXLib.cs and _DCypressInboxEvents_SinkHelper.cs hold the shapes 002 and 040 use
     /// <summary>
     /// The outgoing interface the sink helper implements. ComVisible(false) keeps it out of type
     /// library export, and InterfaceIsIUnknown declares it as IUnknown-based rather than dispatch.
@@ -8,6 +9,7 @@ namespace CYPRESSINBOXLib {
     [System.Runtime.InteropServices.GuidAttribute("579ABFAA-8486-11D3-8C1B-0060085A03E4")]
     public interface _DCypressInboxEvents {
     }
+#endif
 
     /// <summary>
     /// The event surface of the control. ComEventInterface names this interface and the provider
@@ -67,61 +69,72 @@ namespace CYPRESSINBOXLib {
 
     /// <summary>
     /// These delegates carry the control's event arguments to host handlers. Only parameters passed
-    /// by ref flow back to the control.
+    /// by ref or out flow back to the control.
     /// </summary>
+#if DUPLICATE_TYPES
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_OnButtonClickedEventHandler(int buttonID);
 
+#endif
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnRouteEventHandler(object distributionList, object routingOptions, object vAnnos);
+    public delegate void _DCypressInboxEvents_OnRouteEventHandler([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] out object pvRetCode);
 
+#if DUPLICATE_TYPES
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_OnEmailEventHandler(string to, string subject, string body, object vAnnos);
 
+#endif
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnPrintEventHandler(object pageRange, bool isSilent, object vAnnos);
+    public delegate void _DCypressInboxEvents_OnPrintEventHandler([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] out object pvRetCode);
 
+#if DUPLICATE_TYPES
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_BeforeDocumentChangeEventHandler(object filePath);
 
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_AfterDocumentChangeEventHandler(object returnValue, object vAnnos);
 
+#endif
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnStampActivateEventHandler(string newStamp);
+    public delegate void _DCypressInboxEvents_OnStampActivateEventHandler(string bsDBName, int lDocID, int lStampType, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] out object pvlRetCode);
 
+#if DUPLICATE_TYPES
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_AfterPageChangeEventHandler(int pageIndex, int pageCount, int ticketCount);
 
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_OnFaxEventHandler(string faxNumbers, string faxAccount, object vAnexos);
 
+#endif
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnSelectionChangedEventHandler(int fno, int vno);
+    public delegate void _DCypressInboxEvents_OnSelectionChangedEventHandler(int lCurrSelType, string bsDBName, int lDocID);
 
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnInactiveStampDblClickedEventHandler(string stampName, string actionType, int actionId);
+    public delegate void _DCypressInboxEvents_OnInactiveStampDblClickedEventHandler(int lStampType, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] out object pvRetCode);
 
     /// <summary>
-    /// allowed is passed by ref, so the value a handler assigns is returned to the control when the
-    /// handler ends.
+    /// lStampAllowed is passed by value, so nothing a handler assigns is returned to the
+    /// control.
     /// </summary>
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnStampAllowedEventHandler(string stampName, byte type, ref short allowed);
+    public delegate void _DCypressInboxEvents_OnStampAllowedEventHandler(int lStampAllowed);
 
     /// <summary>
-    /// stampToActivate is passed by ref, so a handler may replace the object and the new value is
+    /// pvlRetCode is passed by ref, so a handler may replace the object and the new value is
     /// returned to the control.
     /// </summary>
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_RequestActivatingStampEventHandler(ref object stampToActivate);
+    public delegate void _DCypressInboxEvents_RequestActivatingStampEventHandler(int lStampType, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] ref object pvlRetCode);
 
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public delegate void _DCypressInboxEvents_OnInactiveStampClickedEventHandler(string stampName, int actionId, int x, int y);
+    public delegate void _DCypressInboxEvents_OnInactiveStampClickedEventHandler(int lStampType, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] ref object pvlRetCode);
 
+#if DUPLICATE_TYPES
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     public delegate void _DCypressInboxEvents_AfterTicketViewChangeEventHandler(int oldTicketView, int newTicketView);
+#endif
 
+#if DUPLICATE_TYPES
     /// <summary>
     /// One instance is handed to Advise per subscription. It carries the cookie and exactly one
     /// non-null delegate, the one for the event it was created for. ClassInterfaceType.None keeps
@@ -182,6 +195,7 @@ namespace CYPRESSINBOXLib {
         // Delegate to wrap the client's event handler, if any. 
         public _DCypressInboxEvents_AfterTicketViewChangeEventHandler m_AfterTicketViewChangeDelegate;
     }
+#endif
 
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
     internal sealed partial class _DCypressInboxEvents_EventProvider : _DCypressInboxEvents_Event, System.IDisposable {
@@ -1125,6 +1139,29 @@ namespace CYPRESSINBOXLib {
             // Stops the garbage collector from running the finalizer a second time after Dispose
             // already ran it.
             System.GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// The finalizer that Dispose runs: unadvises every sink still connected and releases the
+        /// connection point. Failures are ignored, as the control may already be gone.
+        /// </summary>
+        ~_DCypressInboxEvents_EventProvider() {
+            System.Threading.Monitor.Enter(this);
+            try {
+                if ((this.m_ConnectionPoint != null)) {
+                    foreach (_DCypressInboxEvents_SinkHelper helper in this.m_aEventSinkHelpers) {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            catch (System.Exception) {
+            }
+            finally {
+                System.Threading.Monitor.Exit(this);
+            }
         }
     }
 }

@@ -57,6 +57,43 @@ namespace CYPRESSINBOXLib {
     public interface _DCypressInbox {
         
         /// <summary>
+        /// The control's properties, with the DispIds and types that the AxCypressInbox wrapper (002)
+        /// forwards: 1 to 24, 44, 45, 52 to 56 and 68.
+        /// </summary>
+        [DispId(1)] string RecipDbase { get; set; }
+        [DispId(2)] int RecipID { get; set; }
+        [DispId(3)] double FolderID { get; set; }
+        [DispId(4)] double DticID { get; set; }
+        [DispId(5)] short ShowAllRecip { get; set; }
+        [DispId(6)] short ShowStickyNote { get; set; }
+        [DispId(7)] short ShowRecentDTIC { get; set; }
+        [DispId(8)] string LogonDomain { get; set; }
+        [DispId(9)] string DticLink { get; set; }
+        [DispId(10)] string ToolbarButtons { get; set; }
+        [DispId(11)] string DocuVault { get; set; }
+        [DispId(12)] short FontLoading { get; set; }
+        [DispId(13)] string TreeBGColor { get; set; }
+        [DispId(14)] string ListBGColor { get; set; }
+        [DispId(15)] string DocBGColor { get; set; }
+        [DispId(16)] string ColHdrCreator { get; set; }
+        [DispId(17)] string ColHdrCreated { get; set; }
+        [DispId(18)] string ColHdrTitle { get; set; }
+        [DispId(19)] string ColHdrSubject { get; set; }
+        [DispId(20)] int ImageQuality { get; set; }
+        [DispId(21)] string LogonDlgTitle { get; set; }
+        [DispId(22)] string LogoffDlgTitle { get; set; }
+        [DispId(23)] short ToolbarPos { get; set; }
+        [DispId(24)] short EmailClient { get; set; }
+        [DispId(44)] short LogoffOnLeave { get; set; }
+        [DispId(45)] int ToolbarVisible { get; set; }
+        [DispId(52)] int RefreshInterval { get; set; }
+        [DispId(53)] string InitOutputRecipCrit { get; set; }
+        [DispId(54)] string DocumentTitle { get; set; }
+        [DispId(55)] string DocumentTicketTitle { get; set; }
+        [DispId(56)] int EnableDocLevelMetaData { get; set; }
+        [DispId(68)] bool ShowBrowserTree { get; set; }
+        
+        /// <summary>
         /// PreserveSig hands back the component's int result unchanged and raises no managed
         /// exception for it, so each caller must check the returned value itself.
         /// </summary>
@@ -178,8 +215,8 @@ namespace CYPRESSINBOXLib {
             [In] int lDocID, [In, MarshalAs(UnmanagedType.BStr)] string bsRoleName);
         
         /// <summary>
-        /// DispIds 44 and 45 are not declared, and neither are 52 to 56, 68, or any number between
-        /// 1 and 24. The numbers only have to match existing members and do not need to be
+        /// DispIds 44 and 45, 52 to 56, 68 and 1 to 24 belong to the properties above. The numbers
+        /// only have to match existing members and do not need to be
         /// consecutive.
         /// </summary>
         [DispId(46)]
@@ -402,5 +439,15 @@ namespace CYPRESSINBOXLib {
         [DispId(15)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         void AfterTicketViewChange([In] int lViewType);
+    }
+
+    /// <summary>
+    /// The coclass interface: creating it creates CypressInboxClass, the control itself, which
+    /// carries the dispatch interface and the events.
+    /// </summary>
+    [ComImport()]
+    [Guid("9F73A956-3084-11D3-8C1B-006008B059FF")]
+    [CoClass(typeof(CypressInboxClass))]
+    public interface CypressInbox : _DCypressInbox, _DCypressInboxEvents_Event {
     }
 }

@@ -57,23 +57,25 @@ namespace CYPRESSINBOXLib {
         }
         
         /// <summary>
-        /// The component passes a by reference, but the handler takes it as out. The handler never
-        /// sees the incoming value, and whatever it assigns is returned. With no handler, a goes
-        /// back unchanged.
+        /// a is out, as the event interface declares it: the handler never sees an incoming value,
+        /// and whatever it assigns is returned. With no handler, a goes back as null.
         /// </summary>
-        public void OnRoute(ref object a) {
+        public void OnRoute(out object a) {
+            a = null;
             if ((this.m_OnRouteDelegate != null)) {
                 this.m_OnRouteDelegate(out a);
             }
         }
         
-        public void OnEmail(ref object a) {
+        public void OnEmail(out object a) {
+            a = null;
             if ((this.m_OnEmailDelegate != null)) {
                 this.m_OnEmailDelegate(out a);
             }
         }
         
-        public void OnPrint(ref object a) {
+        public void OnPrint(out object a) {
+            a = null;
             if ((this.m_OnPrintDelegate != null)) {
                 this.m_OnPrintDelegate(out a);
             }
@@ -83,7 +85,8 @@ namespace CYPRESSINBOXLib {
         /// This uses the same out pattern as OnRoute, for d only. The values a, b and c only flow
         /// into the handler.
         /// </summary>
-        public void BeforeDocumentChange(string a, System.Int32 b, System.Int32 c, ref object d) {
+        public void BeforeDocumentChange(string a, System.Int32 b, System.Int32 c, out object d) {
+            d = null;
             if ((this.m_BeforeDocumentChangeDelegate != null)) {
                 this.m_BeforeDocumentChangeDelegate(a, b, c, out d);
             }
@@ -95,7 +98,8 @@ namespace CYPRESSINBOXLib {
             }
         }
         
-        public void OnStampActivate(string a, System.Int32 b, System.Int32 c, ref object d) {
+        public void OnStampActivate(string a, System.Int32 b, System.Int32 c, out object d) {
+            d = null;
             if ((this.m_OnStampActivateDelegate != null)) {
                 this.m_OnStampActivateDelegate(a, b, c, out d);
             }
@@ -107,7 +111,8 @@ namespace CYPRESSINBOXLib {
             }
         }
         
-        public void OnFax(ref object a) {
+        public void OnFax(out object a) {
+            a = null;
             if ((this.m_OnFaxDelegate != null)) {
                 this.m_OnFaxDelegate(out a);
             }
@@ -122,7 +127,8 @@ namespace CYPRESSINBOXLib {
         /// <summary>
         /// b is out here, so the handler cannot read what the component passed in.
         /// </summary>
-        public void OnInactiveStampDblClicked(System.Int32 a, ref object b) {
+        public void OnInactiveStampDblClicked(System.Int32 a, out object b) {
+            b = null;
             if ((this.m_OnInactiveStampDblClickedDelegate != null)) {
                 this.m_OnInactiveStampDblClickedDelegate(a, out b);
             }

@@ -12,6 +12,39 @@ namespace CYPRESSWEBUILib
 	public interface _DCypressWebUI
 	{
 		/// <summary>
+		/// The control's properties, with the types that CypressAdapter (040) reads and sets. Their
+		/// DispIds fill the numbers the methods leave free (ReadyState has the standard DISPID_READYSTATE);
+		/// the control's type library is not at hand to confirm them.
+		/// </summary>
+		[DispId(1)] string DocuVault { get; set; }
+		[DispId(2)] string DdocDbase { get; set; }
+		[DispId(3)] int DdocId { get; set; }
+		[DispId(4)] string InitQuery { get; set; }
+		[DispId(5)] short QueryLevel { get; set; }
+		[DispId(6)] int QueryDocLimit { get; set; }
+		[DispId(7)] int QueryPageLimit { get; set; }
+		[DispId(8)] int TitleGen { get; set; }
+		[DispId(9)] short DocSortingType { get; set; }
+		[DispId(10)] short BrowserTreePos { get; set; }
+		[DispId(11)] bool ShowBrowserTree { get; set; }
+		[DispId(12)] short ShowStickyNote { get; set; }
+		[DispId(13)] string LogonDomain { get; set; }
+		[DispId(14)] string ToolbarButtons { get; set; }
+		[DispId(15)] short FontLoading { get; set; }
+		[DispId(16)] int ImageQuality { get; set; }
+		[DispId(17)] string LogonDlgTitle { get; set; }
+		[DispId(18)] string LogoffDlgTitle { get; set; }
+		[DispId(19)] short ToolbarPos { get; set; }
+		[DispId(20)] short EmailClient { get; set; }
+		[DispId(43)] short LogoffOnLeave { get; set; }
+		[DispId(44)] int ToolbarVisible { get; set; }
+		[DispId(51)] string InitOutputRecipCrit { get; set; }
+		[DispId(52)] string DocumentTitle { get; set; }
+		[DispId(53)] int EnableDocLevelMetaData { get; set; }
+		[DispId(62)] short ShowExpiredDoc { get; set; }
+		[DispId(65)] bool AllowCancelQuery { get; set; }
+		[DispId(-525)] int ReadyState { get; }
+		/// <summary>
 		/// DoQuery and AddDocument return bool for success, while most other methods return an int
 		/// status code.
 		/// </summary>
@@ -188,6 +221,38 @@ namespace CYPRESSWEBUILib
 
 		[DispId(13)]
 		void OnInactiveStampClicked(int lStampType, ref System.Object pvlRetCode);
+	}
+
+	/// <summary>
+	/// The events of the control as .NET events; the runtime hands their wiring to
+	/// _DCypressWebUIEvents_EventProvider.
+	/// </summary>
+	[ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
+	[ComEventInterface(typeof(_DCypressWebUIEvents), typeof(_DCypressWebUIEvents_EventProvider))]
+	public interface _DCypressWebUIEvents_Event
+	{
+		event _DCypressWebUIEvents_ReadyStateChangeEventHandler ReadyStateChange;
+		event _DCypressWebUIEvents_OnButtonClickedEventHandler OnButtonClicked;
+		event _DCypressWebUIEvents_OnRouteEventHandler OnRoute;
+		event _DCypressWebUIEvents_OnEmailEventHandler OnEmail;
+		event _DCypressWebUIEvents_OnPrintEventHandler OnPrint;
+		event _DCypressWebUIEvents_BeforeDocumentChangeEventHandler BeforeDocumentChange;
+		event _DCypressWebUIEvents_AfterDocumentChangeEventHandler AfterDocumentChange;
+		event _DCypressWebUIEvents_OnStampActivateEventHandler OnStampActivate;
+		event _DCypressWebUIEvents_AfterPageChangeEventHandler AfterPageChange;
+		event _DCypressWebUIEvents_OnFaxEventHandler OnFax;
+		event _DCypressWebUIEvents_OnInactiveStampDblClickedEventHandler OnInactiveStampDblClicked;
+		event _DCypressWebUIEvents_OnStampAllowedEventHandler OnStampAllowed;
+		event _DCypressWebUIEvents_RequestActivatingStampEventHandler RequestActivatingStamp;
+		event _DCypressWebUIEvents_OnInactiveStampClickedEventHandler OnInactiveStampClicked;
+	}
+
+	/// <summary>
+	/// The coclass interface: creating it creates CypressWebUIClass, the control itself.
+	/// </summary>
+	[ComImport, Guid("D09509FD-1827-11D3-8C15-006008B059FF"), CoClass(typeof(CypressWebUIClass))]
+	public interface CypressWebUI : _DCypressWebUI, _DCypressWebUIEvents_Event
+	{
 	}
 
 	/// <summary>

@@ -220,5 +220,79 @@ namespace CYPRESSWEBUILib
        /// </summary>
        [DispId(-552), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
        public virtual extern void AboutBox() ;
+
+       /// <summary>
+       /// The control's properties and events, forwarded by the runtime like the methods above.
+       /// </summary>
+       [DispId(1)]
+       public virtual extern string DocuVault { get; set; }
+       [DispId(2)]
+       public virtual extern string DdocDbase { get; set; }
+       [DispId(3)]
+       public virtual extern int DdocId { get; set; }
+       [DispId(4)]
+       public virtual extern string InitQuery { get; set; }
+       [DispId(5)]
+       public virtual extern short QueryLevel { get; set; }
+       [DispId(6)]
+       public virtual extern int QueryDocLimit { get; set; }
+       [DispId(7)]
+       public virtual extern int QueryPageLimit { get; set; }
+       [DispId(8)]
+       public virtual extern int TitleGen { get; set; }
+       [DispId(9)]
+       public virtual extern short DocSortingType { get; set; }
+       [DispId(10)]
+       public virtual extern short BrowserTreePos { get; set; }
+       [DispId(11)]
+       public virtual extern bool ShowBrowserTree { get; set; }
+       [DispId(12)]
+       public virtual extern short ShowStickyNote { get; set; }
+       [DispId(13)]
+       public virtual extern string LogonDomain { get; set; }
+       [DispId(14)]
+       public virtual extern string ToolbarButtons { get; set; }
+       [DispId(15)]
+       public virtual extern short FontLoading { get; set; }
+       [DispId(16)]
+       public virtual extern int ImageQuality { get; set; }
+       [DispId(17)]
+       public virtual extern string LogonDlgTitle { get; set; }
+       [DispId(18)]
+       public virtual extern string LogoffDlgTitle { get; set; }
+       [DispId(19)]
+       public virtual extern short ToolbarPos { get; set; }
+       [DispId(20)]
+       public virtual extern short EmailClient { get; set; }
+       [DispId(43)]
+       public virtual extern short LogoffOnLeave { get; set; }
+       [DispId(44)]
+       public virtual extern int ToolbarVisible { get; set; }
+       [DispId(51)]
+       public virtual extern string InitOutputRecipCrit { get; set; }
+       [DispId(52)]
+       public virtual extern string DocumentTitle { get; set; }
+       [DispId(53)]
+       public virtual extern int EnableDocLevelMetaData { get; set; }
+       [DispId(62)]
+       public virtual extern short ShowExpiredDoc { get; set; }
+       [DispId(65)]
+       public virtual extern bool AllowCancelQuery { get; set; }
+       [DispId(-525)]
+       public virtual extern int ReadyState { get; }
+       public virtual extern event _DCypressWebUIEvents_ReadyStateChangeEventHandler ReadyStateChange;
+       public virtual extern event _DCypressWebUIEvents_OnButtonClickedEventHandler OnButtonClicked;
+       public virtual extern event _DCypressWebUIEvents_OnRouteEventHandler OnRoute;
+       public virtual extern event _DCypressWebUIEvents_OnEmailEventHandler OnEmail;
+       public virtual extern event _DCypressWebUIEvents_OnPrintEventHandler OnPrint;
+       public virtual extern event _DCypressWebUIEvents_BeforeDocumentChangeEventHandler BeforeDocumentChange;
+       public virtual extern event _DCypressWebUIEvents_AfterDocumentChangeEventHandler AfterDocumentChange;
+       public virtual extern event _DCypressWebUIEvents_OnStampActivateEventHandler OnStampActivate;
+       public virtual extern event _DCypressWebUIEvents_AfterPageChangeEventHandler AfterPageChange;
+       public virtual extern event _DCypressWebUIEvents_OnFaxEventHandler OnFax;
+       public virtual extern event _DCypressWebUIEvents_OnInactiveStampDblClickedEventHandler OnInactiveStampDblClicked;
+       public virtual extern event _DCypressWebUIEvents_OnStampAllowedEventHandler OnStampAllowed;
+       public virtual extern event _DCypressWebUIEvents_RequestActivatingStampEventHandler RequestActivatingStamp;
+       public virtual extern event _DCypressWebUIEvents_OnInactiveStampClickedEventHandler OnInactiveStampClicked;
     }
 }

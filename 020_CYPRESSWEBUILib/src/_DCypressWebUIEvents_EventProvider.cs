@@ -930,10 +930,44 @@ namespace CYPRESSWEBUILib
 
 		public void Dispose()
 		{
-			// Finalize is called directly here. SuppressFinalize then stops the garbage collector
+			// Runs the finalizer's work now. SuppressFinalize then stops the garbage collector
 			// from calling it a second time for this object.
-			Finalize();
+			Cleanup();
 			System.GC.SuppressFinalize(this);
+		}
+
+		~_DCypressWebUIEvents_EventProvider()
+		{
+			Cleanup();
+		}
+
+		/// <summary>
+		/// Unadvises every sink still connected and releases the connection point. Failures are
+		/// ignored, as the control may already be gone.
+		/// </summary>
+		private void Cleanup()
+		{
+			Monitor.Enter(this);
+			try
+			{
+				if (m_ConnectionPoint != null)
+				{
+					foreach (_DCypressWebUIEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+					{
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				Monitor.Exit(this);
+			}
 		}
 	}
 }

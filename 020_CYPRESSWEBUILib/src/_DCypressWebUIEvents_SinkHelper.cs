@@ -55,28 +55,31 @@ namespace CYPRESSWEBUILib {
             }
         }
         
-        public void OnRoute(ref object a) {
+        public void OnRoute(out object a) {
+            a = null;
             if ((this.m_OnRouteDelegate != null)) {
-                // The component's ref argument is passed to the handler as out, so the handler
-                // must assign it, and whatever value the component sent in is replaced. With no
-                // handler attached, the argument goes back to the component unchanged.
+                // The argument is out, as the event interface declares it, so the handler must
+                // assign it. With no handler attached, it goes back to the component as null.
                 this.m_OnRouteDelegate(out a);
             }
         }
         
-        public void OnEmail(ref object a) {
+        public void OnEmail(out object a) {
+            a = null;
             if ((this.m_OnEmailDelegate != null)) {
                 this.m_OnEmailDelegate(out a);
             }
         }
         
-        public void OnPrint(ref object a) {
+        public void OnPrint(out object a) {
+            a = null;
             if ((this.m_OnPrintDelegate != null)) {
                 this.m_OnPrintDelegate(out a);
             }
         }
         
-        public void BeforeDocumentChange(string a, int b, int c, ref object d) {
+        public void BeforeDocumentChange(string a, int b, int c, out object d) {
+            d = null;
             if ((this.m_BeforeDocumentChangeDelegate != null)) {
                 // The handler must assign d, and the component's incoming value is never shown to
                 // it.
@@ -90,7 +93,8 @@ namespace CYPRESSWEBUILib {
             }
         }
         
-        public void OnStampActivate(string a, int b, int c, ref object d) {
+        public void OnStampActivate(string a, int b, int c, out object d) {
+            d = null;
             if ((this.m_OnStampActivateDelegate != null)) {
                 this.m_OnStampActivateDelegate(a, b, c, out d);
             }
@@ -102,13 +106,15 @@ namespace CYPRESSWEBUILib {
             }
         }
         
-        public void OnFax(ref object a) {
+        public void OnFax(out object a) {
+            a = null;
             if ((this.m_OnFaxDelegate != null)) {
                 this.m_OnFaxDelegate(out a);
             }
         }
         
-        public void OnInactiveStampDblClicked(int a, ref object b) {
+        public void OnInactiveStampDblClicked(int a, out object b) {
+            b = null;
             if ((this.m_OnInactiveStampDblClickedDelegate != null)) {
                 // The handler must assign b, and the component's incoming value is never shown to
                 // it.
