@@ -62,14 +62,14 @@ namespace Sage.Messaging
 		/// <see cref="IMessageChannel.SendMessage"/>
 		string IMessageChannel.SendMessage(string xmlMsgTypeDescriptor, object argument)
 		{
-			VerboseTrace.WriteLine(this, "SendMessage MB Identity ={0}", this.LocalMessageBoard.Id);
+			VerboseTrace.WriteLine(this, "SendMessage MB Identity ={0}", ((IMessageBoardIdentifier)this.LocalMessageBoard).Id);
 			return LocalMessageBoard.SendMessage(xmlMsgTypeDescriptor, argument);
 		}
 
 		/// <see cref="IMessageChannel.PostMessage"/>
 		void IMessageChannel.PostMessage(string xmlMsgTypeDescriptor, object argument, IPostMessageReturn msgResponseSink)
 		{
-			VerboseTrace.WriteLine(this, "PostMessage MB Identity ={0}", this.LocalMessageBoard.Id);
+			VerboseTrace.WriteLine(this, "PostMessage MB Identity ={0}", ((IMessageBoardIdentifier)this.LocalMessageBoard).Id);
 			LocalMessageBoard.PostMessage(xmlMsgTypeDescriptor, argument, msgResponseSink);
 		}
 
@@ -82,7 +82,7 @@ namespace Sage.Messaging
 				if (_mb == null) 
 				{
 					_mb = this.CreateCatalogFactoryMethod ();
-					VerboseTrace.WriteLine(this,Strings.CreatingLocalMessageBoardFormat, _mb.Id);
+					VerboseTrace.WriteLine(this,Strings.CreatingLocalMessageBoardFormat, ((IMessageBoardIdentifier)_mb).Id);
 				}
 				return _mb;
 			}

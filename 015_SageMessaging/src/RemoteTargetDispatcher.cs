@@ -40,7 +40,7 @@ namespace Sage.Messaging
 				string tgtId = reader["TargetId"];
 				string tgtUrl = reader["Url"];
 
-				string id = this.LocalMessageBoard.Id;
+				string id = ((IMessageBoardIdentifier)this.LocalMessageBoard).Id;
 				VerboseTrace.WriteLine(this, "Handle Target MB Identity ={0}", id);
 
 				IRoutingCatalog catalog = this.LocalMessageBoard.RoutingCatalog;

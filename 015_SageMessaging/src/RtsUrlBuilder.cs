@@ -73,8 +73,9 @@ namespace Sage.Messaging
 
 		internal override string GetTargetUrl(string msgId, string targetId)
 		{
+			// The target channel listens on the loopback address only (ChannelRegistrar).
 			return string.Format("tcp://{0}:{1}/{2}_{3}.rem", 
-				System.Environment.MachineName, _portNum, msgId, targetId);
+				ChannelRegistrar.LoopbackAddress, _portNum, msgId, targetId);
 		}
 
 		internal override void RegisterServerChannel()
@@ -84,7 +85,8 @@ namespace Sage.Messaging
 
 		internal override string GetDispatcherUrl ()
 		{
-			return string.Format ("tcp://{0}:9000/RemoteTargetDispatcher.rem", this.MachineName);
+			return string.Format ("tcp://{0}:{1}/RemoteTargetDispatcher.rem", this.MachineName,
+				System.Configuration.ConfigurationManager.AppSettings["RemoteTargetServicePort"] ?? "9000");
 		}
 
 		private int _portNum = ChannelRegistrar.GetFreePort(9001,9999);

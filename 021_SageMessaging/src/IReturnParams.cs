@@ -42,6 +42,12 @@ namespace Sage.Messaging
         IReturnParam Item( Int32 index);
 
         /// <summary>
+        /// Indexed access, the same as Item.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Items")]
+        IReturnParam this[ Int32 index ]{ get; }
+
+        /// <summary>
         /// Locates and returns the parameter contained in this object.
         /// </summary>
         /// <param name="parameterName">The parameter name of interest.</param>

@@ -49,6 +49,12 @@ namespace Sage.Messaging
         ISuccessResponse Item(Int32 index);
 
         /// <summary>
+        /// Indexed access, the same as Item.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Items")]
+        ISuccessResponse this[Int32 index]{ get; }
+
+        /// <summary>
         /// Locates and returns the target contained in this object.
         /// </summary>
         /// <param name="targId">The target of interest.</param>

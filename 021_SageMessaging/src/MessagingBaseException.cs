@@ -94,9 +94,8 @@ namespace Sage.Messaging
         /// </summary>
         private static String BuildStackTrace(String errorMsg)
         {
-            // TRACE_FORMAT takes only the trace as argument {0}; the message itself is prefixed by
-            // concatenation rather than formatted in.
-            return errorMsg + String.Format(TRACE_FORMAT,
+            // TRACE_FORMAT takes the message as argument {0} and the trace as argument {1}.
+            return String.Format(TRACE_FORMAT, errorMsg,
                 new System.Diagnostics.StackTrace(Thread.CurrentThread, true ).ToString() );
         }
 

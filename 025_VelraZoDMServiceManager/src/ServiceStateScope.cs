@@ -9,7 +9,9 @@ namespace VelraZo.DMServiceManager
 	{
 		None,
 		Local,
-		Global
+		Global,
+		// The per-request state of one service call (the names 047 uses): the local state.
+		Request = Local, ServiceChain = Local
 	}
 
 	#endregion

@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.Workflow.Runtime;
 using System.Workflow.Runtime.Hosting;
 using System.Workflow.Activities;
-using Sage.LS1.Messaging;
 using RulesBasedRoutingSupport;
 using System.Transactions;
 using cytenor;

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Xml.Serialization;
 
 using Sage.Diagnostics;
-using Sage.Resources;
 
 using Sage.Messaging;
 

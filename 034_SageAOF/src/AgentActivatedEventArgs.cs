@@ -1,6 +1,5 @@
 using System;
 using Sage.Diagnostics;
-using Sage.Resources;
 
 namespace Sage.AOF
 {

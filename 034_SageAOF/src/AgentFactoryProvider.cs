@@ -4,7 +4,6 @@ using System.Collections;
 using System.Xml.XPath;
 
 using Sage.Diagnostics;
-using Sage.Resources;
 using Sage.Configuration;
 using Sage.Activation;
 

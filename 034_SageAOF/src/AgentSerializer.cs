@@ -95,8 +95,8 @@ namespace Sage.AOF
 				}
 			}
 
-			// When the Component node is missing, agentInfo is null and this line throws.
-			XmlNode componentInfo = agentInfo.SelectSingleNode("child::ComponentInfo");
+			// When the Component node is missing, agentInfo is null and so is the result.
+			XmlNode componentInfo = agentInfo?.SelectSingleNode("child::ComponentInfo");
 
 			if (componentInfo != null)
 			{

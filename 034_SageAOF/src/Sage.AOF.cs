@@ -415,9 +415,9 @@ namespace Sage.AOF
 		{
 			get
 			{
-				// For example, a UserConfigLocation of C:\cfg gives C:\cfg\AOFServices\Domain for
+				// For example, a UserConfigLocation of /cfg gives /cfg/AOFServices/Domain for
 				// the domain factory.
-				return string.Format(global::System.Threading.Thread.CurrentThread.CurrentCulture, "{0}\\AOFServices", new object[1]
+				return string.Format(global::System.Threading.Thread.CurrentThread.CurrentCulture, "{0}/AOFServices", new object[1]
 				{
 					LibraryManager.UserConfigLocation
 				});
@@ -483,7 +483,7 @@ namespace Sage.AOF
 
 		private static string ServiceConfigurationPath(string serviceType)
 		{
-			return string.Format(global::System.Threading.Thread.CurrentThread.CurrentCulture, "{0}\\{1}", new object[2]
+			return string.Format(global::System.Threading.Thread.CurrentThread.CurrentCulture, "{0}/{1}", new object[2]
 			{
 				BaseServiceConfigurationPath,
 				serviceType

@@ -5,7 +5,6 @@ using System.Threading;
 using System.ComponentModel;
 
 using Sage.Diagnostics;
-using Sage.Resources;
 
 namespace Sage.AOF
 {

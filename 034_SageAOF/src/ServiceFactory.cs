@@ -234,7 +234,7 @@ namespace Sage.AOF
             }
 			
 			// create a service object
-            service = serviceInfoSet.CreateService();
+            service = serviceInfoSet == null ? null : serviceInfoSet.CreateService();
 		
 			// check to see if the IService is a IRequireLicensing object
 			if (service is IRequireLicensing)

@@ -6,15 +6,15 @@ using Sage.Messaging;
 namespace Sage.AOF
 {
     /// <summary>
-    /// A WorkingSet that sends validation, warning, formatted and custom messages through its Local
-    /// message board.
+    /// A WorkingSet that sends validation, warning, formatted and custom messages through the
+    /// message board of its Scope.
     /// </summary>
     public class TaskSession : WorkingSet
 	{
 		WorkingSetScope _scope;
 
         /// <summary>
-        /// Only stored. The sending methods below always use Local scope regardless of this value.
+        /// The board scope of the sending methods below; agents register their targets on it too.
         /// </summary>
         public WorkingSetScope Scope
         {
@@ -53,22 +53,22 @@ namespace Sage.AOF
 		/// </summary>
 		public string SendValidation(Exception rowColumnException)
 		{
-            return MessageBoard(WorkingSetScope.Local).SendMessage(new MessageTypeDescriptor(Constants.Validator).Xml, rowColumnException);
+            return MessageBoard(_scope).SendMessage(new MessageTypeDescriptor(Constants.Validator).Xml, rowColumnException);
 		}
 
         public string SendWarning(Exception rowColumnException)
 		{
-			return MessageBoard(WorkingSetScope.Local).SendMessage(new MessageTypeDescriptor(Constants.Warning).Xml, rowColumnException);
+			return MessageBoard(_scope).SendMessage(new MessageTypeDescriptor(Constants.Warning).Xml, rowColumnException);
         }
 
 		public string SendMessage(string message, object argument)
 		{
-			return MessageBoard(WorkingSetScope.Local).SendMessage(new MessageTypeDescriptor(message).Xml, argument);
+			return MessageBoard(_scope).SendMessage(new MessageTypeDescriptor(message).Xml, argument);
 		}
 
 		public string SendFormatted(DataColumnChangeEventArgs args)
 		{
-			return MessageBoard(WorkingSetScope.Local).SendMessage(new MessageTypeDescriptor(Constants.Formatted).Xml, args);
+			return MessageBoard(_scope).SendMessage(new MessageTypeDescriptor(Constants.Formatted).Xml, args);
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace Sage.Messaging
                 var xml = new StringBuilder();
                 foreach (IErrorResponse errorResponse in _errors)
                 {
-                    xml.AppendFormat("<Error Code='{0}' Message='{1}' />", errorResponse.Code, errorResponse.Message);
+                    xml.AppendFormat("<Error TargetId='{0}' Code='{1}' Message='{2}' />", errorResponse.TargetId, errorResponse.Code, errorResponse.Message);
                 }
                 return xml.ToString();
             }

@@ -223,6 +223,11 @@ namespace Sage.Messaging
             return ((ISuccessResponse) _successArray[index]);
         }
 
+        ISuccessResponse ISuccessResponses.this[int index]
+        {
+            get { return ((ISuccessResponses)this).Item(index); }
+        }
+
         ISuccessResponse ISuccessResponses.Find(string targetId)
         {
             ISuccessResponse successResponse = null;

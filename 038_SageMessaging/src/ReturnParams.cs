@@ -47,6 +47,11 @@ namespace Sage.Messaging
 			return (IReturnParam) _returnParams[index];
 		}
 		
+		IReturnParam IReturnParams.this[int index]
+		{
+			get { return Item(index); }
+		}
+
 		/// <summary>
 		/// Returns the given return parameter object with the given name.
 		/// </summary>

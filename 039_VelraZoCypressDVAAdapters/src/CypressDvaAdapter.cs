@@ -157,8 +157,8 @@ namespace VelraZo.CypressDVAAdapters
         /// <param name="importType"></param>
         public virtual void Import(string xmlFileName, DvaImportTypes importType, string logFileName)
         {
-            Diagnostics.ArgumentValidator.ValidateNonEmptyString(xmlFileName, "xmlFileName", "CypressDvaAdapterResources.Import");
-            Diagnostics.ArgumentValidator.ValidateNonEmptyString(logFileName, "logFileName", "CypressDvaAdapterResources.Import");
+            ArgumentValidator.ValidateNonEmptyString(xmlFileName, "xmlFileName", "CypressDvaAdapterResources.Import");
+            ArgumentValidator.ValidateNonEmptyString(logFileName, "logFileName", "CypressDvaAdapterResources.Import");
             // We will delete the source file be default.
             InternalImport(xmlFileName, importType, logFileName, true);
         }
@@ -172,8 +172,8 @@ namespace VelraZo.CypressDVAAdapters
         /// <param name="deleteImportFileWhenDone"></param>
         public virtual void Import(string xmlFileName, DvaImportTypes importType, string logFileName, bool deleteImportFileWhenDone)
         {
-            Diagnostics.ArgumentValidator.ValidateNonEmptyString(xmlFileName, "xmlFileName", "CypressDvaAdapterResources.Import");
-            Diagnostics.ArgumentValidator.ValidateNonEmptyString(logFileName, "logFileName", "CypressDvaAdapterResources.Import");
+            ArgumentValidator.ValidateNonEmptyString(xmlFileName, "xmlFileName", "CypressDvaAdapterResources.Import");
+            ArgumentValidator.ValidateNonEmptyString(logFileName, "logFileName", "CypressDvaAdapterResources.Import");
             InternalImport(xmlFileName, importType, logFileName, deleteImportFileWhenDone);
         }
        
@@ -190,7 +190,7 @@ namespace VelraZo.CypressDVAAdapters
             string outFileName = GetFileNameForExportType(exportType);
             // An unmapped export type gives an empty file name, so the result ends in a bare
             // backslash.
-            return String.Format(CultureInfo.InvariantCulture, "{0}\\{1}", outPath, outFileName);
+            return String.Format(CultureInfo.InvariantCulture, "{0}{1}", outPath, outFileName);
         }       
 
         /// <summary>

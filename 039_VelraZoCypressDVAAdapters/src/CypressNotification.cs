@@ -25,6 +25,7 @@ namespace VelraZo.CypressDVAAdapters {
 		private const string _senderConditionAlways = "always";
 		private const string _senderConditionDefault = "default";
 		private const string _senderConditionNever = "never";
+		private const string _senderConditionEmail = "email";
 		/// <summary>
 		/// Locale 1033 goes with this language name. ToXml writes the pair only when both are set.
 		/// </summary>
@@ -165,6 +166,8 @@ namespace VelraZo.CypressDVAAdapters {
 					return _senderConditionDefault;
 				case SenderNotification.Never:
 					return _senderConditionNever;
+				case SenderNotification.Email:
+					return _senderConditionEmail;
 				default:
 					return _senderConditionNone;
 			}
@@ -187,6 +190,8 @@ namespace VelraZo.CypressDVAAdapters {
 					return SenderNotification.Default;
 				case _senderConditionNever:
 					return SenderNotification.Never;
+				case _senderConditionEmail:
+					return SenderNotification.Email;
 				default:
 					return SenderNotification.None;
 			}

@@ -1,4 +1,5 @@
 using System;
+using Cypress.DVA;
 
 namespace VelraZo.CypressDVAAdapters
 {

@@ -2323,9 +2323,9 @@ namespace VelraZo.CypressUIAdapters
 			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.DeleteDocument), 102);
 			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.ZoomToRegion), 19);
 			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.Security), 103);
-			// DisplayInExcel and SaveAsExcel appear here in reverse numeric order (22 and 21). The
+			// DisplayInExcel and SaveAsExcel are the control's 20 and 21 (22 is e-mail attach). The
 			// reverse lookup depends on these exact numbers.
-			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.DisplayInExcel), 22);
+			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.DisplayInExcel), 20);
 			_queryButtonMappings.Add(Convert.ToInt32(ToolbarButtonVals.SaveAsExcel), 21);
 
 			// Scan numbers skip 2, 7, 12, 15, 17, 20, 25 and 27. Those control buttons have no

@@ -1,6 +1,6 @@
 using System;
 
-using CypressAdapter;
+using static VelraZo.CypressUIAdapters.CypressAdapter;
 
 namespace VelraZo.CypressUIAdapters
 {

@@ -4,7 +4,7 @@ public class CategoryReaderClient : System.ServiceModel.ClientBase<ICategoryRead
     public static CategoryReaderClient GetConfiguredInstance() {
         System.ServiceModel.Channels.Binding localBinding = null;
         System.ServiceModel.EndpointAddress address = null;
-        VelraZo.DMCommon.DVClientConfiguration.GetBinding("ICategoryReader", out localBinding, out address);
+        VelraZo.DMCommon.DVClientConfiguration.GetBinding("ICategoryReader", ref localBinding, ref address);
         return new CategoryReaderClient(localBinding, address);
     }
     

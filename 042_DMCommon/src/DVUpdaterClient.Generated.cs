@@ -7,7 +7,7 @@ public class DVUpdaterClient : System.ServiceModel.ClientBase<IDVUpdater>, IDVUp
     public static DVUpdaterClient GetConfiguredInstance() {
         System.ServiceModel.Channels.Binding localBinding = null;
         System.ServiceModel.EndpointAddress address = null;
-        VelraZo.DMCommon.DVClientConfiguration.GetBinding("IDVUpdater", out localBinding, out address);
+        VelraZo.DMCommon.DVClientConfiguration.GetBinding("IDVUpdater", ref localBinding, ref address);
         return new DVUpdaterClient(localBinding, address);
     }
     

@@ -7,7 +7,7 @@ public class LogDocuVaultMessageClient : System.ServiceModel.ClientBase<ILogDocu
     public static LogDocuVaultMessageClient GetConfiguredInstance() {
         System.ServiceModel.Channels.Binding localBinding = null;
         System.ServiceModel.EndpointAddress address = null;
-        VelraZo.DMCommon.DVClientConfiguration.GetBinding("ILogDocuVaultMessage", out localBinding, out address);
+        VelraZo.DMCommon.DVClientConfiguration.GetBinding("ILogDocuVaultMessage", ref localBinding, ref address);
         return new LogDocuVaultMessageClient(localBinding, address);
     }
     

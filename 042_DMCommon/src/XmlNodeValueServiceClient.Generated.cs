@@ -4,7 +4,7 @@ public class XmlNodeValueServiceClient : System.ServiceModel.ClientBase<IXmlNode
     public static XmlNodeValueServiceClient GetConfiguredInstance() {
         System.ServiceModel.Channels.Binding localBinding = null;
         System.ServiceModel.EndpointAddress address = null;
-        VelraZo.DMCommon.DVClientConfiguration.GetBinding("IXmlNodeValueService", out localBinding, out address);
+        VelraZo.DMCommon.DVClientConfiguration.GetBinding("IXmlNodeValueService", ref localBinding, ref address);
         return new XmlNodeValueServiceClient(localBinding, address);
     }
     

@@ -6,26 +6,13 @@ using System.Transactions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using Sage.Common.Syndication;
 using VelraZo.DMCommon;
-using VelraZo.DMCommon.Constants;
-using VelraZo.DMCommon.Diagnostics;
-using VelraZo.DMCommon.Exceptions;
-using VelraZo.DMCommon.Messaging;
-using VelraZo.DMCommon.Messaging.Enums;
-using VelraZo.DMCommon.Messaging.Impersonation;
-using VelraZo.DMCommon.RepositoryData;
-using VelraZo.DMCommon.RepositoryData.Schema.ChangeTracking;
-using VelraZo.DMCommon.RepositoryData.Schema.Indexing;
-using VelraZo.DMData.Hierarchies;
 using Sage.Messaging;
-using SdpAlias = VelraZo.DMCommon.RepositoryData.Schema.SDP;
-using VelraZo.DMData.Querying;
-using VelraZo.DMData.Permanency;
-using VelraZo.DMData.Resources;
 
 namespace VelraZo.DMData
 {
+    using VelraZo.DMData.Resources;
+
     public abstract class LeaseClient
     {
         #region Fields

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using VelraZo.DMData.Messaging;
 using System.Windows.Forms;
 using System.Xml;
 using Sage.Messaging;

@@ -42,8 +42,9 @@ namespace VelraZo.DMData
 
         /// <summary>
         /// One descriptor is reused for every call on this instance, so keys set by an earlier call
-        /// (FileName, LastWriteTime) stay in later messages. This makes an instance unsuitable for
-        /// concurrent use.
+        /// (FileName) stay in later messages; the unconditional Save starts a new one, so that no
+        /// LastWriteTime of an earlier conditional Save goes with it. This makes an instance unsuitable
+        /// for concurrent use.
         /// </summary>
         MessageTypeDescriptor _mtd = new MessageTypeDescriptor("XmlPersist");
 
@@ -117,6 +118,7 @@ namespace VelraZo.DMData
         {
             ArgumentValidator.ValidateNonNullReference(filespec, "filespec", "RemoteXmlPersist.Save");
 
+            _mtd = new MessageTypeDescriptor("XmlPersist");
             _mtd["Category"] = filespec.Category;
             _mtd["MethodName"] = "Save";
             _mtd["FileName"] = filespec.FileName;
@@ -244,7 +246,7 @@ namespace VelraZo.DMData
             // read.
             string compressionElement = "true";
             RegistryKey hklm = Registry.LocalMachine;
-            hklm = hklm.OpenSubKey("Software\\Solvinor\\General");
+            hklm = hklm.OpenSubKey("Software\\Timberline\\General"); // the key the server (006) reads
             try
             {
                 compressionElement = hklm.GetValue("CompressDMXml").ToString();

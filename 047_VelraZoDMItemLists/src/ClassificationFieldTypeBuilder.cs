@@ -24,7 +24,7 @@ namespace VelraZo.DMItemLists
         public ClassificationFieldTypeBuilder()
         {
            
-            VelraZo.DMItems.ControlSpecificationBuilder controlSpecBuilder = new ControlSpecificationBuilder();
+            ControlSpecificationBuilder controlSpecBuilder = new ControlSpecificationBuilder();
             _controlSpecNode = controlSpecBuilder.GetControlSpecification("ClassificationFieldType");
         	  
         }

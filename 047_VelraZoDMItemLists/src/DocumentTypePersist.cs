@@ -297,8 +297,8 @@ namespace VelraZo.DMItemLists
         {
             // avoid saving the doc type security when there are no security definitions
             if (docType.Security != null &&
-                (docType.Security.SecuredOperators.Count > 0) ||
-                (docType.Security.SecuredRoles.Count > 0))
+                ((docType.Security.SecuredOperators.Count > 0) ||
+                (docType.Security.SecuredRoles.Count > 0)))
             {
                 // The element is always newly created, so this finds nothing and a fresh Security
                 // node is appended; InnerXml replaces any children with the serialized security.

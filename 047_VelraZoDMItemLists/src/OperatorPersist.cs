@@ -290,13 +290,15 @@ namespace VelraZo.DMItemLists
                 // mark this operator as restored
                 operatorElement.SetAttribute("Delete", "", "false");
 
-                // A Security element is written only when either flag is set. Without it, LoadFrom
+                // A Security element is written only when a flag is set. Without it, LoadFrom
                 // leaves the operator's flags unset.
-                if (dmoperator.IsPrivileged || dmoperator.IsPowerOp)
+                if (dmoperator.IsPrivileged || dmoperator.IsPowerOp || dmoperator.IsConfidentialOne || dmoperator.IsConfidentialTwo)
                 {
                     XmlElement securityElement = xDoc.CreateElement(SECURITY_ELEMENT);
                     securityElement.SetAttribute("Privileged", XmlConvert.ToString(dmoperator.IsPrivileged));
                     securityElement.SetAttribute("PowerOp", XmlConvert.ToString(dmoperator.IsPowerOp));
+                    securityElement.SetAttribute("Confidential1", XmlConvert.ToString(dmoperator.IsConfidentialOne));
+                    securityElement.SetAttribute("Confidential2", XmlConvert.ToString(dmoperator.IsConfidentialTwo));
                     operatorElement.AppendChild(securityElement);
                 }
 

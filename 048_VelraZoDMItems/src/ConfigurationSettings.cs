@@ -144,7 +144,7 @@ namespace VelraZo.DMItems
 				// A missing attribute comes back from GetAttribute as an empty string, which
 				// Convert.ToBoolean and Convert.ToInt32 reject with FormatException, so every
 				// attribute read here must be present in the Settings element.
-				SetupMode					= Convert.ToBoolean(setup, System.Globalization.CultureInfo.InvariantCulture);
+				SetupMode = IntendedSetupMode	= Convert.ToBoolean(setup, System.Globalization.CultureInfo.InvariantCulture);
 				CurrentPanel				= Convert.ToInt32(curPanel, System.Globalization.CultureInfo.InvariantCulture);
 				LastSettingsSaveTime		= Convert.ToInt64(settingsSaveTime, System.Globalization.CultureInfo.InvariantCulture);
 				// IsDocuvaultConfigured has no setter, so loading from a document is the only way

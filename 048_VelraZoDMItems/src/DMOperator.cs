@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Threading;
 using VelraZo.DMCommon;
-using VelraZo.DMCommon.Utilities;
 using Sage.Diagnostics;
 using VelraZo.DMSecurityManager;
 

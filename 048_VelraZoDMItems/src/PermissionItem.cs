@@ -82,7 +82,7 @@ namespace VelraZo.DMItems
 			{
 				// The getter gives resource text, while the setter parses the fixed English names.
 				// A round trip keeps the type only when the resource text equals those names;
-				// anything else becomes PermissionNone.
+				// other enum names parse as themselves, and anything else becomes PermissionNone.
 				return GetPermissionTypeForEnum(_permType);
 			}
 			set
@@ -204,8 +204,8 @@ namespace VelraZo.DMItems
 				case DmSecurityPermissionTypes.PermissionWrite:
 					return Resources.msgPermissionWrite;
 				default:
-					// Any other value, including PermissionNone, gives "None".
-					return "None";
+					// PermissionNone gives "None"; the other permissions give their enum name.
+					return permType == DmSecurityPermissionTypes.PermissionNone ? "None" : permType.ToString();
 			}
 		}
 
@@ -237,7 +237,8 @@ namespace VelraZo.DMItems
 				case "Write":
 					return DmSecurityPermissionTypes.PermissionWrite;
 				default:
-					return DmSecurityPermissionTypes.PermissionNone;
+					DmSecurityPermissionTypes other;
+					return Enum.TryParse(permType, out other) ? other : DmSecurityPermissionTypes.PermissionNone;
 			}
 		}
 

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Xml;
 using Sage.Diagnostics;
 using VelraZo.DMCommon;
-using VelraZo.DMCommon.Interfaces;
 using VelraZo.DMSecurityManager;
 
 namespace VelraZo.DMItems

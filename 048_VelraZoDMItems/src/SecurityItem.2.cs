@@ -18,7 +18,14 @@ namespace VelraZo.DMItems
         PermissionDelete  = 5,
         PermissionSecure  = 6,
         PermissionQuery   = 7,
-        PermissionRoute   = 8
+        PermissionRoute   = 8,
+        // The names the callers (047, 049, 006) use: the same permissions under their own names,
+        // and the permissions of queues, document files and document types.
+        NotSet = PermissionNone, Access = PermissionAccess, Read = PermissionRead, DmRead = PermissionRead,
+        Query = PermissionQuery, Route = PermissionRoute, TransferOwnership = PermissionSecure,
+        Use = 9, Dispatch, QueueMaintenance, View, OpenObject, Classification, ModifyDocuments,
+        ModifyDocumentLevelSecurity, ModifyDocumentLevelSecurityPlusFile, SecurityInvokable,
+        BatchDialogInvokable, DocumentTypeExecutePermission
     }
 
     /// <summary>

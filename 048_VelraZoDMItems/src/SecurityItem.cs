@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using VelraZo.DMCommon.Interfaces;
 using Sage.Diagnostics;
 
 namespace VelraZo.DMItems

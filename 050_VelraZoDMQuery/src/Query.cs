@@ -7,6 +7,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.XPath;
 using System.IO;
+using Sage.Diagnostics;
 using VelraZo.DMCommon;
 using VelraZo.DMInterfaces;
 using VelraZo.DMData;
@@ -29,7 +30,9 @@ namespace VelraZo.DMQuery
             None = 0,
             SystemQuery = 1,
             UserQuery = 2,
-            ProgrammaticQuery = 3
+            ProgrammaticQuery = 3,
+            // the kinds the callers (031, 049, 052) give their queries
+            Generic, Prebuilt, Local, XML, Default, XmlQueryEx, ProgrammaticQueryEx
         }
 
         private string _queryName;

@@ -9,8 +9,6 @@ using System.Xml.XPath;
 using Sage.Diagnostics;
 
 using VelraZo.DMCommon;
-using VelraZo.DMCommon.Interfaces;
-using VelraZo.DMCommon.LIClasses;
 using VelraZo.DMData;
 using VelraZo.DMIndex;
 using VelraZo.DMInterfaces;
@@ -1120,7 +1118,7 @@ namespace VelraZo.DMQuery
 
 			// Ensure the Index both exists and is a queriable index.  If there's
 			// no Index for the specified Id, getIndex returns null.
-			if (index == null || (index.HideInQuery && !index.HideInMaintenance))
+			if (index == null || (index.HideInQuery && index.HideInMaintenance))
 			{
 				// The error text is formatted for the current thread culture because it is shown
 				// to the user.

@@ -22,6 +22,7 @@ namespace VelraZo.DMSecurityManager
 		public const string ElemSageRoleRootName = "SageRole";
 
 		private const string _roleAttrNameId = "RoleId";
+		private const string _roleAttrNameName = "RoleName";
 		private const string _attrNameMembers = "Members";
 		private const string _xpathMembers = "//SageRole/Members/SageUser";
 
@@ -131,7 +132,7 @@ namespace VelraZo.DMSecurityManager
 		public string ToXml()
 		{
 			// An empty or null member collection writes no Members element at all, so the role
-			// serializes as just the root element with its RoleId attribute.
+			// serializes as just the root element with its RoleId and RoleName attributes.
 			string membersXml = "";
 			if (_members != null && _members.Count > 0)
 			{
@@ -144,7 +145,7 @@ namespace VelraZo.DMSecurityManager
 			}
 			// RoleId is written without escaping, so an id holding a quote or angle bracket would
 			// produce malformed XML.
-			return String.Format(CultureInfo.InvariantCulture, "<{0} {1}=\"{2}\"> {3}</{0}>", ElemSageRoleRootName, _roleAttrNameId, _roleId, membersXml) ;
+			return String.Format(CultureInfo.InvariantCulture, "<{0} {1}=\"{2}\" {4}=\"{5}\"> {3}</{0}>", ElemSageRoleRootName, _roleAttrNameId, _roleId, membersXml, _roleAttrNameName, Sage.Xml.XmlStringEscape.Escape(_roleName)) ;
 		}
 
 		/// <summary>
@@ -162,6 +163,7 @@ namespace VelraZo.DMSecurityManager
 			tr.Read() ;
 
 			_roleId = tr[_roleAttrNameId] ;
+			_roleName = tr[_roleAttrNameName] ;
 			XPathDocument xpDoc      = new XPathDocument(tr) ;
 			XPathNavigator xpNav     = xpDoc.CreateNavigator() ;
 			// The path is absolute from the document root, so members are found only when the root

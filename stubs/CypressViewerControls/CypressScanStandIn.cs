@@ -3,9 +3,11 @@
 // (stubs/AxCYPRESSSCANLib) uses it when no ActiveX control can be created: it implements
 // _DCypressScan and calls the _DCypressScanEvents sinks advised to it. It lists scan batches (kept
 // as ViewerDocument: name, queue, type, status, pages) with the current batch and logical page, and
-// keeps what is set through its methods as DocumentViewerStandIn does for documents.
+// keeps what is set through its methods as DocumentViewerStandIn does for documents. Connected to a
+// vault (DocuVault), it lists the batches of the vault's queues (VaultDocuments).
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Runtime.InteropServices;
 using CYPRESSSCANLib;
 
 namespace CypressViewerControls
@@ -40,6 +42,21 @@ namespace CypressViewerControls
 			ViewerDocument batch = AddDocument(dbName, batchId, name, pageCount, batchType);
 			batch.Queue = queue;
 			return batch;
+		}
+
+		/// <summary>Lists the batches the vault's queues hold; a vault that can't be reached lists none.</summary>
+		protected override void OnDocuVaultChanged()
+		{
+			try
+			{
+				foreach (ViewerDocument batch in VaultDocuments.Batches(DocuVault))
+					if (FindDocument(batch.DbName, batch.DocId) == null)
+						documents.Add(batch);
+				ShowState();
+			}
+			catch (COMException)
+			{
+			}
 		}
 
 		#region Scan properties

@@ -2,8 +2,9 @@
 // D09509FF-1827-11D3-8C15-006008B059FF), which can't be had here and which Mono's AxHost could not
 // host anyway. The AxCypressWebUI wrapper (stubs/AxCYPRESSWEBUILib) uses it when no ActiveX control
 // can be created: it implements _DCypressWebUI and calls the _DCypressWebUIEvents sinks advised to
-// it. DoQuery hands the query expression to QuerySource, the document server's side (whoever feeds
-// the control), and lists the documents it answers; the rest: see DocumentViewerStandIn.
+// it. DoQuery hands the query expression to QuerySource, the document server's side (by default
+// the vault named in DocuVault, read through the document-server stand-in: VaultDocuments), and
+// lists the documents it answers; the rest: see DocumentViewerStandIn.
 using System;
 using System.Collections.Generic;
 using CYPRESSWEBUILib;
@@ -19,6 +20,7 @@ namespace CypressViewerControls
 		public CypressWebUIStandIn() : base("Query results (stand-in for the web-UI control)")
 		{
 			ReadyState = ReadyStateComplete;
+			QuerySource = expression => VaultDocuments.Query(DocuVault, expression);
 		}
 
 		/// <summary>The documents that match a query expression, as the document server answers it.</summary>

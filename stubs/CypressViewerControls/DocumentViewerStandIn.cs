@@ -77,7 +77,16 @@ namespace CypressViewerControls
 		}
 
 		#region Properties both controls have
-		public string DocuVault { get; set; }
+		/// <summary>The vault the control works on, "vault@machine".</summary>
+		public string DocuVault
+		{
+			get { return docuVault; }
+			set { docuVault = value; OnDocuVaultChanged(); }
+		}
+		string docuVault;
+
+		protected virtual void OnDocuVaultChanged() { }
+
 		public int ImageQuality { get; set; }
 		public string LogonDomain { get; set; }
 		public string LogonDlgTitle { get; set; }

@@ -2,7 +2,7 @@
 // controls) hold of one document or scan batch: its database and id, title (batch name), pages,
 // document (batch) type, queue and status of a batch, index values (of the document and of each
 // page), stamps, metadata and security roles. Kept in memory; whoever feeds a
-// stand-in control (a test, later the document-server stand-in) creates these.
+// stand-in control (a test, or VaultDocuments from the document-server stand-in) creates these.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using Sage.Configuration;
 using Sage.Messaging;
 using Sage.Diagnostics;
-using Sage.GoldCoreData;
-using Sage.Runtime;
 
 namespace RulesBasedRoutingSupport
 {

@@ -5,8 +5,6 @@ using System.Reflection;
 using Sage.Configuration;
 using Sage.Diagnostics;
 using Sage.Data;
-using Sage.GoldCoreData;
-using Sage.Runtime;
 
 namespace RulesBasedRoutingSupport
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 
-using VelraZo.Core;
-using Sage.LS1.Messaging;
 using Sage.Diagnostics;
 
 namespace RulesBasedRoutingSupport

@@ -9,7 +9,7 @@ namespace RulesBasedRoutingSupport {
 
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    public class RoutingWorkflowPingClient : System.ServiceModel.ClientBase<RulesBasedRoutingSupport.IRoutingWorkflowPing>, RulesBasedRoutingSupport.IRoutingWorkflowPing
+    public class RoutingWorkflowPingClient : System.ServiceModel.ClientBase<global::IRoutingWorkflowPing>, global::IRoutingWorkflowPing
 	{
 
 		[SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]

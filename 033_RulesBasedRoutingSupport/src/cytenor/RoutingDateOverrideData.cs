@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 
-using VelraZo.Core;
 
 namespace cytenor
 {

@@ -15,6 +15,12 @@ namespace VelraZo.DMCommon
     IsBefore = 7,
     IsAfter = 8,
     Contains = 9,
-    DoesNotContain = 10
+    DoesNotContain = 10,
+    // The same operators under the names 050 uses (search conditions and the filter engine);
+    // the filter engine's numeric GREATERTHAN/LESSTHAN compare dates (day numbers).
+    IsGreaterThanOrEqual = IsGreaterThanOrEqualTo, IsLessThanOrEqual = IsLessThanOrEqualTo,
+    ContainsComparison = Contains, DoesNotContainComparison = DoesNotContain,
+    COMPARE_EQ = Is, COMPARE_NE = IsNot, COMPARE_GT = IsGreaterThan, COMPARE_GE = IsGreaterThanOrEqualTo,
+    COMPARE_LT = IsLessThan, COMPARE_LE = IsLessThanOrEqualTo, COMPARE_GREATERTHAN = IsAfter, COMPARE_LESSTHAN = IsBefore
   }
 }

@@ -276,8 +276,8 @@ namespace VelraZo.DMCommon
             foreach (object value in theseVals)
             {
               XmlNode  xmlValues = xmlBldr.CreateElement(xmlChild, "Values");
-              // Only string values are escaped; doubles are written with ToString as is.
-              string   strEscapedVal = (theType == _xmlTypeString) ? XmlStringEscape.Escape(value.ToString()) : value.ToString();
+              // Only string values are escaped; doubles are written in the invariant culture FromXml reads.
+              string   strEscapedVal = (theType == _xmlTypeString) ? XmlStringEscape.Escape(value.ToString()) : Convert.ToString(value, CultureInfo.InvariantCulture);
               xmlBldr.AddAttribute(xmlValues, "val", strEscapedVal);
             }
           }

@@ -6,7 +6,6 @@ using System.Xml.XPath;
 
 using Sage.Activation;
 using Sage.Diagnostics;
-using Sage.Activation.Spi;
 
 
 namespace VelraZo.DMCommon

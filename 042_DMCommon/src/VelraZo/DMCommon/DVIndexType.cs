@@ -7,6 +7,9 @@ namespace VelraZo.DMCommon
   {
     None = 0,
     Text = 1,
-    Numeric = 2
+    Numeric = 2,
+    // The names 039 uses: the vault's own (built-in) index and a user-defined one.
+    IndexingSoftware = None,
+    UserDefinedFields = Text
   }
 }

@@ -666,7 +666,7 @@ namespace VelraZo.DMCommon
 			finally
 			{
 				if (updaterClient != null)
-					updaterClient.Dispose();
+					((IDisposable)updaterClient).Dispose();
 			}
 
 			// Parse the response.

@@ -8,6 +8,7 @@ namespace VelraZo.DMCommon
   {
     None,
     And,
-    Or
+    Or,
+    JOIN_NONE = None, JOIN_OR = Or // the names 050 uses
   }
 }

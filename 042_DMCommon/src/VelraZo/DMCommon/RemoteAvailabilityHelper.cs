@@ -1,4 +1,5 @@
 using System;
+using RulesBasedRoutingSupport;
 
 namespace VelraZo.DMCommon
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 
+using Sage.Configuration;
 using Sage.Diagnostics;
 using Sage.Messaging;
 using VelraZo.DMCommon.Resources;

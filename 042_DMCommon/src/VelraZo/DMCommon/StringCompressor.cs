@@ -19,13 +19,8 @@ namespace VelraZo.DMCommon
         public static string Compress(string value)
         {
             // Transform string into byte[].
-            byte[] bytValue = new byte[value.Length];
-            // Each char is truncated to its low byte, so only characters up to U+00FF round-trip;
-            // others lose their high byte.
-            int intCount = 0;
-
-            foreach (char chrTemp in value.ToCharArray())
-                bytValue[intCount++] = (byte)chrTemp;
+            // UTF-8, so every character round-trips (Decompress decodes it).
+            byte[] bytValue = Encoding.UTF8.GetBytes(value);
 
             // Establsh memory stream.
             MemoryStream ms = new MemoryStream();
@@ -104,7 +99,7 @@ namespace VelraZo.DMCommon
             gs.Dispose();
             // Do NOT forget to dispose the memory stream.
             ms.Dispose();
-            return (sb.ToString());
+            return Encoding.UTF8.GetString(Encoding.GetEncoding(28591).GetBytes(sb.ToString()));
         }
 
         #endregion Public methods
