@@ -24,6 +24,16 @@ namespace Sage.LinkedSourceCodeFiles
             }
         }
 
+        internal static void WriteBytesToBinaryFile(string fileName, byte[] bytes)
+        {
+            File.WriteAllBytes(fileName, bytes);
+        }
+
+        internal static byte[] ReadBytesFromBinaryFile(string fileName)
+        {
+            return File.ReadAllBytes(fileName);
+        }
+
         private static SymmetricAlgorithm CreateAlgorithm(CryptoAlgorithm algorithm)
         {
             switch (algorithm)

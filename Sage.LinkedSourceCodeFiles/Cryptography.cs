@@ -22,6 +22,16 @@ namespace Sage.LinkedSourceCodeFiles
             return Encoding.UTF8.GetString(Transform(encrypted, algorithm, key, iv, false));
         }
 
+        internal static byte[] EncryptBytes(byte[] plain, CryptoAlgorithm algorithm, byte[] key, byte[] iv)
+        {
+            return Transform(plain, algorithm, key, iv, true);
+        }
+
+        internal static byte[] DecryptBytes(byte[] encrypted, CryptoAlgorithm algorithm, byte[] key, byte[] iv)
+        {
+            return Transform(encrypted, algorithm, key, iv, false);
+        }
+
         private static byte[] Transform(byte[] data, CryptoAlgorithm algorithm, byte[] key, byte[] iv, bool encrypt)
         {
             using (SymmetricAlgorithm symmetric = CreateAlgorithm(algorithm))

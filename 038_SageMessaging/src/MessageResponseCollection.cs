@@ -154,7 +154,7 @@ namespace Sage.Messaging
                 var rval = String.Empty;
                 if (ErrorCount > 0)
                 {
-                    var sbHasMultErrors = new StringBuilder(Strings.FollowingMessageTargetsReturnedErrors);
+                    var sbHasMultErrors = new StringBuilder();
                     foreach (IErrorResponse errorResponse in this.Errors)
                     {
                         if (errorResponse.TargetId != null && errorResponse.TargetId != String.Empty)
@@ -181,7 +181,7 @@ namespace Sage.Messaging
                         }
                     }
 
-                    rval = sbHasMultErrors.ToString();
+                    rval = String.Format(Strings.FollowingMessageTargetsReturnedErrors, sbHasMultErrors, this.Xml);
                 }
                 return rval;
             }

@@ -121,8 +121,9 @@ namespace SageMessaging.Tests
             IErrorResponse error = read.Errors.Find("Loader");
             Assert.AreEqual("disk <full>", XmlStringEscape.UnEscape(error.Message));
             Assert.AreEqual("Reader", error.Errors.Item(0).TargetId);
-            StringAssert.Contains("disk <full>",
-                Assert.Throws<MessageResponseErrorException>(read.ThrowExceptionIfErrorExists).Message);
+            string thrown = Assert.Throws<MessageResponseErrorException>(read.ThrowExceptionIfErrorExists).Message;
+            StringAssert.Contains("Target Id: Loader has message: disk <full>", thrown);
+            StringAssert.DoesNotContain("{0}", thrown);
         }
 
         [Test]
