@@ -30,7 +30,7 @@ namespace dvPrnSetup
 		private System.ComponentModel.Container components = null;
 
 		private Label warningLabel;
-		private ActivityBar.ActivityBar activityBar1;
+		private global::ActivityBar.ActivityBar activityBar1;
 
 		private bool _finish;
 
@@ -379,7 +379,7 @@ namespace dvPrnSetup
 			this.startButton = new System.Windows.Forms.Button();
 			this.textLabel = new System.Windows.Forms.Label();
 			this.warningLabel = new System.Windows.Forms.Label();
-			this.activityBar1 = new ActivityBar.ActivityBar();
+			this.activityBar1 = new global::ActivityBar.ActivityBar();
 			this.statusLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
