@@ -7,6 +7,7 @@ using Sage.Diagnostics;
 using VelraZo.CypressDVAAdapters;
 using VelraZo.DMCommon;
 using VelraZo.DMIndex;
+using VelraZo.DMItemLists;
 
 namespace VelraZo.DMBusiness
 {
@@ -21,13 +22,13 @@ namespace VelraZo.DMBusiness
         /// it) on documents, batches or both. indexList is the settings' IndexList: a condition on an
         /// index whose DisplayType is a number or a date compares as one, all others as text.
         /// </summary>
-        public DMQueryResultsCollection DoQuery(string dmXmlQuery, CypressDocType docType, object indexList)
+        public DMQueryResultsCollection DoQuery(string dmXmlQuery, CypressDocType docType, IndexList indexList)
         {
             return DoQuery(dmXmlQuery, docType, indexList, 0);
         }
 
         /// <summary>As DoQuery, giving at most queryDepth results (0 or less: all).</summary>
-        public DMQueryResultsCollection DoQuery(string dmXmlQuery, CypressDocType docType, object indexList, int queryDepth)
+        public DMQueryResultsCollection DoQuery(string dmXmlQuery, CypressDocType docType, IndexList indexList, int queryDepth)
         {
             ArgumentValidator.ValidateNonEmptyString(dmXmlQuery, "dmXmlQuery", "CypressDvaAdapterDocuments.DoQuery");
             string expression = GetCypressExpression(dmXmlQuery, indexList);
@@ -150,7 +151,7 @@ namespace VelraZo.DMBusiness
         /// out when its brackets balance and it joins with And, else it stands for all documents;
         /// with no condition left the query is all documents.
         /// </summary>
-        private static string GetCypressExpression(string dmXmlQuery, object indexList)
+        private static string GetCypressExpression(string dmXmlQuery, IndexList indexList)
         {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -213,11 +214,10 @@ namespace VelraZo.DMBusiness
             }
         }
 
-        /// <summary>The DisplayType of the index indexList[indexId] (an IndexList of Index items), Text when there is none.</summary>
-        private static Index.IndexDisplayType GetDisplayType(object indexList, string indexId)
+        /// <summary>The DisplayType of the index indexList[indexId], Text when there is none.</summary>
+        private static Index.IndexDisplayType GetDisplayType(IndexList indexList, string indexId)
         {
-            System.Reflection.PropertyInfo item = indexList == null ? null : indexList.GetType().GetProperty("Item", new[] { typeof(string) });
-            Index index = item == null ? null : item.GetValue(indexList, new object[] { indexId }) as Index;
+            Index index = indexList == null ? null : indexList[indexId];
             return index == null ? Index.IndexDisplayType.Text : index.DisplayType;
         }
     }

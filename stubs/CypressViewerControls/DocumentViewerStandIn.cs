@@ -330,19 +330,26 @@ namespace CypressViewerControls
 		public int GetDocumentIndexes(string bsDBName, int lDocID, out object pvvaIndexNames, out object pvvaIndexValues)
 		{
 			ViewerDocument doc = FindDocument(bsDBName, lDocID);
-			return GetIndexes(doc == null ? null : doc.Indexes, out pvvaIndexNames, out pvvaIndexValues);
+			bool gone = doc != null && doc.SourceVault != null && !VaultDocuments.ReadIndexes(doc);
+			return GetIndexes(doc == null || gone ? null : doc.Indexes, out pvvaIndexNames, out pvvaIndexValues);
 		}
 
 		public int SetDocumentIndexes(string bsDBName, int lDocID, object vvaIndexNames, object vvaIndexValues)
 		{
 			ViewerDocument doc = FindDocument(bsDBName, lDocID);
-			return SetIndexes(doc == null ? null : doc.Indexes, vvaIndexNames, vvaIndexValues);
+			int ret = SetIndexes(doc == null ? null : doc.Indexes, vvaIndexNames, vvaIndexValues);
+			if (ret == Success && doc.SourceVault != null && !VaultDocuments.WriteIndexes(doc, (Array)vvaIndexNames, (Array)vvaIndexValues))
+				return NotFound;
+			return ret;
 		}
 
 		public int ClearDocumentIndex(string bsDBName, int lDocID, string bsIndexName, object vIndexValue)
 		{
 			ViewerDocument doc = FindDocument(bsDBName, lDocID);
-			return ClearIndex(doc == null ? null : doc.Indexes, bsIndexName, vIndexValue);
+			int ret = ClearIndex(doc == null ? null : doc.Indexes, bsIndexName, vIndexValue);
+			if (ret == Success && doc.SourceVault != null && !VaultDocuments.WriteIndexes(doc, new[] { bsIndexName }, null))
+				return NotFound;
+			return ret;
 		}
 
 		public int SetCurrPageIndexes(object vvaIndexNames, object vvaIndexValues)

@@ -1,7 +1,8 @@
 // Stands in for what the document server's viewer controls fetch from their vault (the DocuVault
 // property, "vault@machine"): the documents a query finds and the batches of the scan queues, read
 // through the document-server stand-in (stubs/Cypress.DVA) over the same vault folder, with
-// their titles, page counts, queues and index values. The vault's name is their database name.
+// their titles, page counts, queues and index values; a control reads the index values of such a
+// document from the vault when asked, and those set or cleared in it go back to the vault. The vault's name is their database name.
 using System;
 using System.Collections.Generic;
 using Cypress.DVA;
@@ -28,6 +29,60 @@ namespace CypressViewerControls
 			return Read(dva, docuVault, (Array)ids);
 		}
 
+		/// <summary>Takes the document's index values from its vault again (the control asks the server each time); false when the vault no longer has it.</summary>
+		public static bool ReadIndexes(ViewerDocument doc)
+		{
+			try
+			{
+				ReadIndexes(Connect(doc.SourceVault), doc);
+				return true;
+			}
+			catch (System.Runtime.InteropServices.COMException)
+			{
+				return false;
+			}
+		}
+
+		static void ReadIndexes(CypressDVAClass dva, ViewerDocument doc)
+		{
+			object names, values;
+			dva.GetDocumentIndexes(doc.DocId, out names, out values);
+			doc.Indexes.Clear();
+			for (int i = 0; i < ((object[])names).Length; i++)
+				doc.Indexes[((object[])names)[i]] = ((object[])values)[i];
+		}
+
+		/// <summary>
+		/// Writes index values set in the control back to the document's vault: each index named
+		/// holds the value given instead of those it had (values null: the index is cleared).
+		/// False when the vault no longer has the document.
+		/// </summary>
+		public static bool WriteIndexes(ViewerDocument doc, Array names, Array values)
+		{
+			try
+			{
+				CypressDVAClass dva = Connect(doc.SourceVault);
+				foreach (object name in names)
+					ClearValues(dva, doc.DocId, (string)name);
+				if (values != null)
+					dva.SetDocumentIndexes(doc.DocId, names, values);
+				return true;
+			}
+			catch (System.Runtime.InteropServices.COMException)
+			{
+				return false;
+			}
+		}
+
+		static void ClearValues(CypressDVAClass dva, int docId, string name)
+		{
+			object names, values;
+			dva.GetDocumentIndexes(docId, out names, out values);
+			for (int i = 0; i < ((object[])names).Length; i++)
+				if (string.Equals((string)((object[])names)[i], name, StringComparison.OrdinalIgnoreCase))
+					dva.ClearDocumentIndex(docId, (string)((object[])names)[i], ((object[])values)[i]);
+		}
+
 		static CypressDVAClass Connect(string docuVault)
 		{
 			CypressDVAClass dva = new CypressDVAClass();
@@ -43,14 +98,12 @@ namespace CypressViewerControls
 			{
 				string title, queue;
 				int pages;
-				object names, values;
 				int docId = Convert.ToInt32(id);
 				dva.GetDocumentInfo(docId, out title, out pages, out queue);
-				dva.GetDocumentIndexes(docId, out names, out values);
 				ViewerDocument doc = new ViewerDocument(dbName, docId, title, pages, 0);
 				doc.Queue = queue;
-				for (int i = 0; i < ((object[])names).Length; i++)
-					doc.Indexes[((object[])names)[i]] = ((object[])values)[i];
+				doc.SourceVault = docuVault;
+				ReadIndexes(dva, doc);
 				found.Add(doc);
 			}
 			return found;

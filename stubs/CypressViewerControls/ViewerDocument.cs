@@ -33,6 +33,8 @@ namespace CypressViewerControls
 		public int Status { get; set; }
 		/// <summary>Recipient and inbox the document was routed to (RouteToInbox), else null.</summary>
 		public string RoutedTo { get; set; }
+		/// <summary>The vault ("vault@machine") the document was read from; index changes go back to it.</summary>
+		public string SourceVault { get; set; }
 
 		/// <summary>Index name to value, in the order they were first set.</summary>
 		public readonly OrderedDictionary Indexes = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
