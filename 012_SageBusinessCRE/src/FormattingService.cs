@@ -387,4 +387,174 @@ namespace Sage.Business.CRE
 	}
 
 	#endregion
+
+	#region FormattingService Class
+	/// <summary>
+	/// Formats the values and describes the fields of one company's accounting data. Tokens name a
+	/// field code, an optional section and optional modifiers: {9}, {9.4}, {9.4:P}; ReplaceDescriptions
+	/// puts the field's (custom) description in their place, applying the modifiers P (plural),
+	/// I (initial caps) and F (first cap), ReplaceRawDescriptions the description as it is.
+	/// </summary>
+	public class FormattingService : Sage.Formatting.IFormattingService
+	{
+		private static readonly System.Text.RegularExpressions.Regex Token = new System.Text.RegularExpressions.Regex(
+			@"\{(?<Field>\d+)(\.(?<Section>\d+))?(:(?<Modifiers>[PIF]+))?\}");
+
+		private ConnectionManager _manager;
+		private FormatReaderWriter _reader;
+		private FormatterImpl _formatter;
+
+		public FormattingService(string dataFolder, string userId, string password)
+		{
+			RefreshWithPath(dataFolder, userId, password);
+		}
+
+		/// <summary>The first token of the text (Groups "Field", "Section", "Modifiers").</summary>
+		public System.Text.RegularExpressions.Match TokenMatch(string input)
+		{
+			return Token.Match(input);
+		}
+
+		/// <summary>Field code and section of the first token; 0 and 0 when there is none.</summary>
+		public void Parse(string input, out int field, out int section)
+		{
+			System.Text.RegularExpressions.Match match = TokenMatch(input);
+			field = match.Success ? int.Parse(match.Groups["Field"].Value) : 0;
+			section = match.Groups["Section"].Success ? int.Parse(match.Groups["Section"].Value) : 0;
+		}
+
+		public string ReplaceDescriptions(string input)
+		{
+			return Replace(input, true);
+		}
+
+		public string ReplaceRawDescriptions(string input)
+		{
+			return Replace(input, false);
+		}
+
+		public void Refresh()
+		{
+			Open(_manager);
+		}
+
+		public void RefreshWithPath(string accountingDataPath, string userId, string password)
+		{
+			Open(new ConnectionManager(accountingDataPath, userId, password));
+		}
+
+		public string FormatText(string tableName, string fieldName, string input)
+		{
+			return _formatter.FormatText(tableName, fieldName, input);
+		}
+
+		public string FormatText(string tableName, string fieldName, string input, int sectionNumber)
+		{
+			return _formatter.FormatText(tableName, fieldName, input, sectionNumber);
+		}
+
+		public string UnformatText(string tableName, string fieldName, string input)
+		{
+			return _formatter.UnformatText(tableName, fieldName, input);
+		}
+
+		public string GetSection(string tableName, string fieldName, int sectionNum, string text)
+		{
+			return _reader.Section.GetSection(tableName, fieldName, sectionNum, text);
+		}
+
+		public int GetSectionCount(string tableName, string fieldName)
+		{
+			return _reader.Section.GetSectionCount(tableName, fieldName);
+		}
+
+		public int GetSectionLength(int field, int section)
+		{
+			return _reader.Length(field, section);
+		}
+
+		/// <summary>The company's own length of the section; 0 when it has none.</summary>
+		public int GetCustomLength(int field, int section)
+		{
+			return _reader.Length(field, section, true);
+		}
+
+		public DataTable GetCustomListForFieldCode(int fieldCode)
+		{
+			return _reader.CustomListTable(fieldCode);
+		}
+
+		public DataTable GetSanitizedCustomListForFieldCode(int fieldCode)
+		{
+			return _reader.SanitizedCustomListTable(fieldCode);
+		}
+
+		public Sage.Formatting.ICustomListInformation GetCustomListInformation(DataRow customListRow)
+		{
+			return new CustomListInformation(customListRow);
+		}
+
+		private void Open(ConnectionManager manager)
+		{
+			if (_formatter != null)
+			{
+				_formatter.Dispose();
+			}
+			_manager = manager;
+			_reader = new FormatReaderWriter(manager, false);
+			_formatter = new FormatterImpl(manager, _reader);
+		}
+
+		private string Replace(string input, bool applyModifiers)
+		{
+			return Token.Replace(input, delegate(System.Text.RegularExpressions.Match match)
+			{
+				int field, section;
+				Parse(match.Value, out field, out section);
+				string description = _reader.Description(field, section);
+				if (applyModifiers)
+				{
+					foreach (char modifier in match.Groups["Modifiers"].Value)
+					{
+						description = modifier == 'P' ? Sage.Formatting.StringFormatHelper.Pluralize(description)
+							: modifier == 'I' ? Sage.Formatting.StringFormatHelper.InitialCaps(description)
+							: Sage.Formatting.StringFormatHelper.FirstCaps(description);
+					}
+				}
+				return description;
+			});
+		}
+
+		/// <summary>One row of a custom list table.</summary>
+		private sealed class CustomListInformation : Sage.Formatting.ICustomListInformation
+		{
+			private readonly DataRow _row;
+
+			internal CustomListInformation(DataRow row)
+			{
+				_row = row;
+			}
+
+			public int Id
+			{
+				get { return Convert.ToInt32(_row[IdFieldName]); }
+			}
+
+			public string Description
+			{
+				get { return _row[DescriptionFieldName].ToString(); }
+			}
+
+			public string IdFieldName
+			{
+				get { return "Id"; }
+			}
+
+			public string DescriptionFieldName
+			{
+				get { return Fields.Description; }
+			}
+		}
+	}
+	#endregion
 }

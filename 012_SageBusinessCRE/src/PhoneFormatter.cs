@@ -30,9 +30,9 @@ namespace Sage.Business.CRE
 		/// <returns>True if value should be converted otherwise false.</returns>
 		internal override bool ShouldFormat(string s)
 		{
-			// Length is checked on the raw input, including any separators, while Format counts
-			// only digits.
-			return ((s.Length == 7) || (s.Length == 10)) && !(_countryCode == Australia);
+			// Counts digits only, as Format does, so separators do not stop the formatting.
+			int digits = System.Linq.Enumerable.Count(s, Char.IsDigit);
+			return ((digits == 7) || (digits == 10)) && !(_countryCode == Australia);
 		}
 
 		/// <summary>

@@ -165,14 +165,14 @@ namespace Sage.LiveCode.CodeSpace
         }
 
         /// <summary>
-        /// Char counts as numeric here, but decimal and signed byte do not.
+        /// Decimal, signed byte and char do not count as numeric here.
         /// </summary>
         private static bool IsNumberType(Type t)
         {
             bool numberType = false;
             if ((t == typeof(double)) || (t == typeof(UInt32)) || (t == typeof(Int32)) || (t == typeof(UInt16)) ||
                 (t == typeof(UInt64)) || (t == typeof(Int16)) || (t == typeof(Int64)) || (t == typeof(float)) ||
-                (t == typeof(byte)) || (t == typeof(char)) )
+                (t == typeof(byte)) )
                 numberType = true;
             return (numberType);
         }
