@@ -56,7 +56,7 @@ namespace Sage.Business.AOF
             else
             {
                 string tableText = _dataToken.Emit(env);
-                return string.Format("{0}.Row{2} += delegate(object sender, DataRowChangeEventArgs e) {{try{{{1}}}catch(Exception){{}}}}",
+                return string.Format("{0}.Row{2} += delegate(object sender, DataRowChangeEventArgs e) {{try{{{1};}}catch(Exception){{}}}};",
                     tableText, output, InitCaps(_changeType.ToString()));
             }
             

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 namespace Sage.Business.AOF
 {
+#if false // built once: FormulaAgent.cs holds the public IToken, ITokenizer and ITokenGenerator
     /// <summary>
     /// This interface is implementable by anything that can tokenize text.
     /// An implementor would need to go implement some token generator(s) to implement the functionality.
@@ -32,6 +33,7 @@ namespace Sage.Business.AOF
         void Initialize(ITokenizer tokenizer);
     }
 
+#endif
     /// <summary>
     /// Derive from Token and allow for the rValue overridability for the string output.
     /// </summary>

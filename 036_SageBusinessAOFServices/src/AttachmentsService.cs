@@ -82,9 +82,8 @@ namespace Sage.Business.AOF.Services
         {
             ArgumentValidator.ValidateNonEmptyString(operationName, "operationName", "AttachmentsService.AttachmentsService");
             ArgumentValidator.ValidateNonNullReference(entityService, "entityService", "AttachmentsService.AttachmentsService");
-            // The caller's entity service goes to InitializeService; the connection is still the
-            // inherited Session.
-            InitializeService(operationName, "", Session, entityService);
+            // The caller's entity service goes to InitializeService; no session is needed.
+            InitializeService(operationName, "", null, entityService);
         }
 
         /// <summary>

@@ -234,9 +234,9 @@ namespace Sage.Business.AOF.Services
                 // has been stored there.
                 WorkingSet workingSet = new WorkingSet();
 
-                if (workingSet.Contains(Constants.Session, WorkingSetScope.Global))
+                if (workingSet.Contains(Constants.Session, WorkingSetScope.AppDomain))
                 {
-                    return (workingSet.GetValue(Constants.Session, WorkingSetScope.Global) as ISession);
+                    return (workingSet.GetValue(Constants.Session, WorkingSetScope.AppDomain) as ISession);
                 }
 
                 throw new DataException(Resources.errMsgConnectionNotSet);

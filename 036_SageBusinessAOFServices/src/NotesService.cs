@@ -57,9 +57,8 @@ namespace Sage.Business.AOF.Services
             ArgumentValidator.ValidateNonEmptyString(operationName, "operationName", "NotesService.NotesService");
             ArgumentValidator.ValidateNonNullReference(entityService, "entityService", "NotesService.NotesService");
 
-            // The global Session is still read here, so it must exist even when a service is
-            // supplied.
-            InitializeService(operationName, "", Session, entityService);
+            // The supplied service is used; no global Session is needed.
+            InitializeService(operationName, "", null, entityService);
         }
 
         /// <summary>
