@@ -123,7 +123,7 @@ namespace VelraZo.DMIndexUpdater
 					string qryExpr = string.Format(CultureInfo.InvariantCulture,
 						"[Document Creation Time] = tstamp({0}, {1}, {2})", dtLoop.Year, dtLoop.Month, dtLoop.Day);
 
-					UpdateProgress(string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgUpdatingDvDocsOn));
+					UpdateProgress(string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgUpdatingIdxsOnBatch));
 					//On a COMException for too many hits we'll requery by the hour.
 					try
 					{
@@ -317,6 +317,7 @@ namespace VelraZo.DMIndexUpdater
 
 		private void ResetIndexes(DMQueryResultsCollection qryResults)
 		{
+			int n = 0;
 			foreach (CypressDocId docId in qryResults)
 			{
 				CheckForCancel();
@@ -326,13 +327,13 @@ namespace VelraZo.DMIndexUpdater
 				{
 					IncrementProgressMeter(1);
 
-					UpdateProgress(string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgUpdatingIdxsOnBatch, 
-						docId.Id.ToString(CultureInfo.InvariantCulture)));
+					UpdateProgress(string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgUpdatingDvDocsOn, 
+						++n, qryResults.Count, docId.Id.ToString(CultureInfo.InvariantCulture)));
 				}
 				else
 				{
 					UpdateProgress(string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgUpdatingIdxsOnDoc, 
-						docId.Id.ToString(CultureInfo.InvariantCulture)));
+						++n, qryResults.Count, docId.Id.ToString(CultureInfo.InvariantCulture)));
 				}
 
 				DMIndexesCollection idxs = _dva.GetIndexes(docId);

@@ -4,6 +4,8 @@ namespace VelraZo.DMIndexUpdater {
     using System.ServiceProcess;
     using System.Windows.Forms;
 
+    using Cypress.DVA;
+
     using VelraZo.CypressDVAAdapters;
     using VelraZo.DMBusiness;
     using VelraZo.DMCommon;

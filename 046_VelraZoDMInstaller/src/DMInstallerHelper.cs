@@ -82,7 +82,7 @@ namespace VelraZo.DMInstaller
                 ConfigurationMediatorLight config = ConfigurationMediatorLight.Instance();
                 // The query uses the configured index list, so documents are found by doc type
                 // only, not by whether they carry oldID.
-                DMQueryResultsCollection results = _dvAdapter.DoQuery(DMXmlQueryExprHelper.DocType(desc), CypressDocType.Logical, config.IndexList);
+                DMQueryResultsCollection results = _dvAdapter.DoQuery(DMXmlQueryExprHelper.DocType(desc), CypressDocType.Document, config.IndexList);
                 foreach (CypressDocId docId in results)
                 {
                     DMIndexesCollection indexes = _dvAdapter.GetIndexes(docId);

@@ -6,7 +6,6 @@ using System.Collections;
 using VelraZo.DMBusiness;
 using VelraZo.DMIndex;
 using VelraZo.DMCommon;
-using VelraZo.DMCommon.Diagnostics;
 using Sage.Diagnostics;
 using VelraZo.DMItemLists;
 using System.Security.Permissions;

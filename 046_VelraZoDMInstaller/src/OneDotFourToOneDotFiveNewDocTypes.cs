@@ -7,7 +7,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMItemLists;
 using VelraZo.DMCommon;
 using Sage.Diagnostics;
-using Sage.Diagnostics.AsrtAsException;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Threading;
@@ -226,7 +225,7 @@ namespace VelraZo.DMInstaller
                 // Finds every unified document whose type index equals the old description; an
                 // empty result leaves the vault unchanged.
                 DMQueryResultsCollection queryResults = adapterDocuments.DoQuery(DMXmlQueryExprHelper.DocType(oldType),
-                                                                                    CypressDocType.Unified,
+                                                                                    CypressDocType.Document,
                                                                                     configuration.IndexList);
 
                 foreach (CypressDocId id in queryResults)

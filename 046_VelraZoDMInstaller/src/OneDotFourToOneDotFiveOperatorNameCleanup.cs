@@ -41,7 +41,7 @@ namespace VelraZo.DMInstaller
 
             if (context != null)
             {
-                context.WriteLine(DMInstaller.msgCheckingForInvalidRecipChars);
+                context.WriteLine(Resources.DMInstaller.msgCheckingForInvalidRecipChars);
             }
 
             // Get the nav doc typecast as an xml doc
@@ -176,7 +176,7 @@ namespace VelraZo.DMInstaller
                         if (context != null)
                         {
                             context.WriteLine(string.Format(CultureInfo.CurrentCulture,
-                                DMInstaller.msgRenamingRecipient, oldRecipName, newRecipOrOperGroupName));
+                                Resources.DMInstaller.msgRenamingRecipient, oldRecipName, newRecipOrOperGroupName));
                         }
 
                         // Add the old and new names to the collection used for renaming.

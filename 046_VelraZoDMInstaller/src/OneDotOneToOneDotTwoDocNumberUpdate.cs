@@ -72,7 +72,7 @@ namespace VelraZo.DMInstaller
             {
                 if (context != null)
                 {
-                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, DMInstaller.msgMissingIndex,
+                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.msgMissingIndex,
                         "TS_DM_DocNumber"));
                 }
                 return;
@@ -81,7 +81,7 @@ namespace VelraZo.DMInstaller
             {
                 if (context != null)
                 {
-                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, DMInstaller.msgRemovingIndexFromXml,
+                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.msgRemovingIndexFromXml,
                         "TS_DM_DocNumber"));
                 }
             }
@@ -145,7 +145,7 @@ namespace VelraZo.DMInstaller
                     // then throw.
                     if (context != null)
                     {
-                        context.WriteLine(string.Format(CultureInfo.CurrentCulture, DMInstaller.msgAddingIndex,
+                        context.WriteLine(string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.msgAddingIndex,
                             newIndexID));
                     }
 
@@ -166,7 +166,7 @@ namespace VelraZo.DMInstaller
 
                 if (context != null)
                 {
-                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, DMInstaller.msgReplacingDmDocNumber,
+                    context.WriteLine(string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.msgReplacingDmDocNumber,
                         "TS_DM_DocNumber", newIndexID));
                 }
 
@@ -179,7 +179,7 @@ namespace VelraZo.DMInstaller
             if (context != null)
             {
                 context.WriteLine(string.Format(CultureInfo.CurrentCulture,
-                                                DMInstaller.msgRemovingIndexFromDv, "TS_DM_DocNumber"));
+                                                Resources.DMInstaller.msgRemovingIndexFromDv, "TS_DM_DocNumber"));
             }
 
             // Remove the TS_DM_DocNumber from DV
@@ -297,7 +297,7 @@ namespace VelraZo.DMInstaller
                         context.WriteLine(
                             string.Format(
                                 CultureInfo.CurrentCulture,
-                                DMInstaller.msgRemovingIndexFromDv,
+                                Resources.DMInstaller.msgRemovingIndexFromDv,
                                 indexID
                             )
                         );

@@ -59,7 +59,7 @@ namespace VelraZo.DMInstaller
                 adapterRole.AddUserToRoleInDV(roles, "Super Role", installerUser);
                 if (context != null)
                 {
-                    context.WriteLine(DMInstaller.msgUserAddedToSuperRole);
+                    context.WriteLine(Resources.DMInstaller.msgUserAddedToSuperRole);
                 }
             }
             catch (Exception exc)
@@ -67,7 +67,7 @@ namespace VelraZo.DMInstaller
                 // Any failure, including a failed connect, is only logged, so the upgrade
                 // continues even when no rights were granted.
                 string message =
-                    string.Format(CultureInfo.CurrentCulture, DMInstaller.errorExcDuringImpersonation, exc.Message);
+                    string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.errorExcDuringImpersonation, exc.Message);
                 if (context != null)
                 {
                     context.WriteLine(message);

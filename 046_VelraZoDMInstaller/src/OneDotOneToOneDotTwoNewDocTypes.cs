@@ -155,7 +155,7 @@ namespace VelraZo.DMInstaller
 				// Documents are found by type description, not ID, because the description is what
 				// the vault stores in its type index.
 				DMQueryResultsCollection results = dvA.DoQuery(DMXmlQueryExprHelper.DocType(oldType),
-				                                               CypressDocType.DVDocument, mediator.IndexList);
+				                                               CypressDocType.Document, mediator.IndexList);
 				foreach(CypressDocId docId in results)
 				{
 					// The document's indexes are read, cleared and then written back with only the

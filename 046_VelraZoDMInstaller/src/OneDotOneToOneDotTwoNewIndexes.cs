@@ -48,7 +48,7 @@ namespace VelraZo.DMInstaller
         /// Contains null in case of DM Installtion</param>
         public void Upgrade(IXPathNavigable navDMXml, string upgradeFilePath, TextWriter context)
         {
-            Diagnostics.ArgumentValidator.ValidateNonNullReference(navDMXml, "navDMXml", "OneDotOneToOneDotTwoNewIndexes.Upgrade");
+            Sage.Diagnostics.ArgumentValidator.ValidateNonNullReference(navDMXml, "navDMXml", "OneDotOneToOneDotTwoNewIndexes.Upgrade");
             // The cast needs an XmlDocument; any other IXPathNavigable throws
             // InvalidCastException.
             XmlDocument docDMXml = (XmlDocument)navDMXml;

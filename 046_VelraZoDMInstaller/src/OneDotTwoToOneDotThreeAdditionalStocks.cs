@@ -5,7 +5,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMItemLists;
 using VelraZo.DMCommon;
 using Sage.Diagnostics;
-using Sage.Diagnostics.AsrtAsException;
 
 namespace VelraZo.DMInstaller
 {

@@ -7,7 +7,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMItemLists;
 using VelraZo.DMCommon;
 using Sage.Diagnostics;
-using Sage.Diagnostics.AsrtAsException;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Threading;

@@ -9,6 +9,7 @@ namespace VelraZo.DMInstaller {
     using Sage.Diagnostics;
     using VelraZo.DMCommon;
     using VelraZo.CypressDVAAdapters;
+    using Cypress.DVA;
 
     /// <summary>
     /// Provides method for re-importing the "OCR Enabled" format from the default formats if it exists.

@@ -174,6 +174,7 @@ namespace VelraZo.DMInstaller
 
                     //update registry to new name
                     SetXmlToUpgradePath(newXmlPath);
+                    return xmlToUpgradePath;
 
                 }
                 else
@@ -196,7 +197,7 @@ namespace VelraZo.DMInstaller
                 }
             }
 
-            return xmlToUpgradePath;
+            return string.Empty;
         }
 
         /// <summary>
@@ -390,7 +391,7 @@ namespace VelraZo.DMInstaller
         static internal bool IsRunning(string serviceName, System.IO.TextWriter context)
         {
             ServiceController sc = new ServiceController(serviceName);
-            context.WriteLine(Strings.CypressRunningMsg);
+            context.WriteLine(Strings.CheckCypressRunningMsg);
             sc.Refresh();
             bool isRunning = (sc.Status == ServiceControllerStatus.Running);
             return isRunning;
@@ -460,7 +461,7 @@ namespace VelraZo.DMInstaller
             }
             catch (Exception ex)
             {
-                context.WriteLine(Strings.CaughtExceptionDuringVerifyCypressMsg + ex.Message);
+                context.WriteLine(Strings.CaughtExceptionDuringVerifyCypressMsg, ex.Message);
 
                 return false;
             }

@@ -49,7 +49,7 @@ namespace VelraZo.DMInstaller
 
             if (string.IsNullOrEmpty(upgradeFilePath))
             {
-                throw new ArgumentException(DMInstaller.msgInvalidUpgradeXMLFile);
+                throw new ArgumentException(Resources.DMInstaller.msgInvalidUpgradeXMLFile);
             }
             else
             {
@@ -60,8 +60,8 @@ namespace VelraZo.DMInstaller
             XmlNode rootElem = docUpgradePlan.DocumentElement;
             if (rootElem == null)
             {
-                throw new DMBaseException(string.Format(CultureInfo.CurrentCulture, DMInstaller.msgMissingRequiredNode, 
-                    upgradeFilePath, DMInstaller.msgRootElem));
+                throw new DMBaseException(string.Format(CultureInfo.CurrentCulture, Resources.DMInstaller.msgMissingRequiredNode, 
+                    upgradeFilePath, Resources.DMInstaller.msgRootElem));
             }
 
             // Actions run in document order, so a later action sees the changes of earlier ones,
@@ -186,7 +186,7 @@ namespace VelraZo.DMInstaller
                 if (attr == null)
                 {
                     throw new DMBaseException(string.Format(CultureInfo.CurrentCulture,
-                                                   DMInstaller.msgMissingRequiredNode,
+                                                   Resources.DMInstaller.msgMissingRequiredNode,
                                                    action.Attributes["Path"].Value,
                                                    oldName));
                 }
