@@ -63,8 +63,9 @@ namespace Sage.Data.CRE
             {
                 throw new DirectoryNotFoundException("Company data folder not found: " + session.CompanyDataFolder);
             }
-            AccountingConnectionInfo info = new AccountingConnectionInfo();
+            AccountingConnectionInfo info = new CREPervasiveConnectionInfo();
             info.Database = folder;
+            info.UserId = session.UserName;
             session.SetObject("CompanyDataFolderConnection", info);
         }
     }

@@ -14,6 +14,11 @@ namespace Sage.Data.CRE
     {
         public string Database { get; set; }
 
+        /// <summary>The accounting user and the password encrypted by the caller's Crypto.</summary>
+        public string UserId { get; set; }
+
+        public string EncryptedPassword { get; set; }
+
         public string ConnectionString
         {
             get { return Database; }

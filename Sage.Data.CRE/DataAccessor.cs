@@ -46,6 +46,27 @@ namespace Sage.Data.CRE
             return FormatProcedures.Execute(Bridge, procedure, paramNames, values);
         }
 
+        /// <summary>The command group of raw commands: the command text is the command itself.</summary>
+        public const string RawCommandsGroup = "RawCommands";
+
+        /// <summary>
+        /// Runs a raw "Call &lt;assembly&gt;;&lt;class&gt;;&lt;method&gt; [!Type:@p] ..." command: the stored
+        /// procedure method gets the data bridge, the working-set values of its parameters and the
+        /// out count of records; returns the first table of its DataSet (null when it has none).
+        /// </summary>
+        public DataTable GetDataTable(string commandGroup, string commandText, Sage.AOF.WorkingSet ws)
+        {
+            DataSet result = StoredProcedureCall.Run(Bridge, commandGroup, commandText, ws);
+            return result == null || result.Tables.Count == 0 ? null : result.Tables[0];
+        }
+
+        /// <summary>The first value of the first row the raw command returns; null when there is none.</summary>
+        public object ExecuteScalarCommand(string commandGroup, string commandText, Sage.AOF.WorkingSet ws)
+        {
+            DataTable table = GetDataTable(commandGroup, commandText, ws);
+            return table == null || table.Rows.Count == 0 ? null : table.Rows[0][0];
+        }
+
         /// <summary>
         /// Writes the added, changed and deleted rows of table to the table that the command of the
         /// command group updates: &lt;Command Name Table/&gt; in {shared config}/DbCommands/{group}.xml.

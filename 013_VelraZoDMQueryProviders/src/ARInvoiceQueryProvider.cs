@@ -56,7 +56,7 @@ namespace VelraZo.DMQueryProviders
                 "Customer Invoice");
 
             // Boolean operator: AND
-            q.AddCondition(JoinOperators.AND, "TS_DM_CustomerInvoiceNumber",
+            q.AddCondition(JoinOperators.And, "TS_DM_CustomerInvoiceNumber",
                 ComparisonOperators.Equal, invoiceNumber);
         }
 

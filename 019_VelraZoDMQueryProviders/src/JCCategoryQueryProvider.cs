@@ -35,9 +35,9 @@ namespace VelraZo.DMQueryProviders
       // All four conditions are joined with AND. The phase value is compared against
       // TS_JC_CostCode, the same tag the cost code provider uses.
       q.AddCondition("TS_JC_Job", ComparisonOperators.EqualTo, jobCode);
-      q.AddCondition(JoinOperators.AND, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
-      q.AddCondition(JoinOperators.AND, "TS_JC_CostCode", ComparisonOperators.EqualTo, phaseCode);
-      q.AddCondition(JoinOperators.AND, "TS_JC_Category", ComparisonOperators.EqualTo, categoryCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_CostCode", ComparisonOperators.EqualTo, phaseCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Category", ComparisonOperators.EqualTo, categoryCode);
     }
   }
 }

@@ -32,10 +32,10 @@ namespace VelraZo.DMQueryProviders
 
       // There is no join operator here because this is the first condition added to the query.
       q.AddCondition("CP_DM_TYPE", ComparisonOperators.EqualTo, "Change Order");
-      q.AddCondition(JoinOperators.AND, "TS_JC_Job", ComparisonOperators.EqualTo, jobCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Job", ComparisonOperators.EqualTo, jobCode);
       // Only change orders under the same job match, since the number is compared together with
       // TS_JC_Job.
-      q.AddCondition(JoinOperators.AND, "TS_DM_ChangeOrderNumber", ComparisonOperators.EqualTo, subchangeOrderCode);
+      q.AddCondition(JoinOperators.And, "TS_DM_ChangeOrderNumber", ComparisonOperators.EqualTo, subchangeOrderCode);
     }
 	}
 }

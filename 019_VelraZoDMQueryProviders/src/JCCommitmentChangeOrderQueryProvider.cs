@@ -32,11 +32,11 @@ namespace VelraZo.DMQueryProviders
       // The integers on this call and the next are paired. Keep the two type conditions adjacent
       // so the OR stays separate from the AND conditions that follow.
       q.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Subcontract Change Order", 0);
-      q.AddCondition(JoinOperators.OR, 0, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Purchase Order Change Order", 1);
+      q.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Purchase Order Change Order", 1);
       // Both the commitment and its change order number must match, whichever of the two types the
       // document has.
-      q.AddCondition(JoinOperators.AND, "TS_JC_Commitment", ComparisonOperators.EqualTo, subcontractPOCode);
-      q.AddCondition(JoinOperators.AND, "TS_DM_SubcontractChangeOrderNumber", ComparisonOperators.EqualTo, subcontractPOChageOrderCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Commitment", ComparisonOperators.EqualTo, subcontractPOCode);
+      q.AddCondition(JoinOperators.And, "TS_DM_SubcontractChangeOrderNumber", ComparisonOperators.EqualTo, subcontractPOChageOrderCode);
     }
 	}
 }

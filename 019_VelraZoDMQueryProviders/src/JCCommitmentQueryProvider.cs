@@ -34,10 +34,10 @@ namespace VelraZo.DMQueryProviders
       // together and in this order. Adding a third type means shifting the closing value to the
       // new last call.
       q.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Subcontract", 0);
-      q.AddCondition(JoinOperators.OR, 0, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Purchase Order", 1);
+      q.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.EqualTo, "Purchase Order", 1);
       // This is joined with AND after the OR pair, so either a subcontract or a purchase order
       // must match the commitment.
-      q.AddCondition(JoinOperators.AND, "TS_JC_Commitment", ComparisonOperators.EqualTo, subcontractPOCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Commitment", ComparisonOperators.EqualTo, subcontractPOCode);
     }
   }
 }

@@ -34,8 +34,8 @@ namespace VelraZo.DMQueryProviders
             // All three conditions are joined with AND, so documents tagged with only the job or
             // only the cost code do not match.
             q.AddCondition("TS_JC_Job", ComparisonOperators.EqualTo, jobCode);
-            q.AddCondition(JoinOperators.AND, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
-            q.AddCondition(JoinOperators.AND, "TS_JC_CostCode", ComparisonOperators.EqualTo, phaseCode);
+            q.AddCondition(JoinOperators.And, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
+            q.AddCondition(JoinOperators.And, "TS_JC_CostCode", ComparisonOperators.EqualTo, phaseCode);
         }
     }
 }

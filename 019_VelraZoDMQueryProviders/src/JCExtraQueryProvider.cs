@@ -30,7 +30,7 @@ namespace VelraZo.DMQueryProviders
       string extraCode = GetField("EXTRA");
 
       q.AddCondition("TS_JC_Job", ComparisonOperators.EqualTo, jobCode);
-      q.AddCondition(JoinOperators.AND, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
+      q.AddCondition(JoinOperators.And, "TS_JC_Extra", ComparisonOperators.EqualTo, extraCode);
     }
   }
 }

@@ -42,11 +42,10 @@ namespace VelraZo.DMQueryProviders
       // open-item file this provider is built for.
       string tsDmInvoiceNumberValue = this.GetField("OIINV");
       string tsApVendorValue = this.GetField("OIVND");
-      q.AddCondition("CP_DM_TYPE", ComparisonOperators.Equal, "Invoice");
-      // Either type label counts as an invoice. The number and vendor conditions below are joined
-      // after this pair with And, so the order in which these four are added decides how they
-      // combine.
-      q.AddCondition(JoinOperators.Or, "CP_DM_TYPE", ComparisonOperators.Equal, "AP Invoice");
+      q.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.Equal, "Invoice", 0);
+      // Either type label counts as an invoice. The pair is bracketed, so the number and vendor
+      // conditions below, joined with And, apply to both labels.
+      q.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.Equal, "AP Invoice", 1);
       q.AddCondition(JoinOperators.And, "TS_DM_InvoiceNumber", ComparisonOperators.Equal, tsDmInvoiceNumberValue);
       q.AddCondition(JoinOperators.And, "TS_AP_Vendor", ComparisonOperators.Equal, tsApVendorValue);
     }

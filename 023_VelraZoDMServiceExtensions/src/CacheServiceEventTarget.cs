@@ -8,6 +8,7 @@ using VelraZo.DMCommon;
 using VelraZo.DMServiceManager;
 using Sage.Business.CRE;
 using Sage.Configuration;
+using Xml = Sage.Xml;
 
 namespace VelraZo.DMServiceExtensions
 {

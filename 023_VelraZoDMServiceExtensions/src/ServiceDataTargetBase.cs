@@ -417,7 +417,7 @@ class SMLocationTarget : TSCustomDataTarget
 
 		col.ThrowExceptionIfErrorExists();
 
-		IMessageResponse imresponse = col.Successes.Item( 0 );
+		ISuccessResponse imresponse = col.Successes.Item( 0 );
 		XmlDocument result = new XmlDocument();
 		result.LoadXml( imresponse.ReturnParams.Item( 0 ).Xml);
 		return result;

@@ -157,7 +157,7 @@ namespace VelraZo.DMServiceExtensions
                     // balance it.
                     TaskMonitorInstance.IncrementTaskCount();
 
-                    QueryForm userView = new QueryForm(pjcQuery, dm, QueryForm.QueryWindowStyle.ShowOpenView);
+                    QueryForm userView = new QueryForm(pjcQuery, dm, QueryForm.QueryWindowStyle.StandaloneWindow);
                     userView.Closed += new EventHandler(OnFormClosed);
                     // The form is registered before Show, so FormManager.Dispose can close it even
                     // while it is still loading.

@@ -3745,7 +3745,8 @@ namespace VelraZo.CypressUIAdapters
         {
             Normal = 0,
             Active = 1,
-            Disabled = 2
+            Disabled = 2,
+            ButtonUntoggled = Normal, ButtonToggled = Active, ButtonDisabled = Disabled
         }
 
         // UI Button Ids
@@ -3793,7 +3794,11 @@ namespace VelraZo.CypressUIAdapters
             ZoomToRegion = ToolbarButtonVals.PageFirst + 38,
             Security = ToolbarButtonVals.PageFirst + 39,
             DisplayInExcel = ToolbarButtonVals.PageFirst + 40,
-            SaveAsExcel = ToolbarButtonVals.PageFirst + 41
+            SaveAsExcel = ToolbarButtonVals.PageFirst + 41,
+            // names of the DM screens (049); the last group has no button on these controls
+            ButtonClassification = CodingPane, ButtonDestroy = DeleteDocument, ButtonSecurity = Security, TBV_BTN_HELP = Help,
+            ButtonObjectProperties = 100, ButtonActivateStamp, ButtonPrintActivateStamp, ButtonLiveBrowser, ButtonIndex, ButtonQueryBlank,
+            ButtonReconnect, ButtonVersion, TBV_BTN_ROUTE, TBV_BTN_SAVE, TBV_BTN_CANCEL_CLASSIFY, TBV_BTN_CLASSIFY, tbbScanMax
         }
 
         #endregion
@@ -3825,13 +3830,21 @@ namespace VelraZo.CypressUIAdapters
 			DocumentProperties = 0,
 			InboxProperties = 1,
 			DticProperties = 2,
-			StickyNoteProperties = 3
+			StickyNoteProperties = 3,
+			LightIndex = DocumentProperties, HeavyIndex = DticProperties, Queue = InboxProperties
+		}
+
+		/// <summary>Tab ids of the index property dialogs (tabId of PropertyTabsDisplay).</summary>
+		public static class IndexTabs
+		{
+			public const int Indexing = 0, Security = 1, Routing = 2, Customize = 3;
 		}
 
 		public enum DisplayDialogVals
 		{
 			Hide = 0,
-			Show = 1
+			Show = 1,
+			InvisibleTab = Hide
 		}
 
 		public enum StickyNoteDlgTabs
@@ -3900,7 +3913,8 @@ namespace VelraZo.CypressUIAdapters
 		public enum ShowButtonVals
 		{
 			Hide = 0,
-			Show = 1
+			Show = 1,
+			HIDE = Hide, SHOW = Show, ecHIDE = Hide
 		}
 
 	    /// <summary>
@@ -3911,7 +3925,9 @@ namespace VelraZo.CypressUIAdapters
 			Inbox,
 			Query,
 			Scan,
-			None
+			None,
+			// names of the DM screens (049): the inbox is the task control; the others are never reported here
+			CctTask = Inbox, CT_INBOX_ITEM_DISPLAY = Inbox, Clientless, ERMAQuery, UNIVERSALQUEUE, UnregisteredEmail
 		}
 
 	    // These are errors that Cypress provides access to
@@ -3935,7 +3951,10 @@ namespace VelraZo.CypressUIAdapters
 			AccessDenied,
 			RecordNotFound,
 			InvalidImage,
-			LockTimeout
+			LockTimeout,
+			// names of the DM screens (049): ReturnError refuses the pending action
+			ReturnSuccess = Success, ReturnNone = Success, ReturnError = NotAllowed, FAILURE = NotAllowed, Failure = NotAllowed,
+			ReturnCancel = Canceled, ReturnDuplicate = 12
 		}
 
         #endregion

@@ -128,6 +128,29 @@ namespace VelraZo.DMIndex
     }
 
     /// <summary>
+    /// The value the document vault stores for text written in culture: numbers as doubles, dates as
+    /// OLE automation dates, check boxes as 1/0, anything else (and an empty text) as the text.
+    /// </summary>
+    public object ParseToCypressValue(string value, System.Globalization.CultureInfo culture)
+    {
+      if (string.IsNullOrEmpty(value))
+        return string.Empty;
+      switch (_displayType)
+      {
+        case IndexDisplayType.Number: case IndexDisplayType.NumericField: case IndexDisplayType.Integer:
+        case IndexDisplayType.Decimal: case IndexDisplayType.FloatingPoint:
+          return double.Parse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, culture);
+        case IndexDisplayType.Date: case IndexDisplayType.DATEPICKER:
+          return DateTime.Parse(value, culture).ToOADate();
+        case IndexDisplayType.Boolean: case IndexDisplayType.CheckBox:
+          bool flag;
+          return bool.TryParse(value, out flag) ? (flag ? 1 : 0) : (double.Parse(value, culture) != 0 ? 1 : 0);
+        default:
+          return value;
+      }
+    }
+
+    /// <summary>
     /// The Type attribute of the display specification: the name of an IndexDisplayType.
     /// </summary>
     public string DisplayTypeDescription

@@ -7,6 +7,8 @@ namespace VelraZo.DMSecurityManager
 	{
 		AllRoles,
 		DisplayedNonSystemRoles,
-		SecurableDmRoles
+		SecurableDmRoles,
+		// the names the DM screens (049) use
+		SystemRoleCache = AllRoles, Setup = SecurableDmRoles
 	}
 }

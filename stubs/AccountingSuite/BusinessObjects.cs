@@ -1,6 +1,6 @@
 // Stand-in for the accounting suite's COM libraries tsComUtils, tsMiddleLayer, tsMiddleLayerBusiness
 // and Sage.Business.STO.RulesBasedRouting (interop namespaces Interop.*), as far as
-// RulesBasedRoutingSupport calls them: the routing-setting business objects and the persistent-set
+// RulesBasedRoutingSupport and the DM settings screens (049) call them: the routing-setting business objects and the persistent-set
 // interfaces they are read through. Those objects are only made by the suite's object factory
 // (SuiteManagerClass.CreateObjectEx), which refuses them here (no accepted library key); the
 // classes carry only their COM class identity.
@@ -46,13 +46,29 @@ namespace Interop.tsMiddleLayerBusiness
 {
     public enum BeginEndResult
     {
-        berFirstPerformed = 1
+        berFirstPerformed = 1,
+        // names the DM screens (049) test Begin's result against
+        NO_ERROR = berFirstPerformed, tsBeginEndResult_OK = berFirstPerformed
     }
 
     public interface IPersistentObjectIterator
     {
         object Object { get; }
         bool Next();
+        bool IsValid();
+    }
+
+    /// <summary>A business object that is saved to the company database.</summary>
+    public interface IPersistentObject
+    {
+    }
+
+    /// <summary>An in-memory set of business objects whose changes are written by UpdateSet.</summary>
+    public interface ISupportMemorySet
+    {
+        void DeleteOnUpdate(IPersistentObject item);
+        void UpdateSet();
+        void ClearSet();
     }
 
     public interface IPersistentObjectSet
@@ -68,20 +84,30 @@ namespace Interop.Sage.Business.STO.RulesBasedRouting
     {
         void Load(string routingSettingId);
         void New();
-        string RoutingSettingId { get; }
-        string Name { get; }
-        bool Sequential { get; }
-        bool InActive { get; }
-        string DocumentType { get; }
-        string ThresholdField { get; }
-        int DueAlertDays { get; }
-        int ExpireAlertDays { get; }
-        int DueDays { get; }
-        int ExpireDays { get; }
-        string FinalOwnerId { get; }
-        string AlternateFinalOwnerId { get; }
-        bool AllowRecipientsToForward { get; }
-        string AdvancedFilterCriteria { get; }
+        string RoutingSettingId { get; set; }
+        string Name { get; set; }
+        bool Sequential { get; set; }
+        bool InActive { get; set; }
+        string DocumentType { get; set; }
+        string ThresholdField { get; set; }
+        int DueAlertDays { get; set; }
+        int ExpireAlertDays { get; set; }
+        int DueDays { get; set; }
+        int ExpireDays { get; set; }
+        string FinalOwnerId { get; set; }
+        string AlternateFinalOwnerId { get; set; }
+        bool AllowRecipientsToForward { get; set; }
+        string AdvancedFilterCriteria { get; set; }
+        // as the DM settings screens (049) edit a setting
+        string DocumentSource { get; set; }
+        RoutingRecipientSettingMemoryContainer GetRecipientContainer();
+        void Save();
+        void Delete();
+    }
+
+    /// <summary>The recipients of one routing setting (an in-memory persistent set).</summary>
+    public interface RoutingRecipientSettingMemoryContainer : Interop.tsMiddleLayerBusiness.ISupportMemorySet
+    {
     }
 
     public interface RoutingSetting : IRoutingSetting
@@ -97,6 +123,16 @@ namespace Interop.Sage.Business.STO.RulesBasedRouting
     public interface IRoutingRecipientSetting
     {
         void New();
+        string RoutingRecipientId { get; set; }
+        string RoutingSettingId { get; set; }
+        string RecipientId { get; set; }
+        string AlternateOwner { get; set; }
+        bool UsingMaximumThreshold { get; set; }
+        bool UsingMinimumThreshold { get; set; }
+        double ThresholdMax { get; set; }
+        double ThresholdMin { get; set; }
+        int RecipientOrder { get; set; }
+        void Save();
     }
 
     public interface RoutingRecipientSetting : IRoutingRecipientSetting

@@ -21,6 +21,11 @@ namespace VelraZo.DMCommon
     IsGreaterThanOrEqual = IsGreaterThanOrEqualTo, IsLessThanOrEqual = IsLessThanOrEqualTo,
     ContainsComparison = Contains, DoesNotContainComparison = DoesNotContain,
     COMPARE_EQ = Is, COMPARE_NE = IsNot, COMPARE_GT = IsGreaterThan, COMPARE_GE = IsGreaterThanOrEqualTo,
-    COMPARE_LT = IsLessThan, COMPARE_LE = IsLessThanOrEqualTo, COMPARE_GREATERTHAN = IsAfter, COMPARE_LESSTHAN = IsBefore
+    COMPARE_LT = IsLessThan, COMPARE_LE = IsLessThanOrEqualTo, COMPARE_GREATERTHAN = IsAfter, COMPARE_LESSTHAN = IsBefore,
+    // the names the query providers (010...029) use
+    Equal = Is, EqualTo = Is, EqualTerm = Is, EQUAL = Is, Equals = Is,
+    // the names the DM screens (049) use; DMSearch is the text search of the default condition
+    NotEqual = IsNot, GreaterThan = IsGreaterThan, GreaterThanOrEqual = IsGreaterThanOrEqualTo, LessThan = IsLessThan,
+    LessThanOrEqual = IsLessThanOrEqualTo, Before = IsBefore, After = IsAfter, NotContains = DoesNotContain, DMSearch = Contains
   }
 }

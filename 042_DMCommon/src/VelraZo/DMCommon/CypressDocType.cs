@@ -7,6 +7,10 @@ namespace VelraZo.DMCommon
   {
     Document = 0,
     Batch = 1,
-    Both = 2
+    Both = 2,
+    /// A document as DM files it in the vault (the server's name for Document).
+    DMDocument = Document,
+    // the names the DM screens (049) use
+    DOCUMENT = Document, BATCH = Batch, Any = Both
   }
 }

@@ -7,6 +7,7 @@ namespace VelraZo.DMCommon
   {
     SixteenX = 0,
     ThirtyTwoX = 1,
+    Large = ThirtyTwoX,
   }
 
   /// <summary>
@@ -15,6 +16,8 @@ namespace VelraZo.DMCommon
   public enum TransparencyVals
   {
     Opaque = 0,
-    Transparent = 1
+    Transparent = 1,
+    /// The standard level the server stamps documents with.
+    StandardLevel = 2
   }
 }
