@@ -20,7 +20,9 @@ namespace DocuVaultServices
 
             // Send the message.
             ConfigureDV configDV = new ConfigureDV();
-            configDV.ConfigureDocuVault(configMsgTD.Xml);        }
+            string response = configDV.ConfigureDocuVault(configMsgTD.Xml);
+            new MessageResponseCollection(response).ThrowExceptionIfErrorExists();
+        }
         #endregion
     }
 }

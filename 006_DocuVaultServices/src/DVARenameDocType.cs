@@ -3,7 +3,6 @@ using VelraZo.DMCommon;
 using VelraZo.DMItems;
 using VelraZo.DMSecurityManager;
 
-using DMMessaging;
   
 namespace DocuVaultServices
 {

@@ -11,9 +11,7 @@ using VelraZo.DMIndex;
 using VelraZo.CypressDVAAdapters;
 using VelraZo.DMSecurityManager;
 using Sage.Xml;
-using Sage.Xml.XPath;
 
-using DMMessaging;
   
 namespace DocuVaultServices
 {

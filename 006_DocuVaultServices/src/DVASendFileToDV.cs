@@ -59,7 +59,7 @@ namespace DocuVaultServices
             {
                 string retentionPeriod = reader["RetentionPeriod"] != null ? reader["RetentionPeriod"] : "";
                 string creator = reader["Creator"] != null ? reader["Creator"] : "";
-                filePath = reader["FileName"] != null ? reader["FileName"] : "";
+                filePath = reader["FileName"] != null ? Sage.Xml.XmlStringEscape.UnEscape(reader["FileName"]) : "";
                 fileIsInUserTemp = reader["FileSharedInDV"] != null ? reader["FileSharedInDV"] : "";
                 string titleName = System.IO.Path.GetFileName(filePath);
 
@@ -73,7 +73,7 @@ namespace DocuVaultServices
                     retVal = string.Format(Resources.msgFileDoesNotExist, filePath);
                     EventLogger.WriteMessage(Resources.strApplicationTitle, retVal, MessageType.Error);
                     return new ErrorResponse("SendFileToDV",
-                        new MessageTargetException(Resources.msgCaptureFileToDVFailed)).Xml;
+                        new MessageTargetException(string.Format(Resources.msgCaptureFileToDVFailed, retVal))).Xml;
 
                 }
                 #endregion -------------------------------------

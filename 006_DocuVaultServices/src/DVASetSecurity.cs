@@ -5,10 +5,8 @@ using VelraZo.DMCommon;
 using VelraZo.DMItems;
 using VelraZo.DMSecurityManager;
 using VelraZo.CypressDVAAdapters;
-using CypressAttrType = Sage.Cypress.DVA.CypressAttrType;
 using Sage.Xml;
 
-using DMMessaging;
   
 namespace DocuVaultServices
 {

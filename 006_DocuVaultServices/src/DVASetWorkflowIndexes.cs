@@ -8,7 +8,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMIndex;
 using Sage.Diagnostics;
 
-using DMMessaging;
   
 namespace DocuVaultServices
 {

@@ -5,9 +5,7 @@ using VelraZo.DMCommon;
 using VelraZo.DMItems;
 using VelraZo.DMItemLists;
 using VelraZo.CypressDVAAdapters;
-using CypressAttrType = Sage.Cypress.DVA.CypressAttrType;
 
-using DMMessaging;
 
 namespace DocuVaultServices
 {

@@ -9,9 +9,7 @@ using VelraZo.DMBusiness;
 using VelraZo.DMIndex;
 using VelraZo.DMItemLists;
 using VelraZo.CypressDVAAdapters;
-using CypressAttrType = Sage.Cypress.DVA.CypressAttrType;
 
-using DMMessaging;
 
 using Sage.Xml;
 

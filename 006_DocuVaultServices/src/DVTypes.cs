@@ -1,6 +1,4 @@
 using Sage.Messaging;
-using Sage.LS1.Messaging;
-using Sage.LS1.Core.Security;
 using VelraZo.DMItems;
 using VelraZo.DMData;
 using VelraZo.DMInterfaces;

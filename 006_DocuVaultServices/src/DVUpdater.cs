@@ -2,7 +2,6 @@ using System;
 using System.Security.Principal;
 using Sage.Diagnostics;
 using Sage.Messaging;
-using Sage.Messaging.SchemaLib;
 using VelraZo.DMCommon;
 
 namespace DocuVaultServices

@@ -1,6 +1,5 @@
 using STO.LinkedSourceCodeFiles;
 using System.ServiceProcess;
-using Sage.Messaging.SchemaLib;
 using Sage.Messaging;
 using VelraZo.DMCommon;
 

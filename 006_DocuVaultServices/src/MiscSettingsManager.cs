@@ -3,6 +3,7 @@ using System.Xml;
 using System.Xml.XPath;
 
 using VelraZo.CypressDVAAdapters;
+using Cypress.DVA;
 using Sage.Xml;
 using VelraZo.DMCommon;
 
@@ -40,7 +41,7 @@ namespace DocuVaultServices
 
         private XmlNode CreateMiscSettingsRoot(XmlDocumentBuilder docBuilder)
         {
-            XmlNode root = CypressImportXmlHelper.CreateDVRoot(docBuilder, _dvName);
+            XmlNode root = (XmlNode)CypressImportXmlHelper.CreateDVRoot(docBuilder, _dvName);
             return docBuilder.CreateElement(root, "parameter_list");
         }
 
@@ -51,10 +52,11 @@ namespace DocuVaultServices
             XmlDocument docDefMisc = new XmlDocument();
             docDefMisc.Load(filePath);
 
-            // The defaults file must contain this node, or OuterXml fails on null.
+            // The defaults file must contain this node, or InnerXml fails on null. Its parameters go
+            // into the import's parameter_list.
             XmlNode defMisc = docDefMisc.SelectSingleNode("//DMDefaults/parameter_list");
 
-            docBuilder.AddElementsFromXml(miscSettings, defMisc.OuterXml);
+            docBuilder.AddElementsFromXml(miscSettings, defMisc.InnerXml);
         }
 
         private static void AddDMSettings(XmlDocumentBuilder docBuilder, MiscSettingsDetails miscDetails)
@@ -107,8 +109,8 @@ namespace DocuVaultServices
             miscSettingsDoc.Save(docImportName);
 
             ConfigureResult configResult = new ConfigureResult();
-            // The file is registered under the index definitions import type.
-            configResult.Add(new ResourceImportInfo(new CypressDvaImportTypeInfo(DvaImportTypes.IndexDefinitions), docImportName));
+            // The parameters replace those of the vault (an index-definitions import would skip them).
+            configResult.Add(new ResourceImportInfo(new CypressDvaImportTypeInfo(DvaImportTypes.Replace), docImportName));
             return configResult;
         }
     }

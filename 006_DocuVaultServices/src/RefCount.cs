@@ -253,6 +253,7 @@ namespace DocuVaultServices
     /// <summary>
     /// Decrement the resource count.
     /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] // the lease thread removes an expired lease concurrently
     internal int Release(string resourceId, string clientId)
     {
       int refCount = 0;
@@ -277,6 +278,7 @@ namespace DocuVaultServices
     /// <summary>
     /// Remove the specified lease.
     /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] // the lease thread removes an expired lease concurrently
     internal void Remove(string resourceId, string clientId)
     {
       ResourceLease lease = Find(resourceId, clientId);
@@ -475,7 +477,7 @@ namespace DocuVaultServices
 
       do
       {
-        if (_leaseThreadKillEvent.WaitOne((int)_leaseInterval, false))
+        if (_leaseThreadKillEvent.WaitOne(_leaseInterval == 0 ? Timeout.Infinite : (int)_leaseInterval, false)) // 0: no lease interval
         {
           // signaled, so expire the lease and exit and leave the lease removal to the caller.
           _leaseExpiredDelegate(_resourceId, _clientId); 

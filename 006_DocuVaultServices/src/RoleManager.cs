@@ -281,8 +281,8 @@ namespace DocuVaultServices
             // a file; any other type makes doc null and fails here.
             System.Xml.XPath.XPathNavigator nav = new System.Xml.XPath.XPathDocument(doc.BaseURI).CreateNavigator();
 
-            // DMUser and Super Role are created locally when missing, but they are not added to
-            // the roles collection here.
+            // DMUser is added to the roles collection by AddOrUpdateRole below; a missing Super
+            // Role is created and added here so that its members are written.
             CypressRole dmUserRole = roles["DMUser"];
             if (dmUserRole == null)
             {
@@ -293,6 +293,7 @@ namespace DocuVaultServices
             if (roleSuper == null)
             {
                 roleSuper = new CypressRole("Super Role", CypressRoleType.SUPER);
+                roles.Add(roleSuper.Name, roleSuper);
             }
 
             ConfigurationMediatorLight cMed = ConfigurationMediatorLight.Instance(new ConfigureDVMediatorServer());

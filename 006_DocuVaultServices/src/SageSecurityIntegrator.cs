@@ -51,7 +51,7 @@ namespace DocuVaultServices
                     // connecting to the archive.
                     if (string.IsNullOrEmpty(messageId))
                     {
-                        string errMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.msgInvalidInputParam, "MessageId");
+                        string errMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.msgInvalidInputParamX, "MessageId");
                         retVal = (new ErrorResponse(msgReader.MessageId, new MessageTargetException(errMessage))).Xml;
                         return retVal;
                     }
@@ -111,7 +111,7 @@ namespace DocuVaultServices
             // response.
             if (!sageUserIdent.IsValid)
             {
-                string errMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.msgInvalidInputParam, "Sage User Identity");
+                string errMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.msgInvalidInputParamX, "Sage User Identity");
                 throw new MessageTargetException(errMessage);
             }
             if (sageSecurityMessageId == "SecurityUserUpdated")

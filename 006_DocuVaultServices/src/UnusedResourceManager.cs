@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml.XPath;
 
 using VelraZo.CypressDVAAdapters;
+using Cypress.DVA;
 using VelraZo.DMCommon;
 
 namespace DocuVaultServices

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using Sage.LS1.Messaging.Interfaces;
 using Sage.Messaging;
-using Sage.Messaging.SchemaLib;
 using VelraZo.DMCommon;
 
 namespace DocuVaultServices

@@ -114,11 +114,11 @@ namespace STO.LinkedSourceCodeFiles
         #region "private properties and methods"
         private static byte[] EncryptionIV
         {
-            get { return (new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }); }
+            get { return (new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 }); }
         }
         private static byte[] EncryptionKey
         {
-            get { return (new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }); }
+            get { return (new byte[] { 0x11, 0x12, 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 }); }
         }
         
         private static byte[] SerializeObjectToByteArray(object objectToSerialize)
