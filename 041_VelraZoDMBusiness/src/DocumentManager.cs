@@ -57,8 +57,9 @@ namespace VelraZo.DMBusiness
 
         private static void EstablishConnection(object sender, WorkerEventArgs args)
         {
-            AccountingConnectionInfo info = new AccountingConnectionInfo();
+            AccountingConnectionInfo info = new CREPervasiveConnectionInfo();
             info.Database = (string)args.Parameters[0];
+            info.UserId = (string)args.Parameters[1];
             CurrentConnectionInfo.SetAccountingInfo(info);
         }
 
