@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using cytenor;
 
 namespace RoutingWorkflows
 {

@@ -14,6 +14,7 @@ namespace RoutingWorkflows
     using System.Workflow.Activities.Rules;
     using System.ServiceModel;
     using RulesBasedRoutingSupport;
+    using cytenor;
     using Sage.Diagnostics;
     
     /// <summary>
