@@ -1,16 +1,8 @@
 using System.Windows.Forms;
 using System.Xml.XPath;
 
-using STOClassEnums;
 
-using VelraZo.Utility;
-using VelraZo.Core;
-using Sage.LS1.Core;
-using Sage.Business.STO;
-using Sage.Data.STO;
-using Sage.LS1.UIAgents;
 using Sage.Windows.Forms;
-using Sage.Windows.Forms.Controls.Elements;
 
 namespace VelraZo.DMPresentation
 {

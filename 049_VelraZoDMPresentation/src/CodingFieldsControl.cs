@@ -9,7 +9,6 @@ using System.Globalization;
 using RulesBasedRoutingSupport;
 
 using Sage.Diagnostics;
-using Sage.Localization;
 using Sage.UI.Help;
 
 using VelraZo.DMBusiness;
@@ -32,7 +31,7 @@ namespace VelraZo.DMPresentation
 		private const int MAXLEN_CLSFLD = 20;
 		private const int MAX_LIST_ITEM_LENGTH = 239;
 
-		private const string SOLVINOR_DEV_ID = "807568A0-5E88-4bfe-B856-C0240513767A"; 
+		internal const string SOLVINOR_DEV_ID = "807568A0-5E88-4bfe-B856-C0240513767A"; 
 		
 		#endregion
 		
@@ -991,7 +990,7 @@ namespace VelraZo.DMPresentation
 					{
 						// The pick list is rebuilt from the items in their on-screen order, so
 						// moves with the arrows are saved.
-						classFld.ClearSelectList();
+						classFld.SelectList.Clear();
 
 						foreach (ListViewItem lvSubItem in lstItems.Items)
 						{

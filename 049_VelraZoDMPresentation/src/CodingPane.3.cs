@@ -8,16 +8,12 @@ using System.Windows.Forms;
 
 using VelraZo.CypressUIAdapters;
 using VelraZo.DMBusiness;
-using VelraZo.DMCommon.Configuration;
 using VelraZo.DMIndex;
 using VelraZo.DMInterfaces;
 using VelraZo.DMItemLists;
-using VelraZo.DMPresentation.Events;
 using VelraZo.DMPresentation.Resources;
 using VelraZo.DMPresentation.Utils;
-using Sage.Windows.Forms.Controls.Elements;
 using Sage.Windows.Forms.SyncfusionExtensions;
-using Sage.Windows.Forms.Controls.WizardComponent;
 using RulesBasedRoutingSupport;
 
 namespace VelraZo.DMPresentation
@@ -463,7 +459,7 @@ namespace VelraZo.DMPresentation
         }
       }
       else if (bReadOnly || !idx.HasUserPermission || (DisableControl 
-        && ((idx.RealOnlyAfterApprovedStamped && activeDoc.IsApprovedStamped)
+        && ((idx.ReadOnlyAfterApprovedStamped && activeDoc.IsApprovedStamped)
             || idx.Id == "TS_DM_Title")))
       {
         // for text control
@@ -518,25 +514,25 @@ namespace VelraZo.DMPresentation
 
     private void cmdRoute_Click(object sender, EventArgs e)
     {
-      if (DocumentViewerProperty != null)
+      if (OnBeforeSave != null)
       {
-        DocumentViewerProperty(sender, e);
+        OnBeforeSave(sender, e);
       }
-      if (DocumentManagerProperty != null)
+      if (RouteClicked != null)
       {
-        DocumentManagerProperty(sender, e);
+        RouteClicked(sender, e);
       }
     }
 
     private void cmdSave_Click(object sender, EventArgs e)
     {
-      if (DocumentViewerProperty != null)
+      if (OnBeforeSave != null)
       {
-        DocumentViewerProperty(sender, e);
+        OnBeforeSave(sender, e);
       }
-      if (DocumentManagerClassifyProperty != null)
+      if (SaveClicked != null)
       {
-        DocumentManagerClassifyProperty(sender, e);
+        SaveClicked(sender, e);
       }
     }
 

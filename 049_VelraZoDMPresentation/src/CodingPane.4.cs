@@ -7,32 +7,19 @@ namespace VelraZo.DMPresentation
     using System.Windows.Forms;
     using Syncfusion.Windows.Forms.Grid;
 
-    using Sage.LS1.CompositeControls;
     using Sage.Messaging;
     using VelraZo.CypressDVAAdapters;
     using VelraZo.CypressUIAdapters;
     using VelraZo.DMBusiness;
-    using VelraZo.DMBusiness.Exceptions;
     using VelraZo.DMCommon;
-    using VelraZo.DMCommon.Constants;
-    using VelraZo.DMCommon.Exceptions;
     using VelraZo.DMIndex;
     using VelraZo.DMItemLists;
-    using VelraZo.DMPresentation.Constants;
     using VelraZo.DMPresentation.Resources;
     using VelraZo.DMPresentation.Utils;
     using VelraZo.DMQuery;
     using VelraZo.DMUIExtensions;
-    using VelraZo.DMUIExtensions.Constants;
-    using VelraZo.DMUIExtensions.Routing;
-    using VelraZo.DMUIExtensions.Utils;
-    using VelraZo.Security;
-    using VelraZo.TestMail;
     using Sage.Diagnostics;
     using RulesBasedRoutingSupport;
-    using tsMiddleLayerBusiness;
-    using tsShellTasks;
-    using tsAppShellInterfaces;
 
     #region UI panes
 
@@ -1080,10 +1067,10 @@ namespace VelraZo.DMPresentation
                     else
                     {
                         // If there are modifications, save the document
-                        if (ag != null)
+                        if (OnBeforeSave != null)
                         {
                             // Raised before the save so listeners can push pending edits.
-                            ag(this, null);
+                            OnBeforeSave(this, null);
                         }
                         
                         DMDocument.SaveReturnVals saveResult = DMDocument.SaveReturnVals.DontContinue;

@@ -4,10 +4,7 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
-using tsNetLib;
 using cytenor;
-using VelraZo.Core;
-using VelraZo.Security;
 using VelraZo.DMBusiness;
 using VelraZo.DMData;
 using VelraZo.DMItems;
@@ -17,19 +14,11 @@ using VelraZo.DMIndex;
 using VelraZo.DMUIExtensions;
 using VelraZo.DMSecurityManager;
 using Sage.Windows.Forms;
-using Sage.Windows.Forms.CommonLayoutControls;
 using Sage.UI.AppShell;
 using Sage.UI.Help;
-using Sage.UI.UserSettings;
-using Sage.UI.UserSettings.Interfaces;
-using Sage.LS1.ActivitySecurity;
-using VelraZo.DMItems.ActivitySecurity;
 using VelraZo.DMServiceManager;
-using VelraZo.DMItemLists.ActivitySecurity;
-using VelraZo.DMUIExtensions.Context;
 using RulesBasedRoutingSupport;
 using Sage.Windows.Forms.Controls;
-using Sage.Windows.Forms.Controls.Elements;
 
 namespace VelraZo.DMPresentation
 {
@@ -99,7 +88,7 @@ namespace VelraZo.DMPresentation
 		private bool _pnlControlsEnabled = true;
 		private bool _pnlRoutingControlsEnabled = true;
 		private IAppShell _appShell;
-		public IAppShell AppShell { get; set; }
+		private const string SOLVINOR_DEV_ID = CodingFieldsControl.SOLVINOR_DEV_ID;
 		/// <summary>
 		/// Holds the description so it can be put back after disabling the custom panel has changed
 		/// or cleared it. It must be captured before the first disable, or the restore has nothing
@@ -240,9 +229,7 @@ namespace VelraZo.DMPresentation
 			// Only the editable date pickers are shown at start; the read-only date labels stay
 			// hidden until something else in the pane makes them visible.
 			pnlRouteReadOnlyDates.Visible = false;
-			// The shell passed in is kept in the private field, which is separate from the public
-			// AppShell property. Setting one never updates the other, so code that reads AppShell
-			// sees null unless the host assigns it.
+			// The shell passed in is kept in the field behind the public AppShell property.
 			_appShell = appShell;
 		}
 

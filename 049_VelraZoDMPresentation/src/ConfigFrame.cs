@@ -887,9 +887,9 @@ namespace VelraZo.DMPresentation {
             case ConfigPanels.OperGroupsorEmail:
                 // Validation runs only when leaving the panel, never when showing it.
                 if(!bShowPanel) {
-                    // Validation will break on purpose if ucOperGroups is in setup
-                    // and the user has selected admin only and no additional recipients
-                    if(ucOperGroups.ValidateEmail() == false) {
+                    // In setup mode this position is the e-mail page; otherwise the groups page,
+                    // whose e-mail addresses are checked.
+                    if(_bSetupMode ? (ucEmail.ValidateEmail() == false || ucEmail.ValidatePort() == false) : ucOperGroups.ValidateEmail() == false) {
                         return false;
                     }
                 }
@@ -899,7 +899,7 @@ namespace VelraZo.DMPresentation {
                 else {
                     activePanel = (UserControl)ucOperGroups;
                 }
-                    _windowTopic = @"SettingsGroups_HelpButton.htm";
+                    _windowTopic = _bSetupMode ? @"SettingsEmail_HelpButton.htm" : @"SettingsGroups_HelpButton.htm";
                     break;
             case ConfigPanels.SecurityorOperGroups:
                 if(_bSetupMode) {
@@ -908,12 +908,12 @@ namespace VelraZo.DMPresentation {
                 else {
                     activePanel = (UserControl)ucSecurity;
                 }
-                _windowTopic = @"SettingsSecurity_HelpButton.htm";
+                _windowTopic = _bSetupMode ? @"SettingsGroups_HelpButton.htm" : @"SettingsSecurity_HelpButton.htm";
                 break;
             case ConfigPanels.EmailorFinish:
-                // Leaving this panel requires a valid e-mail address and port. Showing it needs no
-                // check.
-                if ((bShowPanel == false && (ucEmail.ValidateEmail() == false || ucEmail.ValidatePort() == false)))
+                // Leaving the e-mail page (this position outside setup mode) requires a valid
+                // e-mail address and port. Showing it needs no check.
+                if ((bShowPanel == false && !_bSetupMode && (ucEmail.ValidateEmail() == false || ucEmail.ValidatePort() == false)))
                     return false;
                 if (_bSetupMode) {
                     activePanel = (UserControl)ucFinish;
@@ -921,7 +921,7 @@ namespace VelraZo.DMPresentation {
                 else {
                     activePanel = (UserControl)ucEmail;
                 }
-                _windowTopic = @"SettingsEmail_HelpButton.htm";
+                _windowTopic = _bSetupMode ? @"SettingsEnd_HelpButton.htm" : @"SettingsEmail_HelpButton.htm";
                 break;
             case ConfigPanels.DocRoutingorSecurity:
                 if(_bSetupMode) {
@@ -930,7 +930,7 @@ namespace VelraZo.DMPresentation {
                 else {
                     activePanel = (UserControl)ucDocRouting;
                 }
-                _windowTopic = @"SettingsDocumentRoutingListSetup_HelpButton.htm";
+                _windowTopic = _bSetupMode ? @"SettingsSecurity_HelpButton.htm" : @"SettingsDocumentRoutingListSetup_HelpButton.htm";
                 break;
             case ConfigPanels.Finish:
                 // The Finish button's help switches between the finish and finish-later pages

@@ -1,5 +1,4 @@
 using System;
-using VelraZo.SecurityManager;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Security.Principal;
@@ -9,8 +8,8 @@ using VelraZo.DMIndex;
 using VelraZo.DMBusiness;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
+using Syncfusion.Windows.Forms.Tools;
 using System.Collections;
-using VelraZo.DMPresentation.IndexControls;
 using VelraZo.DMPresentation.Utils;
 
 namespace VelraZo.DMPresentation

@@ -15,7 +15,6 @@ using VelraZo.DMItemLists;
 using VelraZo.DMItems;
 using VelraZo.DMIndex;
 using VelraZo.DMQuery;
-using VelraZo.DMPresentation.Controls;
 
 using Syncfusion.Windows.Forms.Grid;
 using Sage.UI.Help;
@@ -282,7 +281,7 @@ namespace VelraZo.DMPresentation
             this.downBtn.Visible = bEnable;
         }
 
-        public MultiColumnComboBox MultiCombo
+        public Syncfusion.Windows.Forms.Tools.MultiColumnComboBox MultiCombo
         { get { return workflowCmbx; } }
 
         private void LoadDocumentTypes()
@@ -725,7 +724,7 @@ namespace VelraZo.DMPresentation
 
         private void PopulateFinalOwnerCmb()
         {
-            DMOperatorList dmOperators = _Dm.Settings.OperatorList;
+            OperatorList dmOperators = _Dm.Settings.OperatorList;
 
             finalOwnerCmbBx.ValueMember = "Id";
             finalOwnerCmbBx.DisplayMember = "Name";
@@ -750,7 +749,7 @@ namespace VelraZo.DMPresentation
 
         private void PopulateAltOwnerCmb()
         {
-            DMOperatorList dmOperators = _Dm.Settings.OperatorList;
+            OperatorList dmOperators = _Dm.Settings.OperatorList;
 
             alternateFOCmbBx.ValueMember = "Id";
             alternateFOCmbBx.DisplayMember = "Name";

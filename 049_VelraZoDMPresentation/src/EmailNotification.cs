@@ -10,7 +10,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMData;
 using VelraZo.DMItems;
 using VelraZo.DMPresentation.Resources;
-using VelraZo.DMPresentation.UIElements;
 using VelraZo.DMPresentation.Utils;
 using VelraZo.DMUIExtensions;
 using VelraZo.TestMail;
@@ -34,7 +33,7 @@ namespace VelraZo.DMPresentation
 		private TextBox txtEPort;
 		private TextBox txtEServer;
 		private EmailSettings _emailSettingsCache;
-		private HelpProvider _helpProvider;
+		private Sage.UI.Help.HelpProvider _helpProvider;
 		private Label lblPort;
 		private Label lblServer;
 		private Label lblSender;
@@ -320,7 +319,7 @@ namespace VelraZo.DMPresentation
 		/// <summary>
 		/// Caches the information located in the business layer as long as this object is used.
 		/// </summary>
-		public void InitReferenceCache(STO.DMBusiness.DocumentManager dm)
+		public void InitReferenceCache(VelraZo.DMBusiness.DocumentManager dm)
 		{
 			ArgumentValidator.ValidateNonNullReference(dm, "dm", "EmailNotification.InitReferenceCache");
 			// Keeps a reference to the business layer's settings object, so
@@ -416,7 +415,7 @@ namespace VelraZo.DMPresentation
 		/// </summary>
 		private void InitializeContextHelp()
 		{
-			this._helpProvider = new HelpProvider();
+			this._helpProvider = new Sage.UI.Help.HelpProvider();
 			this._helpProvider.FormHelpFile = "tsPath://Help/DMContext.chm";
 			// FindForm returns null while the constructor runs, because the page has not yet been
 			// added to a form.

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Sage.Diagnostics;
-using VelraZo.Core;
 
 namespace VelraZo.DMPresentation
 {

@@ -5,17 +5,13 @@ using System.Windows.Forms;
 
 
 using Sage.Windows.Forms.Controls;
-using Sage.Windows.Forms.CommonLayoutControls;
-using Sage.Windows.Forms.Controls.Docking;
 using VelraZo.DMData;
 using VelraZo.DMBusiness;
 using VelraZo.DMIndex;
 
-using tsHelpProvider;
 using VelraZo.DMPresentation.Resources;
 using VelraZo.DMItems;
 using VelraZo.CypressUIAdapters;
-using tsWindowHooks;
 
 namespace VelraZo.DMPresentation {
 	/// <summary>

@@ -64,7 +64,7 @@ namespace VelraZo.DMPresentation
 			{
 				// Booleans stay a disabled checkbox when read-only; every other type becomes a
 				// label, so lookup controls are never created in read-only mode.
-				if( index.DisplayType == Index.IndexDisplayType.Boolean)
+				if( index.DisplayType == Index.IndexDisplayType.Boolean || index.DisplayType == Index.IndexDisplayType.CheckBox)
 				{				
 				RetVal = new BooleanIndexControl(index, this._docManager);				
 				RetVal.InnerControl.Enabled = false;
@@ -87,6 +87,7 @@ namespace VelraZo.DMPresentation
 					switch( index.DisplayType )
 					{
 						case Index.IndexDisplayType.Text :
+						case Index.IndexDisplayType.TextBox :
 							RetVal = new TextIndexControl(index, this._docManager, docType);
 							break;
 
@@ -95,10 +96,12 @@ namespace VelraZo.DMPresentation
 							break;
 
 						case Index.IndexDisplayType.FloatingPoint :
+						case Index.IndexDisplayType.Number :
 							RetVal = new DoubleIndexControl(index, this._docManager);
 							break;
 
 						case Index.IndexDisplayType.Boolean :
+						case Index.IndexDisplayType.CheckBox :
 							RetVal = new BooleanIndexControl(index, this._docManager);
 							break;
 
@@ -107,6 +110,7 @@ namespace VelraZo.DMPresentation
 							break;
 
 						case Index.IndexDisplayType.PredefinedList :
+						case Index.IndexDisplayType.SelectList :
 							RetVal = new ListIndexControl(index, this._docManager);
 							break;
 

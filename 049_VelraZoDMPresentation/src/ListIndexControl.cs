@@ -6,7 +6,6 @@ using Syncfusion.Windows.Forms.Tools;
 
 using Sage.Windows.Forms.SyncfusionExtensions;
 
-using VelraZo.Core;
 using VelraZo.DMBusiness;
 using VelraZo.DMIndex;
 using VelraZo.DMPresentation.Utils;

@@ -12,22 +12,15 @@ using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Drawing;
 
 using VelraZo.CypressUIAdapters;
-using VelraZo.Core.Exceptions;
-using VelraZo.Security;
 using VelraZo.DMSecurityManager;
 using VelraZo.DMItems;
 using VelraZo.DMBusiness;
 using VelraZo.DMUIExtensions;
 
 using VelraZo.DMIndex;
-using VelraZo.DMIndex.DataClasses;
 
-using VelraZo.DMCommon.Constants;
-using VelraZo.DMCommon.Interfaces;
 using VelraZo.DMInterfaces;
 
-using Sage.LS1.ActivitySecurity.WinForms;
-using VelraZo.Security.LicensingService;
 using Sage.UI.Help;
 
 namespace VelraZo.DMPresentation

@@ -8,14 +8,12 @@ namespace VelraZo.DMPresentation {
 	using Syncfusion.Windows.Forms.Grid;
 	using Sage.Windows.Forms.Controls;
 	using Sage.AOF;
-	using VelraZo.Core;
 	using VelraZo.DMPresentation.Utils;
 	using VelraZo.DMBusiness;
 	using VelraZo.DMItems;
 	using VelraZo.DMItemLists;
     using VelraZo.DMCommon;
     using Sage.Windows.Forms.AOF;
-    using Sage.Windows.Forms.CommonLayoutControls;
 
 
 	public class OperatorDetails : DMSettingsWizardPanelBase

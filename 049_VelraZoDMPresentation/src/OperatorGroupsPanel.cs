@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
 using Sage.Diagnostics;
-using Sage.Network;
 using VelraZo.DMPresentation.Resources;
 using VelraZo.DMBusiness;
 using VelraZo.DMItems;

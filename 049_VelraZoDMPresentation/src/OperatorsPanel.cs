@@ -9,7 +9,6 @@ using VelraZo.DMPresentation.Resources;
 using VelraZo.DMItems;
 using VelraZo.DMItemLists;
 using VelraZo.DMSecurityManager;
-using Sage.Network;
 using System.Threading;
 using Sage.Windows.Forms.ActivitySecurity;
 
@@ -247,7 +246,7 @@ namespace VelraZo.DMPresentation
                 {
                     opsToRemoveMessage = String.Format(Thread.CurrentThread.CurrentCulture, "{0}\n{1}", opsToRemoveMessage, op.Name);
                 }
-                STO.DMPresentation.Utils.CommonUIFunctions.DMMessageBox(this, opsToRemoveMessage, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                VelraZo.DMPresentation.Utils.CommonUIFunctions.DMMessageBox(this, opsToRemoveMessage, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
 

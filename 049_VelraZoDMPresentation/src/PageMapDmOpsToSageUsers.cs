@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Sage.AOF;
-using Sage.ActivitySecurity.STO;
 using Sage.Windows.Forms;
 using Sage.Windows.Forms.AOF;
 using Sage.Windows.Forms.Controls;

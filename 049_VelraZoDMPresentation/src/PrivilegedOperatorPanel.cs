@@ -10,9 +10,7 @@ using VelraZo.DMItemLists;
 using VelraZo.DMSecurityManager;
 using VelraZo.DMServiceManager;
 
-using Sage.Windows.Forms.CommonLayoutControls;
 using Sage.Windows.Forms.Controls;
-using Sage.Windows.Forms.Controls.Elements;
 
 using Sage.Diagnostics;
 

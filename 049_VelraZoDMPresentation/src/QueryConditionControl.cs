@@ -11,12 +11,10 @@ namespace VelraZo.DMPresentation
 	using VelraZo.DMCommon;
 	using VelraZo.DMQuery;
 	using VelraZo.DMItemLists;
-	using Sage.LS1.Core.Observer;
 	using VelraZo.DMServiceManager;
 	using VelraZo.DMPresentation.Resources;
     using VelraZo.DMBusiness;
     using VelraZo.DMPresentation.Utils;
-	using VelraZo.Core;
 
 	internal class QueryConditionControl : System.Windows.Forms.UserControl
 	{		

@@ -1,4 +1,3 @@
-using VelraZo.Core;
 using VelraZo.DMQuery;
 
 namespace VelraZo.DMPresentation {

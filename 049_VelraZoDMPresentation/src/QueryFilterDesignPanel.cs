@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using VelraZo.DMQuery;
 using System.Drawing;
-using VelraZo.DMQuery.Dao;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
@@ -13,9 +12,6 @@ using VelraZo.DMBusiness;
 using VelraZo.DMPresentation.Utils;
 using VelraZo.DMItems;
 using VelraZo.DMIndex;
-using VelraZo.DMQuery.Xml;
-using VelraZo.DMQuery.SQL;
-using VelraZo.DMQuery.Dao.SQL;
 using VelraZo.DMItemLists;
 using Sage.UI.Help;
 
@@ -94,7 +90,7 @@ namespace VelraZo.DMPresentation
 		/// helpProvider must be non-null even when query is null, because InitializeContextHelp
 		/// runs before the null check.
 		/// </summary>
-		public void OnLoad(System.Windows.Forms.Form parent, Query query, DocumentManager docMgr, HelpProvider helpProvider)
+		public void OnLoad(System.Windows.Forms.Form parent, Query query, DocumentManager docMgr, Sage.UI.Help.HelpProvider helpProvider)
 		{
 			panelConditions.BackColor = this.BackColor;
 			_parent = parent;

@@ -12,24 +12,14 @@ using System.Windows.Forms;
 using Sage.PInvoke ;
 using Sage.Configuration ;
 using Sage.Diagnostics;
-using Sage.Diagnostics.PerformanceMonitoring;
 using Sage.UI.AppShell;
 using Sage.UI.WindowsAPI;
-using VelraZo.Core;
-using SPIClient = VelraZo.Security.Client;
-using ASClient = VelraZo.Security.Client;
-using VelraZo.Security.WinForms;
-using VelraZo.Security ;
 using Sage.Windows.Forms.SyncfusionExtensions ;
 using VelraZo.DMBusiness;
 using VelraZo.DMCommon;
 using VelraZo.DMIndex;
-using VelraZo.DMIndex.Utils ;
 using VelraZo.DMQuery ;
-using VelraZo.DMQuery.QueryEditor;
-using VelraZo.DMQueryResult;
 using VelraZo.DMPresentation.Utils;
-using VelraZo.DMSecurity ;
 using VelraZo.DMItems;
 using VelraZo.DMServiceManager;
 using VelraZo.DMSecurityManager;
@@ -37,7 +27,6 @@ using VelraZo.DMUIExtensions;
 using VelraZo.DMPresentation.Resources;
 using VelraZo.CypressUIAdapters;
 using Sage.UI.Help;
-using Sage.Data.Entities.CRE;
 using Sage.Business.CRE.Entities;
 using Sage.Data.CRE;
 using Sage.Data.AOF;
@@ -1153,9 +1142,9 @@ namespace VelraZo.DMPresentation
         /// </summary>
         private static void RefreshQueryFolders()
         {
-            Messaging.IMessageTypeDescriptor mtd = new Messaging.MessageTypeDescriptor("DM_REFRESH_QUERY_CATALOG");
-            Messaging.IMessageBoardProvider mbProvider = new Messaging.MessageBoardProvider();
-            Messaging.IMessageBoard desktopBoard = mbProvider.GetMessageBoard("DESKTOP_BROADCAST");
+            Sage.Messaging.IMessageTypeDescriptor mtd = new Sage.Messaging.MessageTypeDescriptor("DM_REFRESH_QUERY_CATALOG");
+            Sage.Messaging.IMessageBoardProvider mbProvider = new Sage.Messaging.MessageBoardProvider();
+            Sage.Messaging.IMessageBoard desktopBoard = mbProvider.GetMessageBoard("DESKTOP_BROADCAST");
             //It is fine to set sender sequence and CallBack = null as this is always not a feedback (its just a refresh) message 
             desktopBoard.PostMessage(mtd.Xml, null, null);
         }

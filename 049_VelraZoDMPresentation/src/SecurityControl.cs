@@ -23,11 +23,11 @@ namespace VelraZo.DMPresentation
 
         private SecurityItem _security = null;
         private ISecurityItem _selectedOperatorOrRole = null;
-        private SecurableObjectType _secType = null;
+        private SecurableObjectType _secType;
         
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Label lblUserList;
-        private UI.Help.HelpProvider _helpProvider;
+        private Sage.UI.Help.HelpProvider _helpProvider;
         private PermissionItemCollection _permissions = null;
         private Label lblPerms;
         private CheckedListBox chkPerms;
@@ -219,7 +219,7 @@ namespace VelraZo.DMPresentation
             set
             {
                 ArgumentValidator.ValidateNonNullReference(value, "value", "SecurityControl.set_ContextHelpOperatorsAndRoles");
-                UI.Help.HelpProvider helpProvider = _helpProvider;
+                Sage.UI.Help.HelpProvider helpProvider = _helpProvider;
                 helpProvider.SetHelpFile(this.lstUsers, null);                
                 helpProvider.SetHelpPage(this.lstUsers, value);
                 helpProvider.SetHelpFile(this.lblUserList, null);                
@@ -232,7 +232,7 @@ namespace VelraZo.DMPresentation
             set
             {
                 ArgumentValidator.ValidateNonNullReference(value, "value", "SecurityControl.set_ContextHelpPermissions");
-                UI.Help.HelpProvider helpProvider = _helpProvider;
+                Sage.UI.Help.HelpProvider helpProvider = _helpProvider;
                 helpProvider.SetHelpFile(this.chkPerms, null);
                 helpProvider.SetHelpPage(this.chkPerms, value);
                 helpProvider.SetHelpFile(this.chkPerms, null);
@@ -302,7 +302,7 @@ namespace VelraZo.DMPresentation
 
         private void InitializeContextHelp()
         {
-            _helpProvider = new UI.Help.HelpProvider();
+            _helpProvider = new Sage.UI.Help.HelpProvider();
             _helpProvider.FormHelpFile = @"tsPath://Help/DMContext.chm";            
             _helpProvider.Parent = this.FindForm();
             _helpProvider.SetHelpFile(this, null);

@@ -108,7 +108,7 @@ namespace VelraZo.DMPresentation
          this.securityControl.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
          this.securityControl.Location = new System.Drawing.Point(236, 130);
          this.securityControl.Name = "securityControl";
-         this.securityControl.SecurableObjectType = VelraZo.DMBusiness.SecurableObjectType.Operator;
+         this.securityControl.SecurableObjectType = VelraZo.DMItems.SecurableObjectType.SecurableUnspecified;
          this.securityControl.Security = null;
          this.securityControl.Size = new System.Drawing.Size(354, 228);
          this.securityControl.TabIndex = 26;

@@ -1,16 +1,11 @@
 using System;
 using VelraZo.DMBusiness;
 using Interop.Sage.Business.STO.RulesBasedRouting;
-using Sage.LS1.Messaging;
 using Sage.Data.AOF;
 using Sage.Data.CRE;
 using VelraZo.DMCommon;
-using Sage.LS1.UIAgents;
-using Sage.LS1.Messaging.Interfaces;
-using VelraZo.Core;
 using VelraZo.DMServiceManager;
 using VelraZo.DMItems;
-using VelraZo.Security;
 using Sage.Windows.Forms.Controls;
 
 namespace VelraZo.DMPresentation

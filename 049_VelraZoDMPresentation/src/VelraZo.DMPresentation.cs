@@ -4,14 +4,9 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
 using Sage.Windows;
-using Sage.Windows.Common;
 using Sage.Windows.Forms.Controls;
 using Sage.Windows.Forms.SyncfusionExtensions;
-using Sage.LS1.Core;
-using Sage.LS1.Security;
-using Sage.LS1.Utility;
 using Sage.Messaging;
-using Sage.LS1.Messaging.Provider;
 using Sage.Diagnostics;
 using VelraZo.CypressUIAdapters;
 using VelraZo.CypressDVAAdapters;
@@ -22,10 +17,8 @@ using VelraZo.DMItemLists;
 using VelraZo.DMItems;
 using VelraZo.DMIndex;
 using VelraZo.DMPresentation.Resources;
-using VelraZo.DMPresentation.SearchDialog;
 using VelraZo.DMPresentation.Utils;
 using Sage.UI.AppShell;
-using Sage.Messaging.Client;
 
 
 namespace VelraZo.DMPresentation
@@ -188,7 +181,7 @@ namespace VelraZo.DMPresentation
 
             // Adds the routing helper to the before-save handlers. Calling InitReferenceCache
             // again adds the handler again.
-            ag += new ClassificationPaneEventHandlers( _rbrDocumentHelper.OnBeforeSave );
+            OnBeforeSave += new ClassificationPaneEventHandlers( _rbrDocumentHelper.OnBeforeSave );
 		}
 
 
@@ -726,9 +719,9 @@ namespace VelraZo.DMPresentation
 					}
 
 					// Raised only after every panel state is set, so handlers see the final state.
-					if (ah != null)
+					if (UIUpdated != null)
 					{
-						ah( this, new EventArgs() );
+						UIUpdated( this, new EventArgs() );
 					}
 				}
 			}
@@ -1079,12 +1072,12 @@ namespace VelraZo.DMPresentation
 		{
 			// With no subscriber the button keeps its state. A subscriber can set Status to false
 			// to disable it. The same rule applies to the Cancel and Route events below.
-			if (ab == null)
+			if (ChangeSaveButtonStatus == null)
 			{
 				return true;
 			}
 			ButtonStatusEventArgs e = new ButtonStatusEventArgs();
-			ab(this, e);
+			ChangeSaveButtonStatus(this, e);
 			return e.Status;			
 		}
 
@@ -1093,12 +1086,12 @@ namespace VelraZo.DMPresentation
 		/// </summary>
 		private bool FireChangeCancelButtonStatusEvent()
 		{
-			if (ac == null)
+			if (ChangeCancelButtonStatus == null)
 			{
 				return true;
 			}
 			ButtonStatusEventArgs e = new ButtonStatusEventArgs();
-			ac(this, e);
+			ChangeCancelButtonStatus(this, e);
 			return e.Status;			
 		}
 	
@@ -1107,12 +1100,12 @@ namespace VelraZo.DMPresentation
 		/// </summary>
 		private bool FireChangeRouteButtonStatusEvent()
 		{
-			if (ad == null)
+			if (ChangeRouteButtonStatus == null)
 			{
 				return true;
 			}
 			ButtonStatusEventArgs e = new ButtonStatusEventArgs();
-			ad(this, e);
+			ChangeRouteButtonStatus(this, e);
 			return e.Status;			
 		}
 

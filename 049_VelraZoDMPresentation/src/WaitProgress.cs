@@ -146,12 +146,12 @@ namespace VelraZo.DMPresentation
 
 		private void InternalShowDialog(bool dlgMovable)
 		{
-			// The worker thread is started before the form exists. This thread then blocks in
+			// The worker thread is started once the dialog is shown. This thread then blocks in
 			// ShowDialog until the worker closes the dialog.
 			Thread thread = new Thread(new ThreadStart(DoWorkThreadFn));
-			thread.Start();
 			
 			_form = new WaitProgressForm(_label);
+			_form.Shown += delegate { thread.Start(); };
 			
 			//Esta atualização desafia a idéia de uma forma modal, mas como não é
 			//Possível retirar a caixa de contole, e o titulo da janela, precisava de 
@@ -200,7 +200,7 @@ namespace VelraZo.DMPresentation
 					// InternalShowDialog can return either way.
 					if (_form != null)
 					{
-						_form.ForceCloseDialog();
+						_form.BeginInvoke(new MethodInvoker(_form.ForceCloseDialog));
 					}
 				}
 			}

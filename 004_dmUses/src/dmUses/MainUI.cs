@@ -744,9 +744,10 @@ namespace dmUses
 				ActivityBar.ThreadSafeUIHelper.SetControlTextThreadSafe(this, textLabel, _finishSuccessText);
 			}
 
-			// Set on failure as well as success. In install mode, CloseForm treats Finish as
-			// complete and starts the installer without asking.
-			_previous = WizardState.Finish;
+			// Set on success only. In install mode, CloseForm treats Finish as complete and
+			// starts the installer without asking.
+			if(!error)
+				_previous = WizardState.Finish;
 
 			ActivityBar.ThreadSafeUIHelper.SetActiveControl(this, closeButton);
 
@@ -834,7 +835,8 @@ namespace dmUses
 				if( !_cypressLic.Initialize() )
 				{
 					ActivityBar.ThreadSafeUIHelper.DisplayThreadSafeMessageBox(this, _cypressLic.LastError, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-					ExitApplication();
+					// On the interface thread: called here, ExitApplication would abort this thread.
+					Invoke(new MethodInvoker(ExitApplication));
 					return;
 				}
 
@@ -1460,7 +1462,7 @@ namespace dmUses
 			res = LsaUtility.SetRight(account, "SeServiceLogonRight");
 			if (res != 0)
 			{
-				EventLogger.WriteMessage(dmUses.Resources.DMUses.msgLogonasServiceFailed, res.ToString(), MessageType.Error);
+				EventLogger.WriteMessage(_appName, dmUses.Resources.DMUses.msgLogonasServiceFailed + " (" + res.ToString() + ")", MessageType.Error);
 			}
 			
 			StartService ss = new StartService();
@@ -1482,7 +1484,7 @@ namespace dmUses
 		{
 				try
 				{
-					UserList userList = new UserList();
+					Sage.ApplicationServices.UI.UsersList userList = new Sage.ApplicationServices.UI.UsersList();
 					
 					DialogResult result = userList.ShowDialog();
 					

@@ -1,0 +1,94 @@
+// Stand-in for the desktop application shell's main window: the IAppShell a plug-in (052) is given.
+// Content windows are shown docked in its content area; the toolbar is a ToolStrip.
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using Sage.Messaging;
+
+namespace Sage.UI.AppShell
+{
+    public class AppShellWindow : Form, IAppShell, IActiveTaskRegistryProvider, IToolBar, IToolBarItemFactory, IContentWindows
+    {
+        private readonly StatusBar _statusBar = new StatusBar();
+        private readonly ToolStrip _toolStrip = new ToolStrip();
+        private readonly Panel _content = new Panel { Dock = DockStyle.Fill };
+        private readonly Hashtable _windows = new Hashtable();
+        private readonly Hashtable _tasks = new Hashtable();
+        private readonly ActiveTaskRegistry _registry = new ActiveTaskRegistry();
+
+        public AppShellWindow(string id)
+        {
+            ID = id;
+            Text = "Desktop";
+            LocalMessageBoard = MessageBoardFactory.Make();
+            BroadcastMessageBoard = MessageBoardFactory.Make();
+            GlobalDataStore = new GlobalDataStore();
+            ImageManager = new ImageManager();
+            Controls.Add(_content);
+            Controls.Add(_toolStrip);
+            Controls.Add(_statusBar);
+        }
+
+        public string ID { get; private set; }
+        public StatusBar StatusBar { get { return _statusBar; } }
+        public IMessageBoard LocalMessageBoard { get; private set; }
+        public IMessageBoard BroadcastMessageBoard { get; private set; }
+        public IGlobalDataStore GlobalDataStore { get; private set; }
+        public IContentWindows ContentWindows { get { return this; } }
+        public IImageManager ImageManager { get; private set; }
+        public IToolBar ToolBar { get { return this; } }
+        public ActiveTaskRegistry ActiveTaskRegistry { get { return _registry; } }
+
+        // IContentWindows: the window's form is docked in the content area.
+        public bool Contains(string id) { return _windows.ContainsKey(id); }
+        public object TaskForWindow(string id) { return _tasks[id]; }
+        public void Add(IContentWindow window, ITaskReference task)
+        {
+            _windows[window.ID] = window;
+            _tasks[window.ID] = task;
+            Control form = Control.FromHandle(new IntPtr(window.GetWindow()));
+            Form f = form as Form;
+            if (f != null)
+            {
+                f.TopLevel = false;
+                f.FormBorderStyle = FormBorderStyle.None;
+                f.Dock = DockStyle.Fill;
+                _content.Controls.Add(f);
+            }
+            IContentWindowContainerEvents events = window as IContentWindowContainerEvents;
+            if (events != null) { events.OnLoad(); events.OnActivate(); }
+        }
+        public void Remove(string id)
+        {
+            IContentWindowContainerEvents events = _windows[id] as IContentWindowContainerEvents;
+            _windows.Remove(id);
+            _tasks.Remove(id);
+            if (events != null) { events.OnDeactivate(); events.OnUnload(); }
+        }
+
+        // IToolBar / IToolBarItemFactory: a button posts its message on the local board.
+        private class Item : IToolBarButton
+        {
+            public string ID { get; set; }
+            public string MessageId { get; set; }
+            public ToolStripItem Strip;
+        }
+        public IToolBarItem CreateSeparator(string ownerId)
+        {
+            return new Item { ID = Guid.NewGuid().ToString(), Strip = new ToolStripSeparator() };
+        }
+        public IToolBarButton CreateButton(int iconIndex, string text, string messageId, string ownerId, string id)
+        {
+            ToolStripButton button = new ToolStripButton(text);
+            button.Click += delegate { LocalMessageBoard.PostMessage(new MessageTypeDescriptor(messageId).Xml, null, null); };
+            return new Item { ID = id, MessageId = messageId, Strip = button };
+        }
+        public void Append(IToolBarItem item)
+        {
+            ToolStripItem strip = ((Item)item).Strip;
+            strip.Name = item.ID;
+            _toolStrip.Items.Add(strip);
+        }
+        void IToolBar.Remove(string id) { _toolStrip.Items.RemoveByKey(id); }
+    }
+}

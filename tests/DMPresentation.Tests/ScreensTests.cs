@@ -1,0 +1,280 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Sage.Configuration;
+using Sage.Messaging;
+using VelraZo.DMData;
+using VelraZo.DMInterfaces;
+using VelraZo.CypressUIAdapters;
+using VelraZo.DMBusiness;
+using VelraZo.DMCommon;
+using VelraZo.DMIndex;
+using VelraZo.DMItemLists;
+using VelraZo.DMPresentation;
+using VelraZo.DMQuery;
+
+namespace DMPresentation.Tests
+{
+    /// <summary>
+    /// One data root for the assembly (the locators read it once): the DMClient files and the
+    /// shipped server settings (047's DocumentManagement.xml, first-time setup).
+    /// </summary>
+    [SetUpFixture]
+    public class TestRoot
+    {
+        public static string Root;
+        ServiceHost _host;
+
+        [OneTimeSetUp]
+        public void Install()
+        {
+            Root = Path.Combine(Path.GetTempPath(), "dmpresentation-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, Root);
+            string version = new VersionLocator().FolderPath, bin = TestContext.CurrentContext.TestDirectory;
+            Directory.CreateDirectory(Path.Combine(version, "DMClient"));
+            Directory.CreateDirectory(Path.Combine(version, "DMServer", "Settings"));
+            Directory.CreateDirectory(Path.Combine(version, "DMServer", "Temp"));
+            foreach (string file in Directory.GetFiles(Path.Combine(bin, "DMClient")))
+                File.Copy(file, Path.Combine(version, "DMClient", Path.GetFileName(file)));
+            // The shipped settings plus the vault's document-type index, which the coding pane lists.
+            string settings = File.ReadAllText(Path.Combine(bin, "Settings", "DocumentManagement.xml")).Replace("<IndexDefinitions>",
+                "<IndexDefinitions><Index IndexID='CP_DM_TYPE'><DisplaySpecification Type='ComboBox'><Description Value='Document type' /></DisplaySpecification></Index>");
+            File.WriteAllText(Path.Combine(version, "DMServer", "Settings", "DocumentManagement.xml"), settings);
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Timberline\General").SetValue("CompressDMXml", "false");
+            Directory.CreateDirectory(Path.Combine(version, "DMServer", "Settings", "Default"));
+            File.Copy(Path.Combine(bin, "Settings", "Default", "ControlSpecifications.xml"), Path.Combine(version, "DMServer", "Settings", "Default", "ControlSpecifications.xml"));
+
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "DocumentManagement", "DVServices").SetValue("Server", "Port", port.ToString(CultureInfo.InvariantCulture));
+            _host = new ServiceHost(new ServerSide());
+            System.ServiceModel.Channels.Binding binding = null;
+            EndpointAddress address = null;
+            DVClientConfiguration.GetBinding(typeof(IXmlPersistService).Name, ref binding, ref address);
+            _host.AddServiceEndpoint(typeof(IXmlPersistService), binding, address.Uri);
+            _host.Open();
+            // The query screen extends the Windows search path variable "Path" when it closes.
+            Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH"));
+            Directory.CreateDirectory(Path.Combine(Root, "Accounting.System"));
+            File.Copy(Path.Combine(bin, "DM.ico"), Paths.ResolveUrl("tsPath://Accounting.System/DM.ico"));
+        }
+
+        [OneTimeTearDown]
+        public void Remove()
+        {
+            _host.Close();
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Timberline\General").DeleteValue("CompressDMXml", false);
+            Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, null);
+            Directory.Delete(Root, true);
+        }
+
+        public static DocumentManager Manager()
+        {
+            DocumentManager dm = DocumentManager.Make();
+            dm.Settings = ConfigurationMediatorLight.Instance();
+            return dm;
+        }
+    }
+
+    /// <summary>006's settings-file service as the screens reach it: files under the server's settings folders.</summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class ServerSide : IXmlPersistService
+    {
+        public string Save(string mtd, string xml)
+        {
+            MessageTypeDescriptorReader reader = new MessageTypeDescriptorReader(mtd);
+            DateTime written = new LocalXmlPersist().Save(new XmlFileSpec(reader["Category"], reader["FileName"]), xml);
+            SuccessResponse response = new SuccessResponse("Save");
+            response.ReturnParams.Add(new ReturnParam("LastWriteTime", written.Ticks.ToString(CultureInfo.InvariantCulture), "xsd:datetime"));
+            return response.Xml;
+        }
+
+        public string GetXmlFileInfo(string mtd, string filename)
+        {
+            MessageTypeDescriptorReader reader = new MessageTypeDescriptorReader(mtd);
+            IXmlFileInfo info = new LocalXmlPersist().GetXmlFileInfo(new XmlFileSpec(reader["Category"], filename));
+            SuccessResponse response = new SuccessResponse("GetXmlFileInfo");
+            response.ReturnParams.Add(new ReturnParam("Exists", info.Exists ? "true" : "false", "xsd:boolean"));
+            response.ReturnParams.Add(new ReturnParam("LastWriteTime", info.LastWriteTime.Ticks.ToString(CultureInfo.InvariantCulture), "xsd:datetime"));
+            response.ReturnParams.Add(new ReturnParam("Xml", info.Xml, "xsd:string"));
+            return response.Xml;
+        }
+
+        public string Delete(string mtd, string filename) { throw new NotSupportedException(); }
+        public DateTime LastWrite(string category, string filename) { throw new NotSupportedException(); }
+    }
+
+    [TestFixture, NonParallelizable]
+    public class ScreensTests
+    {
+        /// <summary>Closes the message boxes the screens show (e.g. the suite refusing the routing objects); their captions are kept.</summary>
+        readonly System.Collections.Generic.List<string> _messages = new System.Collections.Generic.List<string>();
+        Timer _dismiss;
+
+        [SetUp]
+        public void DismissMessageBoxes()
+        {
+            _messages.Clear();
+            _dismiss = new Timer { Interval = 200 };
+            _dismiss.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray())
+                {
+                    _messages.Add(f.Text);
+                    f.Close();
+                }
+            };
+            _dismiss.Start();
+        }
+
+        [TearDown]
+        public void StopDismissing()
+        {
+            _dismiss.Dispose();
+        }
+
+        /// <summary>The settings wizard over the shipped settings opens in setup mode on the page they saved (PanelID 1: document groups).</summary>
+        [Test]
+        public void SettingsWizardOpensOnTheSavedPage()
+        {
+            using (Form frame = new ConfigFrame(TestRoot.Manager()))
+            {
+                frame.Show();
+                Application.DoEvents();
+                Assert.That(frame.Controls.Find("ucDocGroups", true).Single().Visible, Is.True);
+                Assert.That(frame.Controls.Find("ucWelcome", true).Single().Visible, Is.False);
+                Assert.That(frame.Controls.Find("btnNext", true).Single().Visible, Is.True); // setup mode
+                string shot = Environment.GetEnvironmentVariable("DM_SCREENSHOT");
+                if (!string.IsNullOrEmpty(shot)) // a picture of the display (ImageMagick's import)
+                {
+                    for (int i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    System.Diagnostics.Process.Start("import", "-window root " + shot).WaitForExit();
+                }
+            }
+        }
+    
+        /// <summary>Finish Later in the setup wizard saves the settings (under the wait dialog) to the server's settings file.</summary>
+        [Test]
+        public void FinishLaterSavesTheSettings()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            DocumentManager dm = TestRoot.Manager();
+            using (Form frame = new ConfigFrame(dm))
+            {
+                frame.Show();
+                Application.DoEvents();
+                ((Button)frame.Controls.Find("btnFinish", true).Single()).PerformClick();
+                Assert.That(frame.IsDisposed || !frame.Visible, Is.True);
+            }
+            string after = File.ReadAllText(file);
+            File.WriteAllText(file, before);
+            Assert.That(before, Does.Contain("LastSettingsSaveTime=\"0\""));
+            Assert.That(after, Does.Not.Contain("LastSettingsSaveTime=\"0\"").And.Contain("SetupMode=\"True\""));
+        }
+
+        /// <summary>In setup mode a bad sender address keeps the wizard on the e-mail page (it used to check the groups page instead).</summary>
+        [Test]
+        public void SetupWizardKeepsTheEmailPageWithABadSender()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            dm.Settings.ConfigurationSettings.CurrentPanel = 8; // the e-mail page in setup mode
+            using (Form frame = new ConfigFrame(dm))
+            {
+                frame.Show();
+                Application.DoEvents();
+                Control email = frame.Controls.Find("ucEmail", true).Single();
+                Assert.That(email.Visible, Is.True);
+                email.Controls.Find("txtDfltEmail", true).Single().Text = "clerk at example";
+                ((Button)frame.Controls.Find("btnNext", true).Single()).PerformClick();
+                Assert.That(email.Visible, Is.True);
+                Assert.That(_messages, Is.Not.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The query screen opens over the web-UI control with the query's condition on its design
+        /// panel. (Running it hides that panel, which Mono's ScrollableControl refuses for a panel
+        /// with forced scroll bars: ArgumentOutOfRangeException in ScrollBar.Value; past that, the
+        /// first result document asks 006's IDVUpdater for its security.)
+        /// </summary>
+        [Test]
+        public void QueryScreenOpensWithTheQuerysConditions()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            Query query = new Query();
+            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
+            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
+            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(1));
+                Assert.That(FindAll<QueryUserControl>(form).Single().CypressAdapter.GetControlType(), Is.EqualTo(CypressAdapter.CypressControlTypes.Query));
+            }
+        }
+
+        /// <summary>The inbox screen opens with its coding pane docked beside the inbox control.</summary>
+        [Test]
+        public void InboxScreenOpensWithCodingPane()
+        {
+            using (InboxForm form = new InboxForm(TestRoot.Manager()))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.That(FindAll<InboxUserControl>(form).Count(), Is.EqualTo(1));
+                Assert.That(FindAll<CodingPane>(form).Count(), Is.EqualTo(1));
+            }
+        }
+
+        /// <summary>The factory makes the control of each index's display type, and a label when read-only.</summary>
+        [Test]
+        public void IndexControlFactoryMakesControlPerDisplayType()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            IndexControlFactory factory = new IndexControlFactory(dm);
+            IndexList indexes = dm.Settings.IndexList;
+            Assert.That(factory.CreateIndexControl(indexes["TS_AP_VendorName"]), Is.InstanceOf<TextIndexControl>());
+            Assert.That(factory.CreateIndexControl(indexes["TS_AP_InvoiceDate"]), Is.InstanceOf<DateIndexControl>());
+            IIndexControl label = factory.CreateIndexControl(indexes["TS_AP_Amount"], true, null);
+            label.Value = "12.50";
+            Assert.That(new object[] { label.InnerControl.GetType(), label.CypressValue }, Is.EqualTo(new object[] { typeof(Label), "12.50" }));
+        }
+
+        /// <summary>A worker that ends at once still closes the wait dialog (it used to hang).</summary>
+        [Test, Timeout(20000)]
+        public void WaitProgressReturnsAfterAFastWorker()
+        {
+            int runs = 0;
+            WaitProgress.ShowDialog(delegate { runs++; }, "Saving");
+            Assert.That(runs, Is.EqualTo(1));
+        }
+
+        /// <summary>The worker's failure reaches the caller as WaitProgressException.</summary>
+        [Test, Timeout(20000)]
+        public void WaitProgressRethrowsTheWorkersFailure()
+        {
+            WaitProgressException ex = Assert.Throws<WaitProgressException>(
+                () => WaitProgress.ShowDialog(delegate { throw new InvalidOperationException("vault down"); }, "Saving"));
+            Assert.That(ex.InnerException.Message, Is.EqualTo("vault down"));
+        }
+
+        static System.Collections.Generic.IEnumerable<T> FindAll<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T) yield return (T)c;
+                foreach (T inner in FindAll<T>(c)) yield return inner;
+            }
+        }
+    }
+}
