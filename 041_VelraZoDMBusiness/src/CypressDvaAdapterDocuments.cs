@@ -162,7 +162,8 @@ namespace VelraZo.DMBusiness
                 string value = condition.GetAttribute("ComparisonValue");
                 int left = XmlConvert.ToInt32(condition.GetAttribute("NumLeftParends"));
                 int right = XmlConvert.ToInt32(condition.GetAttribute("NumRightParends"));
-                bool isOr = condition.GetAttribute("JoinOperator") == "Or";
+                JoinOperators join;
+                bool isOr = Enum.TryParse(condition.GetAttribute("JoinOperator"), out join) && join == JoinOperators.Or;
                 string term;
                 if (value.Length == 0)
                 {
