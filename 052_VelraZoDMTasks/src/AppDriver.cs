@@ -309,7 +309,8 @@ namespace VelraZo.DMTasks
             }
             catch (Exception ex)
             {
-                CommonUIFunctions.DMMessageBox(null, ex);
+                CommonUIFunctions.DMMessageBox(null, ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                initializedCorrectly = false;
             }
 
             return initializedCorrectly;

@@ -218,7 +218,7 @@ namespace VelraZo.DMTasks
 		}
 		private void InitializeContextHelp()
 		{
-			_helpProvider = new HelpProvider();
+			_helpProvider = new Sage.UI.Help.HelpProvider();
 			_helpProvider.Parent = this;
 		}	  
 	}

@@ -51,7 +51,7 @@ namespace VelraZo.DMTasks
                 queryName,
                 queryType,
                 CreateDocumentManager(),
-                QueryForm.QueryWindowStyle.WindowOnly);
+                QueryForm.QueryWindowStyle.DesktopContentWindow);
             
             queryForm.ParentForm = AppShell as Form;
 

@@ -41,7 +41,7 @@ namespace VelraZo.DMTasks
             // replace it with the first service found down.
             _description = Resources.DMTasks.msgRemotingUp;
 
-            bool foundEm = RemoteAvailabilityHelper.DocuVaultAvailable();
+            bool cypressRunning = false, foundEm = RemoteAvailabilityHelper.DocuVaultAvailable(ref cypressRunning);
 
             if (!foundEm)
             {

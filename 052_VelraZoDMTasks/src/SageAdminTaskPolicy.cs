@@ -18,7 +18,7 @@ namespace VelraZo.DMTasks
             bool newPolicy = true;
             try
             {
-                if (SecurityManager.IsMINOVIOSecurityEnabled())
+                if (SecurityManager.IsSTOSecurityEnabled())
                 {
                     newPolicy = SecurityManager.IsCurrentUserASageSecurityAdmin();
                 }

@@ -1,0 +1,37 @@
+// Does the desktop shell's part for the DM plug-in (052) and no more: creates the shell window,
+// loads the AppDriver from VelraZo.DMTasks.dll, initializes it and starts one task from its task XML.
+// Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings]
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Sage.UI.AppShell;
+
+namespace DesktopShellHost
+{
+    public static class Program
+    {
+        const string Tasks = "VelraZo.DMTasks";
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            string kind = args.Length > 0 ? args[0] : "query";
+            AppShellWindow shell = new AppShellWindow("DesktopShell") { Width = 1000, Height = 700 };
+            Assembly plugin = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Tasks + ".dll"));
+            IAppDriver driver = (IAppDriver)Activator.CreateInstance(plugin.GetType(Tasks + ".AppDriver"));
+            if (!driver.Initialize(shell)) return;
+            shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("APP_DRIVERS_LOADED").Xml, null);
+
+            string info = kind == "settings"
+                ? "ID='ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX' ShortName='Settings' Type='" + Tasks + ".DMTask, " + Tasks + "' ContentWindow='" + Tasks + ".ConfigContentWindow, " + Tasks + "'"
+                : "ID='DM-Query-" + (args.Length > 2 ? args[2] : "2") + "-" + (args.Length > 1 ? args[1] : "") + "' QueryName='" + (args.Length > 1 ? args[1] : "")
+                  + "' QueryType='" + (args.Length > 2 ? args[2] : "2") + "' Type='" + Tasks + ".QueryTask, " + Tasks + "' ContentWindow='" + Tasks + ".QueryContentWindow, " + Tasks + "'";
+            ITaskFactory factory = new TaskReferenceFactory();
+            factory.Initialize(shell);
+            shell.Shown += delegate { factory.CreateTask("<Task><TaskInfo " + info + " /></Task>").Execute(); };
+            Application.Run(shell);
+            driver.Close();
+        }
+    }
+}

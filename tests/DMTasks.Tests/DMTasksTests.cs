@@ -1,0 +1,141 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using NUnit.Framework;
+using Sage.Configuration;
+using Sage.Messaging;
+using Sage.UI.AppShell;
+using VelraZo.DMQuery;
+using VelraZo.DMTasks;
+
+namespace DMTasks.Tests
+{
+    /// <summary>
+    /// The DM plug-in in the shell stand-in, over 006's services opened in-process by the example
+    /// host (RefCount for the task monitor, the settings and query files). One data root per run.
+    /// </summary>
+    [TestFixture, NonParallelizable]
+    public class DMTasksTests
+    {
+        const string SettingsTaskId = "ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX";
+        string _root;
+        IDisposable _host;
+        AppShellWindow _shell;
+        AppDriver _driver;
+
+        [OneTimeSetUp]
+        public void Install()
+        {
+            _root = Path.Combine(Path.GetTempPath(), "dmtasks-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, _root);
+            string version = new VersionLocator().FolderPath, bin = TestContext.CurrentContext.TestDirectory;
+            string server = Path.Combine(version, "DMServer");
+            foreach (string sub in new[] { "Queries/System", "Queries/User", "Settings/Default", "Temp", "LogFiles", "../DMClient" })
+                Directory.CreateDirectory(Path.Combine(server, sub));
+            foreach (string file in Directory.GetFiles(Path.Combine(bin, "DMClient")))
+                File.Copy(file, Path.Combine(version, "DMClient", Path.GetFileName(file)));
+            foreach (string file in Directory.GetFiles(Path.Combine(bin, "Settings", "Default")))
+                File.Copy(file, Path.Combine(server, "Settings", "Default", Path.GetFileName(file)));
+            // The shipped settings with the Windows user as an operator and the document-type index the coding pane lists.
+            System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
+            settings.Load(Path.Combine(bin, "Settings", "DocumentManagement.xml"));
+            settings.SelectSingleNode("//Operators").InnerXml = "<Operator LogonID='" + Environment.UserName + "' Domain='" + Environment.UserDomainName
+                + "' Name='Jane Doe' SageUserId='101' SageUserName='jane' Email='jane@example.com' Delete='false' />";
+            settings.SelectSingleNode("//IndexDefinitions").InnerXml += "<Index IndexID='CP_DM_TYPE'><DisplaySpecification Type='ComboBox'><Description Value='Document type' /></DisplaySpecification></Index>";
+            settings.Save(Path.Combine(server, "Settings", "DocumentManagement.xml"));
+            Directory.CreateDirectory(Path.Combine(_root, "Accounting.System"));
+            File.Copy(Path.Combine(bin, "DM.ico"), Paths.ResolveUrl("tsPath://Accounting.System/DM.ico"));
+            Query query = new Query();
+            query.QueryName = "Open invoices";
+            query.Type = Query.QueryType.UserQuery;
+            File.WriteAllText(Path.Combine(server, "Queries", "User", "Open invoices.xml"), query.ToXmlString(), System.Text.Encoding.Unicode);
+
+            IKeyedValues services = DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "DocumentManagement", "DVServices");
+            services.SetValue("Server", "Port", FreePort());
+            services.SetValue("Endpoints", "IXmlPersistService", "net.tcp://127.0.0.1:" + FreePort() + "/DocuVaultServices/XmlPersistService");
+            _host = DocuVaultServicesHost.ServicesHost.Open();
+
+            _shell = new AppShellWindow("Shell1");
+            _driver = new AppDriver();
+        }
+
+        [OneTimeTearDown]
+        public void Remove()
+        {
+            _driver.Dispose();
+            _shell.Dispose();
+            _host.Dispose();
+            Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, null);
+            Directory.Delete(_root, true);
+        }
+
+        static string FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port.ToString(CultureInfo.InvariantCulture);
+        }
+
+        string Send(string messageId, string taskId)
+        {
+            IMessageTypeDescriptor mtd = new MessageTypeDescriptor(messageId);
+            mtd.ExtendedXml = "<Task Id='" + taskId + "'/>";
+            return _shell.LocalMessageBoard.SendMessage(mtd.Xml, null);
+        }
+
+        [Test, Order(1)]
+        public void InitializeRegistersTheDriverOnTheShellsBoard()
+        {
+            Assert.IsTrue(_driver.Initialize(_shell));
+            Assert.IsFalse(_shell.StatusBar.Visible);
+            // A refresh reads the settings from the server and tells the shell the user is an operator.
+            Send(AppDriver.DMRefreshSettings, "");
+            Assert.AreEqual(true, _shell.GlobalDataStore.GetData("DocumentManagement.IsOperator"));
+        }
+
+        [Test, Order(2)]
+        public void ConfiguredPolicyFollowsTheSettings()
+        {
+            SDIWindowTask task = new SDIWindowTask();
+            new DMSettings(_shell).DocumentManagementConfigured = true;
+            ConfiguredTaskPolicy policy = new ConfiguredTaskPolicy();
+            policy.Initialize(_shell, task);
+            Assert.IsTrue(task.Enabled);
+            new DMSettings(_shell).DocumentManagementConfigured = false;
+            Send(AppDriver.DMSettingsChanged, "");
+            Assert.IsFalse(task.Enabled);
+        }
+
+        [Test, Order(3)]
+        public void SettingsTaskLocksOutOtherTasksUntilItExits()
+        {
+            Assert.AreEqual(0, new MessageResponseCollection(Send(AppDriver.DMTaskStart, SettingsTaskId)).ErrorCount);
+            MessageResponseCollection refused = new MessageResponseCollection(Send(AppDriver.DMTaskStart, "DM-Query-UserQuery-Open invoices"));
+            Assert.AreEqual(1, refused.ErrorCount);
+            StringAssert.Contains(Environment.UserName, refused.Errors.Item(0).Message);
+            Send(AppDriver.DMTaskExit, SettingsTaskId);
+            Assert.AreEqual(0, new MessageResponseCollection(Send(AppDriver.DMTaskStart, "DM-Query-UserQuery-Open invoices")).ErrorCount);
+            Send(AppDriver.DMTaskExit, "DM-Query-UserQuery-Open invoices");
+        }
+
+        [Test, Order(4)]
+        public void QueryFolderListsTheSavedUserQueries()
+        {
+            new DMSettings(_shell).DocumentManagementConfigured = true;
+            new DMSettings(_shell).DocumentManagementOperator = true;
+            QueryTaskFolder folder = new QueryTaskFolder();
+            folder.Initialize(_shell, "<TaskInfo Name='My queries' QueryType='2'><DynamicProvider><TaskElement><TaskInfo Type='"
+                + typeof(QueryTask).AssemblyQualifiedName + "' /></TaskElement></DynamicProvider></TaskInfo>");
+            ITask task = folder.SubElements[0];
+            Assert.AreEqual(1, folder.SubElements.Count);
+            Assert.AreEqual("DM-Query-UserQuery-Open invoices", task.ID);
+            Assert.AreEqual("Open invoices", ((QueryTask)task).QueryName);
+        }
+    }
+}
