@@ -659,7 +659,7 @@ namespace AxCYPRESSINBOXLib
     [System.ComponentModel.DesignTimeVisible(true)]
     [AxHost.Clsid("{9f73a958-3084-11d3-8c1b-006008b059ff}")]
     [System.ComponentModel.DefaultEvent("OnButtonClicked")]
-    public partial class AxCypressInbox : System.Windows.Forms.AxHost
+    public partial class AxCypressInbox : CypressViewerControls.StandInAxHost
     {
             /// <summary>
             /// ocx is null until AttachInterfaces runs. Each proxy checks it first and throws

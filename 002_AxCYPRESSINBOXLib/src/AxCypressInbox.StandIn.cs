@@ -34,7 +34,12 @@ namespace AxCYPRESSINBOXLib
                 UseStandIn();
         }
 
-        private void UseStandIn()
+        protected override bool HostsStandIn
+        {
+            get { return standIn != null; }
+        }
+
+        protected override void UseStandIn()
         {
             if (standIn != null)
                 return;
@@ -46,58 +51,6 @@ namespace AxCYPRESSINBOXLib
             eventMulticaster = new AxCypressInboxEventMulticaster(this);
             standIn.Advise(eventMulticaster);
             Controls.Add(standIn);
-        }
-
-        protected override void CreateHandle()
-        {
-            if (standIn == null)
-            {
-                try
-                {
-                    base.CreateHandle();
-                    return;
-                }
-                catch (Exception)
-                {
-                    UseStandIn();
-                }
-            }
-            StandInHost.CreateHandle(this);
-        }
-
-        protected override void OnHandleCreated(EventArgs e)
-        {
-            if (standIn == null) base.OnHandleCreated(e); else StandInHost.OnHandleCreated(this, e);
-        }
-
-        protected override void SetVisibleCore(bool value)
-        {
-            if (standIn == null) base.SetVisibleCore(value); else StandInHost.SetVisibleCore(this, value);
-        }
-
-        protected override void WndProc(ref Message m)
-        {
-            if (standIn == null) base.WndProc(ref m); else StandInHost.WndProc(this, ref m);
-        }
-
-        protected override void OnLostFocus(EventArgs e)
-        {
-            if (standIn == null) base.OnLostFocus(e); else StandInHost.OnLostFocus(this, e);
-        }
-
-        public override bool PreProcessMessage(ref Message msg)
-        {
-            return standIn == null ? base.PreProcessMessage(ref msg) : StandInHost.PreProcessMessage(this, ref msg);
-        }
-
-        protected override bool ProcessMnemonic(char charCode)
-        {
-            return standIn == null ? base.ProcessMnemonic(charCode) : StandInHost.ProcessMnemonic(this, charCode);
-        }
-
-        protected override bool IsInputChar(char charCode)
-        {
-            return standIn == null ? base.IsInputChar(charCode) : StandInHost.IsInputChar(this, charCode);
         }
     }
 }

@@ -262,7 +262,7 @@ namespace AxCYPRESSSCANLib
 
 	[AxHost.Clsid("{00000000-0000-0000-0000-000000000000}")]
 	[DefaultEvent("OnButtonClicked")]
-	public class AxCypressScan : AxHost, ISupportInitialize
+	public class AxCypressScan : StandInAxHost, ISupportInitialize
 	{
 		private CYPRESSSCANLib._DCypressScan ocx;
 		private AxCypressScanEventMulticaster eventMulticaster;
@@ -734,7 +734,12 @@ namespace AxCYPRESSSCANLib
 				UseStandIn();
 		}
 
-		private void UseStandIn()
+		protected override bool HostsStandIn
+		{
+			get { return standIn != null; }
+		}
+
+		protected override void UseStandIn()
 		{
 			if (standIn != null)
 				return;
@@ -744,58 +749,6 @@ namespace AxCYPRESSSCANLib
 			eventMulticaster = new AxCypressScanEventMulticaster(this);
 			standIn.Advise(eventMulticaster);
 			Controls.Add(standIn);
-		}
-
-		protected override void CreateHandle()
-		{
-			if (standIn == null)
-			{
-				try
-				{
-					base.CreateHandle();
-					return;
-				}
-				catch (Exception)
-				{
-					UseStandIn();
-				}
-			}
-			StandInHost.CreateHandle(this);
-		}
-
-		protected override void OnHandleCreated(EventArgs e)
-		{
-			if (standIn == null) base.OnHandleCreated(e); else StandInHost.OnHandleCreated(this, e);
-		}
-
-		protected override void SetVisibleCore(bool value)
-		{
-			if (standIn == null) base.SetVisibleCore(value); else StandInHost.SetVisibleCore(this, value);
-		}
-
-		protected override void WndProc(ref Message m)
-		{
-			if (standIn == null) base.WndProc(ref m); else StandInHost.WndProc(this, ref m);
-		}
-
-		protected override void OnLostFocus(EventArgs e)
-		{
-			if (standIn == null) base.OnLostFocus(e); else StandInHost.OnLostFocus(this, e);
-		}
-
-		public override bool PreProcessMessage(ref Message msg)
-		{
-			return standIn == null ? base.PreProcessMessage(ref msg) : StandInHost.PreProcessMessage(this, ref msg);
-		}
-
-		protected override bool ProcessMnemonic(char charCode)
-		{
-			return standIn == null ? base.ProcessMnemonic(charCode) : StandInHost.ProcessMnemonic(this, charCode);
-		}
-
-		protected override bool IsInputChar(char charCode)
-		{
-			return standIn == null ? base.IsInputChar(charCode) : StandInHost.IsInputChar(this, charCode);
 		}
 		#endregion
 	}

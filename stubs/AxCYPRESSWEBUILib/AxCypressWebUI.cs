@@ -174,7 +174,7 @@ namespace AxCYPRESSWEBUILib
 
 	[AxHost.Clsid("{d09509ff-1827-11d3-8c15-006008b059ff}")]
 	[DefaultEvent("OnButtonClicked")]
-	public class AxCypressWebUI : AxHost, ISupportInitialize
+	public class AxCypressWebUI : StandInAxHost, ISupportInitialize
 	{
 		private CYPRESSWEBUILib._DCypressWebUI ocx;
 		private AxCypressWebUIEventMulticaster eventMulticaster;
@@ -699,7 +699,12 @@ namespace AxCYPRESSWEBUILib
 				UseStandIn();
 		}
 
-		private void UseStandIn()
+		protected override bool HostsStandIn
+		{
+			get { return standIn != null; }
+		}
+
+		protected override void UseStandIn()
 		{
 			if (standIn != null)
 				return;
@@ -709,58 +714,6 @@ namespace AxCYPRESSWEBUILib
 			eventMulticaster = new AxCypressWebUIEventMulticaster(this);
 			standIn.Advise(eventMulticaster);
 			Controls.Add(standIn);
-		}
-
-		protected override void CreateHandle()
-		{
-			if (standIn == null)
-			{
-				try
-				{
-					base.CreateHandle();
-					return;
-				}
-				catch (Exception)
-				{
-					UseStandIn();
-				}
-			}
-			StandInHost.CreateHandle(this);
-		}
-
-		protected override void OnHandleCreated(EventArgs e)
-		{
-			if (standIn == null) base.OnHandleCreated(e); else StandInHost.OnHandleCreated(this, e);
-		}
-
-		protected override void SetVisibleCore(bool value)
-		{
-			if (standIn == null) base.SetVisibleCore(value); else StandInHost.SetVisibleCore(this, value);
-		}
-
-		protected override void WndProc(ref Message m)
-		{
-			if (standIn == null) base.WndProc(ref m); else StandInHost.WndProc(this, ref m);
-		}
-
-		protected override void OnLostFocus(EventArgs e)
-		{
-			if (standIn == null) base.OnLostFocus(e); else StandInHost.OnLostFocus(this, e);
-		}
-
-		public override bool PreProcessMessage(ref Message msg)
-		{
-			return standIn == null ? base.PreProcessMessage(ref msg) : StandInHost.PreProcessMessage(this, ref msg);
-		}
-
-		protected override bool ProcessMnemonic(char charCode)
-		{
-			return standIn == null ? base.ProcessMnemonic(charCode) : StandInHost.ProcessMnemonic(this, charCode);
-		}
-
-		protected override bool IsInputChar(char charCode)
-		{
-			return standIn == null ? base.IsInputChar(charCode) : StandInHost.IsInputChar(this, charCode);
 		}
 		#endregion
 	}

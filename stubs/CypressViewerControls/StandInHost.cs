@@ -43,4 +43,73 @@ namespace CypressViewerControls
 			return (T)(object)call.CreateDelegate(typeof(T));
 		}
 	}
+
+	/// <summary>
+	/// The base of the control wrappers: an AxHost that, once it hosts a stand-in control
+	/// (UseStandIn), runs Control's own window members for itself instead of AxHost's.
+	/// </summary>
+	public abstract class StandInAxHost : AxHost
+	{
+		protected StandInAxHost(string clsid) : base(clsid)
+		{
+		}
+
+		/// <summary>True once the wrapper hosts its stand-in control.</summary>
+		protected abstract bool HostsStandIn { get; }
+
+		/// <summary>Hosts the stand-in control in place of the ActiveX control.</summary>
+		protected abstract void UseStandIn();
+
+		protected override void CreateHandle()
+		{
+			if (!HostsStandIn)
+			{
+				try
+				{
+					base.CreateHandle();
+					return;
+				}
+				catch (Exception)
+				{
+					UseStandIn();
+				}
+			}
+			StandInHost.CreateHandle(this);
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			if (!HostsStandIn) base.OnHandleCreated(e); else StandInHost.OnHandleCreated(this, e);
+		}
+
+		protected override void SetVisibleCore(bool value)
+		{
+			if (!HostsStandIn) base.SetVisibleCore(value); else StandInHost.SetVisibleCore(this, value);
+		}
+
+		protected override void WndProc(ref Message m)
+		{
+			if (!HostsStandIn) base.WndProc(ref m); else StandInHost.WndProc(this, ref m);
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+			if (!HostsStandIn) base.OnLostFocus(e); else StandInHost.OnLostFocus(this, e);
+		}
+
+		public override bool PreProcessMessage(ref Message msg)
+		{
+			return !HostsStandIn ? base.PreProcessMessage(ref msg) : StandInHost.PreProcessMessage(this, ref msg);
+		}
+
+		protected override bool ProcessMnemonic(char charCode)
+		{
+			return !HostsStandIn ? base.ProcessMnemonic(charCode) : StandInHost.ProcessMnemonic(this, charCode);
+		}
+
+		protected override bool IsInputChar(char charCode)
+		{
+			return !HostsStandIn ? base.IsInputChar(charCode) : StandInHost.IsInputChar(this, charCode);
+		}
+	}
 }
