@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 
@@ -10,7 +11,9 @@ namespace Sage.Configuration
     /// "Binding" ("basicHttp", the default, or "netTcp") and "Address" (the endpoint URI). Without
     /// an Address the endpoint is {scheme}://{host}:{Port}/{contract}, host = the accounting server
     /// (<see cref="Paths.Accounting.AccountingServerName"/>, else 127.0.0.1), Port from section
-    /// "Defaults" key "Port" (default 8731).
+    /// "Defaults" key "Port" (default 8731). The binding is the context binding of that kind, for the
+    /// routing workflow service keeps each instance's WCF context; where the context bindings are
+    /// missing (Mono's System.ServiceModel) it is the plain binding of that kind.
     /// </summary>
     public static class AccountingServerServiceModelConfiguration
     {
@@ -20,7 +23,14 @@ namespace Sage.Configuration
         {
             IKeyedValues settings = DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "Accounting", "ServiceModel");
             bool netTcp = string.Equals(settings.GetValue(contractName, "Binding"), "netTcp", StringComparison.OrdinalIgnoreCase);
-            binding = netTcp ? (Binding)new NetTcpBinding(SecurityMode.None) : new BasicHttpBinding();
+            try
+            {
+                binding = NewContextBinding(netTcp);
+            }
+            catch (TypeLoadException)
+            {
+                binding = netTcp ? (Binding)new NetTcpBinding(SecurityMode.None) : new BasicHttpBinding();
+            }
 
             string uri = settings.GetValue(contractName, "Address");
             if (string.IsNullOrEmpty(uri))
@@ -30,6 +40,13 @@ namespace Sage.Configuration
                 uri = string.Format("{0}://{1}:{2}/{3}", netTcp ? "net.tcp" : "http", host, port, contractName);
             }
             address = new EndpointAddress(uri);
+        }
+
+        // Kept apart so that the context binding types are resolved only here.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static Binding NewContextBinding(bool netTcp)
+        {
+            return netTcp ? (Binding)new NetTcpContextBinding(SecurityMode.None) : new BasicHttpContextBinding();
         }
     }
 }

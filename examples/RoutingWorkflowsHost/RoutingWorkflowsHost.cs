@@ -1,8 +1,8 @@
 // Does the part of IIS for the routing workflow service of 032: builds the host through
 // RoutingWorkflowServiceHostFactory from the workflow's type name (the .svc file's Service) and
 // adds the ISequentialRoutingWorkflow endpoint at the address that 033's clients read through
-// AccountingServerServiceModelConfiguration, with the context binding of the same kind (the
-// workflow correlates each response to its instance through the WCF context).
+// AccountingServerServiceModelConfiguration, with the (context) binding it gives (the workflow
+// correlates each response to its instance through the WCF context).
 // Run: mono RoutingWorkflowsHost.exe   (needs the .NET Framework workflow runtime: see README)
 using System;
 using System.ServiceModel;
@@ -19,10 +19,7 @@ namespace RoutingWorkflowsHost
             Binding binding = null;
             EndpointAddress address = null;
             Sage.Configuration.AccountingServerServiceModelConfiguration.GetBinding("ISequentialRoutingWorkflow", ref binding, ref address);
-            Binding contextBinding = binding is NetTcpBinding
-                ? (Binding)new NetTcpContextBinding(SecurityMode.None)
-                : new BasicHttpContextBinding();
-            host.AddServiceEndpoint(typeof(ISequentialRoutingWorkflow).FullName, contextBinding, address.Uri);
+            host.AddServiceEndpoint(typeof(ISequentialRoutingWorkflow).FullName, binding, address.Uri);
             host.Open();
             Console.WriteLine("ISequentialRoutingWorkflow at {0}", address.Uri);
             return host;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using cytenor;
 using NUnit.Framework;
 using Sage.Configuration;
@@ -62,6 +63,34 @@ namespace RoutingWorkflows.Tests
                     Assert.IsTrue(recorder.Dates.OverrideDueOn);
                     Assert.AreEqual(new DateTime(2030, 1, 2), recorder.Dates.DueOn);
                 }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, null);
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Test]
+        public void WorkflowClientsGetTheContextBindingOfTheChosenKind()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "routingwf-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, root);
+            try
+            {
+                DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "Accounting", "ServiceModel").SetValue("IRoutingWorkflowPing", "Binding", "netTcp");
+                Binding tcp = null, http = null;
+                EndpointAddress tcpAddress = null, httpAddress = null;
+                AccountingServerServiceModelConfiguration.GetBinding("IRoutingWorkflowPing", ref tcp, ref tcpAddress);
+                AccountingServerServiceModelConfiguration.GetBinding("ISequentialRoutingWorkflow", ref http, ref httpAddress);
+
+                // Where the context bindings are missing (Mono) the plain binding of the kind is given.
+                Type tcpContext = typeof(NetTcpBinding).Assembly.GetType("System.ServiceModel.NetTcpContextBinding");
+                Type httpContext = typeof(NetTcpBinding).Assembly.GetType("System.ServiceModel.BasicHttpContextBinding");
+                Assert.AreEqual(tcpContext ?? typeof(NetTcpBinding), tcp.GetType());
+                Assert.AreEqual(httpContext ?? typeof(BasicHttpBinding), http.GetType());
+                Assert.AreEqual("net.tcp://127.0.0.1:8731/IRoutingWorkflowPing", tcpAddress.Uri.ToString());
+                Assert.AreEqual("http://127.0.0.1:8731/ISequentialRoutingWorkflow", httpAddress.Uri.ToString());
             }
             finally
             {
