@@ -108,7 +108,7 @@ namespace DocuVaultServices
         LocalXmlPersist localXmlPersist = new LocalXmlPersist();
         foreach (string file in files)
         {
-          XmlFileSpec xmlFileSpec = new XmlFileSpec(null, file);
+          XmlFileSpec xmlFileSpec = new XmlFileSpec(category, Path.GetFileName(file));
           IXmlFileInfo xmlFileInfo = localXmlPersist.GetXmlFileInfo(xmlFileSpec);
           string xml = XmlFileInfoConvert.ToXml(xmlFileInfo);
           ReturnParam returnParam = new ReturnParam(category, xml, "xsd:string");

@@ -200,6 +200,22 @@ namespace DocuVaultServices.Tests
             CollectionAssert.Contains(reader.GetUserQueryNames(), "Open invoices");
             Assert.AreEqual("Open invoices", reader.ReadQuery(Query.QueryType.UserQuery, "Open invoices").QueryName);
         }
+
+        [Test]
+        public void SavedQueriesAreListedWithTheirFileInformation()
+        {
+            // Saved as the query screens save them; the data root lies outside the host's working folder.
+            Query system = new Query(), user = new Query();
+            system.QueryName = "All invoices";
+            system.Type = Query.QueryType.SystemQuery;
+            user.QueryName = "My invoices";
+            user.Type = Query.QueryType.UserQuery;
+            new QueryFileWriter(system).ForceSave();
+            new QueryFileWriter(user).ForceSave();
+            QueryFolderReader reader = new QueryFolderReader();
+            Assert.AreEqual(File.GetLastWriteTime(Path.Combine(_server, "Queries", "System", "All invoices.xml")), reader.SystemQueries["All invoices"].TimeStamp);
+            Assert.AreEqual(Query.QueryType.UserQuery, reader.UserQueries["My invoices"].Type);
+        }
         /// <summary>What DVAConfigureSTAThread does once the impersonation has begun (LogonUser is Windows-only).</summary>
         static void ConfigureVaultBeyondImpersonation()
         {
