@@ -117,7 +117,7 @@ namespace VelraZo.DMIndexUpdater
 
 			try
 			{
-				while (dtLoop <= _endDate)
+				while (dtLoop.Date <= _endDate.Date)
 				{
 					// Only the date is queried; the time part of dtLoop carries forward unchanged.
 					string qryExpr = string.Format(CultureInfo.InvariantCulture,

@@ -56,6 +56,7 @@ namespace Cypress.DVA
         private const int ErrNotConnected = unchecked((int)0x80040200);
         private const int ErrNotFound = unchecked((int)0x80040202);
         private const int ErrLicence = unchecked((int)0x80040203);
+        private const int ErrTooManyHits = unchecked((int)0xE100290F);
 
         /// <summary>Object query type: documents.</summary>
         public const int ObjectDocument = 0;
@@ -533,8 +534,8 @@ namespace Cypress.DVA
         }
 
         /// <summary>
-        /// The ids of the documents (objectType 0) or batches (1) that satisfy the expression, at most
-        /// the vault's max_document_hits (parameter_list/view/web; -1 = no limit).
+        /// The ids of the documents (objectType 0) or batches (1) that satisfy the expression; more
+        /// than the vault's max_document_hits (parameter_list/view/web; -1 = no limit) is an error.
         /// </summary>
         public virtual void Query(string expression, int objectType, out object docIds)
         {
@@ -554,11 +555,12 @@ namespace Cypress.DVA
             foreach (XmlElement doc in docs.DocumentElement.SelectNodes("document"))
             {
                 if (doc.GetAttribute("kind") != kind) continue;
-                if (maxHits >= 0 && ids.Count >= maxHits) break;
                 XmlElement current = doc;
                 if (filter.Matches(name => ValuesOf(current, name)))
                     ids.Add(int.Parse(doc.GetAttribute("id"), CultureInfo.InvariantCulture));
             }
+            if (maxHits >= 0 && ids.Count > maxHits)
+                throw new COMException("The query found " + ids.Count + " hits, more than the maximum of " + maxHits + ".", ErrTooManyHits);
             docIds = ids.ToArray();
         }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Configuration.Install;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Cypress.DVA;
@@ -57,20 +58,12 @@ namespace DMInstaller.Tests
             public override void SetDocumentIndexes(int docId, object indexNames, object indexValues) { Set.Add(docId); base.SetDocumentIndexes(docId, indexNames, indexValues); }
         }
 
-        [Test]
-        public void IndexUpdaterResavesTheIndexesOfTheDocumentsOfTheDateRange()
+        /// <summary>045's Main behind its service check: the hit limit, the adapter on DocuVault@127.0.0.1, the settings, the arguments.</summary>
+        static RecordingDva ReIndex(int maxHits, Action<IndexUpdater> arguments)
         {
-            CypressDVAClass vault = new CypressDVAClass();
-            vault.ConnectDB("DocuVault@127.0.0.1");
-            string file = Path.Combine(root, "scan.pdf");
-            File.WriteAllText(file, "%PDF");
-            int indexed = vault.CaptureFile(file, "tester", "Invoice", -1, 1), bare = vault.CaptureFile(file, "tester", "Invoice", -1, 1);
-            vault.SetDocumentIndexes(indexed, new object[] { "Vendor", "Vendor" }, new object[] { "ACME", "Globex" });
-
-            // Main behind its service check: the hit limit, the adapter on DocuVault@127.0.0.1, the settings, -dr <yesterday>.
             CypressDvaAdapterResources resAdapter = new CypressDvaAdapterResources();
             resAdapter.Connect("DocuVault", "127.0.0.1");
-            CypressDvaAdapterResources.ChangeMaxDVHits(500000, resAdapter);
+            CypressDvaAdapterResources.ChangeMaxDVHits(maxHits, resAdapter);
             CypressDvaAdapterDocuments docAdapter = new CypressDvaAdapterDocuments();
             RecordingDva dva = new RecordingDva();
             docAdapter.Dva = dva;
@@ -81,12 +74,50 @@ namespace DMInstaller.Tests
             closer.Start();
             using (IndexUpdater updater = new IndexUpdater(docAdapter, ConfigurationMediatorLight.Instance(), true))
             {
-                updater.StartDate = DateTime.Today.AddDays(-1);
+                arguments(updater);
                 updater.ReIndex();
             }
             closer.Dispose();
             CypressDvaAdapterResources.ChangeMaxDVHits(1000, resAdapter);
             docAdapter.Disconnect();
+            return dva;
+        }
+
+        /// <summary>The vault DocuVault, emptied of the documents of earlier tests.</summary>
+        CypressDVAClass EmptyVault()
+        {
+            string folder = Path.Combine(root, "Cypress", "DocuVault");
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            CypressDVAClass vault = new CypressDVAClass();
+            vault.ConnectDB("DocuVault@127.0.0.1");
+            return vault;
+        }
+
+        /// <summary>Documents captured now, one a second, each with an index value.</summary>
+        int[] CaptureIndexed(CypressDVAClass vault, int count)
+        {
+            string file = Path.Combine(root, "scan.pdf");
+            File.WriteAllText(file, "%PDF");
+            int[] ids = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                if (i > 0) Thread.Sleep(1000);
+                ids[i] = vault.CaptureFile(file, "tester", "Invoice", -1, 1);
+                vault.SetDocumentIndexes(ids[i], new object[] { "Vendor" }, new object[] { "ACME" });
+            }
+            return ids;
+        }
+
+        [Test]
+        public void IndexUpdaterResavesTheIndexesOfTheDocumentsOfTheDateRange()
+        {
+            CypressDVAClass vault = EmptyVault();
+            string file = Path.Combine(root, "scan.pdf");
+            File.WriteAllText(file, "%PDF");
+            int indexed = vault.CaptureFile(file, "tester", "Invoice", -1, 1), bare = vault.CaptureFile(file, "tester", "Invoice", -1, 1);
+            vault.SetDocumentIndexes(indexed, new object[] { "Vendor", "Vendor" }, new object[] { "ACME", "Globex" });
+
+            RecordingDva dva = ReIndex(500000, updater => updater.StartDate = DateTime.Today.AddDays(-1)); // -dr <yesterday>
 
             CollectionAssert.AreEqual(new[] { indexed, indexed }, dva.Cleared);
             CollectionAssert.AreEqual(new[] { indexed }, dva.Set);
@@ -95,6 +126,26 @@ namespace DMInstaller.Tests
             CollectionAssert.AreEquivalent(new object[] { "ACME", "Globex" }, (object[])values);
             vault.GetDocumentIndexes(bare, out names, out values);
             Assert.IsEmpty((object[])values);
+        }
+
+        [Test]
+        public void IndexUpdaterTodaySwitchReindexesTheDocumentsOfToday()
+        {
+            int[] today = CaptureIndexed(EmptyVault(), 3);
+            Assembly program = typeof(IndexUpdater).Assembly;
+            object todaySwitch = Enum.ToObject(program.GetType("VelraZo.DMIndexUpdater.Action"), 2); // -t
+            RecordingDva dva = ReIndex(500000, updater => program.GetType("VelraZo.DMIndexUpdater.Program")
+                .GetMethod("ApplyCommandLineParamsToUpdater", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { todaySwitch, updater }));
+            CollectionAssert.AreEqual(today, dva.Set);
+        }
+
+        [Test]
+        public void IndexUpdaterSplitsADayWithMoreHitsThanTheVaultAnswers()
+        {
+            int[] today = CaptureIndexed(EmptyVault(), 3);
+            // -m 2: the day's query is refused as too many hits, so the hours, minutes and seconds are asked.
+            RecordingDva dva = ReIndex(2, updater => updater.StartDate = DateTime.Today);
+            CollectionAssert.AreEqual(today, dva.Set);
         }
 
         static void InstallAndCommit(Installer installer, InstallContext context)
