@@ -5,7 +5,9 @@ using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
+using System.Xml;
 using NUnit.Framework;
 using Sage.Configuration;
 using Sage.Data.CRE;
@@ -14,26 +16,10 @@ using VelraZo.DMBusiness;
 using VelraZo.DMCommon;
 using VelraZo.DMData;
 using VelraZo.DMInterfaces;
+using VelraZo.DMQuery;
 using VelraZo.DMQueryProviders;
+using VelraZo.DMServiceExtensions;
 using VelraZo.DMServiceManager;
-
-namespace VelraZo.DMData
-{
-    /// <summary>
-    /// The accounting procedure the job list runs, shaped as 024's procedures (the accounting
-    /// procedures assembly, DM.StoredProcedures.Accounting.dll, is not in the repo).
-    /// </summary>
-    public class AccountingSP
-    {
-        public static DataSet spJCJob(IDataBridge dbconnection, out int recordsaffected)
-        {
-            DataSet result = new DataSet();
-            result.Tables.Add(dbconnection.ExecuteScan("JCM_JOB", "", new Hashtable(), new Hashtable(), new StringCollection(), new Hashtable(), LockAction.None, "JOB"));
-            recordsaffected = result.Tables[0].Rows.Count;
-            return result;
-        }
-    }
-}
 
 namespace DMServiceExtensions.Tests
 {
@@ -76,6 +62,7 @@ namespace DMServiceExtensions.Tests
             Environment.SetEnvironmentVariable(LibraryManager.DataRootVariable, _root);
             string version = new VersionLocator().FolderPath, server = Path.Combine(version, "DMServer");
             Copy(Path.Combine(Here, "DMClient"), Path.Combine(version, "DMClient"));
+            Copy(Path.Combine(Here, "DMClient", "QueryProvider", "Timberline"), Path.Combine(version, "DMClient", "QueryProvider", "Timberline"));
             Copy(Path.Combine(Here, "Settings"), Path.Combine(server, "Settings"));
             Copy(Path.Combine(Here, "Data", "System"), Path.Combine(_root, "System"));
             Copy(Path.Combine(Here, "DbCommands"), Path.Combine(LibraryManager.SharedConfigLocation, "DbCommands"));
@@ -146,6 +133,16 @@ namespace DMServiceExtensions.Tests
                 manager.ServiceState["ContextXml"] = "<Index><List ServiceID=\"JobList\"><Params/></List></Index>";
                 DataTable jobs = (DataTable)manager.GetObjectResponse();
                 CollectionAssert.AreEqual(new[] { "03-001", "03-002" }, Array.ConvertAll(jobs.Select(), r => r["JOB"]));
+                // the cost codes of the job's extra (the company tracks extras), else the standard ones
+                DMIndexesCollection parameters = new DMIndexesCollection();
+                parameters.Add("TS_JC_Job", "03-001");
+                parameters.Add("TS_JC_Extra", "1");
+                manager.ServiceState["Parameters"] = parameters;
+                manager.ServiceState["ContextXml"] = "<Index><List ServiceID=\"JCCostCodeList\"><Params/></List></Index>";
+                CollectionAssert.AreEqual(new[] { "01-100", "02-200" }, Array.ConvertAll(((DataTable)manager.GetObjectResponse()).Select(), r => r["COST_CODE"]));
+                parameters["TS_JC_Job"] = "99-999";
+                Assert.AreEqual(3, ((DataTable)manager.GetObjectResponse()).Rows.Count);
+                manager.ServiceState["Parameters"] = null;
                 // the list's Active gate: no PM application, no list
                 manager.ServiceState["ContextXml"] = "<Index><List ServiceID=\"JobList\"><Params><Active Type=\"AppExists\">PM</Active></Params></List></Index>";
                 Assert.IsNull(manager.GetObjectResponse());
@@ -161,6 +158,67 @@ namespace DMServiceExtensions.Tests
             // The type pair is bracketed: the vault's filter binds AND tighter than OR.
             Assert.AreEqual("([CP_DM_TYPE] = \"Invoice\" OR [CP_DM_TYPE] = \"AP Invoice\") AND [TS_DM_InvoiceNumber] = \"123\" AND [TS_AP_Vendor] = \"1000\"",
                             provider.BuildQuery().ToCypressExpression(false));
+        }
+            private static QueryProviderBase LaunchersProvider(string folder, string abbr, short record)
+        {
+            short file = 0;
+            foreach (DataRow entry in new FileDataBridge(folder).ReadTable("XIO_FILES").Rows)
+                if ((string)entry["APP_ABBR"] + entry["FILE_TYPE"] == abbr) file = Convert.ToInt16(entry["FILE_NUM"]);
+            DMQueryLauncher launcher = new DMQueryLauncher();
+            launcher.Initialize(folder, file, record, "", "");
+            Assert.IsTrue(launcher.AllowQuery(), abbr + record);
+            // what LaunchQuery does past the service check (ServiceController, not in Mono)
+            DocumentManager dm = DocumentManager.Make(folder, "", "");
+            return (QueryProviderBase)typeof(DMQueryLauncher).GetMethod("GetQueryProviderInstance", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(launcher, new object[] { dm });
+        }
+
+        [Test]
+        public void EveryShippedProviderBuildsItsQueryFromARecordOfTheCompany()
+        {
+            string folder = Path.Combine(Here, "Data", "Accounting");
+            int providers = 0;
+            foreach (string file in Directory.GetFiles(Path.Combine(Here, "DMClient", "QueryProvider", "Timberline")))
+            {
+                string abbr = Path.GetFileName(file).Replace("QueryProvider.xml", "");
+                XmlDocument definitions = new XmlDocument();
+                definitions.Load(file);
+                foreach (XmlElement definition in definitions.SelectNodes("/QueryProviderDefinitions/QueryProvider"))
+                {
+                    string expression = LaunchersProvider(folder, abbr, short.Parse(definition.GetAttribute("XioRecordNum"))).BuildQuery().ToCypressExpression(false);
+                    StringAssert.DoesNotContain("\"\"", expression, definition.GetAttribute("Type"));
+                    providers++;
+                }
+            }
+            Assert.AreEqual(28, providers);
+            // the PJ job id of the record becomes the job number through spPJJobNum
+            Assert.AreEqual("[CP_DM_TYPE] = \"Drawing\" AND [TS_DM_DrawingNumber] = \"A-101\" AND [TS_JC_Job] = \"03-001\"",
+                            LaunchersProvider(folder, "PJD", 3).BuildQuery().ToCypressExpression(false));
+        }
+
+        [Test]
+        public void LaunchedQueryFindsTheRecordsDocumentsInTheVault()
+        {
+            string folder = Path.Combine(Here, "Data", "Accounting"), document = Path.Combine(_root, "scan.tif");
+            File.WriteAllText(document, "scan");
+            CypressDvaAdapterDocuments vault = new CypressDvaAdapterDocuments();
+            vault.Connect("DocuVault", "127.0.0.1");
+            string[][] tags =
+            {
+                new[] { "Invoice", "TS_AP_Vendor", "1000" }, new[] { "Lien Waiver", "TS_AP_Vendor", "1000" }, new[] { "Invoice", "TS_AP_Vendor", "2000" },
+                new[] { "Contract", "TS_JC_Job", "03-001" }, new[] { "Drawing", "TS_JC_Job", "03-001" }, new[] { "Contract", "TS_JC_Job", "03-002" },
+                new[] { "Memo", "TS_GL_Account", "1010.00" },
+            };
+            foreach (string[] tag in tags)
+            {
+                CypressDocId id = new CypressDocId(vault.CaptureFileToDV(document, "DOM\\clerk", tag[0], 30, 1), CypressDocType.Document);
+                DMIndexesCollection indexes = new DMIndexesCollection();
+                indexes.Add("CP_DM_TYPE", tag[0]);
+                indexes.Add(tag[1], tag[2]);
+                vault.SetIndexes(id, indexes);
+            }
+            Assert.AreEqual(2, vault.DoQueryDV(LaunchersProvider(folder, "APM", 9).BuildQuery().ToCypressExpression(false)).Count);
+            Assert.AreEqual(2, vault.DoQueryDV(LaunchersProvider(folder, "JCM", 1).BuildQuery().ToCypressExpression(false)).Count);
+            vault.Disconnect();
         }
     }
 }
