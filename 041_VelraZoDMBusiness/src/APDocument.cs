@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Sage.Business.CRE.Entities.PayableInvoices;
 using Sage.Data.CRE;
 using Sage.Diagnostics;
@@ -37,8 +38,8 @@ namespace VelraZo.DMBusiness
     }
 
     /// <summary>
-    /// Access to one accounts-payable invoice of the accounting suite, and the named files
-    /// (new and history) its entry uses.
+    /// Access to one accounts-payable invoice of the open company, and the named files (new and
+    /// history) its entry uses.
     /// </summary>
     public class APEntityHelper
     {
@@ -60,18 +61,44 @@ namespace VelraZo.DMBusiness
         public bool NamedFileDialogCancel { get; private set; }
 
         /// <summary>
-        /// The state of the invoice in the accounting suite. An invoice not yet entered is new;
-        /// the others are read through the suite's invoice entity, which needs the suite's
-        /// accounting connection.
+        /// The state of the invoice in the company's accounting data: pending while the new named
+        /// file holds it (its REQUIRES_APPROVAL and DUPLICATE flags tell which pending state),
+        /// posted once the history named file holds it, else new. Both named files are tables of
+        /// the open company's data folder with the columns VENDOR and INVOICE.
         /// </summary>
         public InvoiceTable.StateType GetAPInvoiceState()
         {
             if (string.IsNullOrEmpty(_invoiceId))
                 return InvoiceTable.StateType.NewInvoice;
-            if (!(CurrentConnectionInfo.GetAccountingInfo() is AccountingConnectionInfo))
+            IConnectionInfo company = CurrentConnectionInfo.GetAccountingInfo();
+            if (!(company is AccountingConnectionInfo))
                 throw new InvalidOperationException("No accounting company is open to look up invoice " + _invoiceId + " of vendor " + _vendorId + ".");
-            // The invoice entity belongs to the accounting suite, which is not part of this product.
-            throw new NotSupportedException("The accounting suite's invoice records are not available here.");
+            IDataBridge data = new DataAccessor(company).DataBridge;
+            DataRow pending = FindInvoice(data, NewNamedFile);
+            if (pending != null)
+            {
+                if (true.Equals(pending["REQUIRES_APPROVAL"]))
+                    return InvoiceTable.StateType.PendingInvoiceRequiresApproval;
+                if (true.Equals(pending["DUPLICATE"]))
+                    return InvoiceTable.StateType.PendingInvoiceDuplicate;
+                return InvoiceTable.StateType.PendingInvoice;
+            }
+            if (FindInvoice(data, HistoryNamedFile) != null)
+                return InvoiceTable.StateType.PostedInvoice;
+            return InvoiceTable.StateType.NewInvoice;
+        }
+
+        /// <summary>The row of this invoice in the named file; null when it holds none or no file is named.</summary>
+        private DataRow FindInvoice(IDataBridge data, string namedFile)
+        {
+            if (string.IsNullOrEmpty(namedFile))
+                return null;
+            foreach (DataRow row in data.ExecuteScan(namedFile, "", null, null, null, null, LockAction.None, "").Rows)
+            {
+                if (Convert.ToString(row["VENDOR"]) == _vendorId && Convert.ToString(row["INVOICE"]) == _invoiceId)
+                    return row;
+            }
+            return null;
         }
     }
 }

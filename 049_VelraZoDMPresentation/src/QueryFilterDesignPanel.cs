@@ -283,28 +283,29 @@ namespace VelraZo.DMPresentation
             List<QueryCondition> removedQcs = new List<QueryCondition>();
 
 			// Walk the conditions from last to first. Removing one then only shifts conditions
-			// already visited, so lower indexes stay valid.
+			// already visited, so lower indexes stay valid. Conditions are dropped from the query
+			// itself, not just hidden, and the user is warned once afterwards with the whole list.
 			for (int conditionIndex = _query.NumConditions() - 1; conditionIndex >= 0; conditionIndex--)
 			{
                 QueryCondition conditionIdx = _query.GetCondition(conditionIndex);
-                // Conditions are dropped from the query itself, not just hidden, and the user is
-                // warned once afterwards with the whole list.
-                if (BypassDocTypeSecurityCheck || CurrentUserHasPermissionToQueryCondition(conditionIdx))
+                if (!BypassDocTypeSecurityCheck && !CurrentUserHasPermissionToQueryCondition(conditionIdx))
                 {
-				    QueryConditionControl qcc = new QueryConditionControl(this, _query.GetCondition(conditionIndex));
-                    qcc.ExcludedIndexes = _excludedIndexes;
-				    qcc.TabIndex = conditionIndex;
-
-				    _helpProvider.SetHelpFile(qcc, null);
-				    _helpProvider.SetHelpPage(qcc, "Query_Conditions.htm");
-				
-				    panelConditions.Controls.Add(qcc);
-                }
-                else
-                {
-                    _query.RemoveCondition(conditionIndex);
+                    RemoveConditionKeepingParentheses(conditionIndex);
                     removedQcs.Add(conditionIdx);
                 }
+			}
+
+			// The controls are made once the brackets of the removed conditions have moved.
+			for (int conditionIndex = _query.NumConditions() - 1; conditionIndex >= 0; conditionIndex--)
+			{
+				QueryConditionControl qcc = new QueryConditionControl(this, _query.GetCondition(conditionIndex));
+				qcc.ExcludedIndexes = _excludedIndexes;
+				qcc.TabIndex = conditionIndex;
+
+				_helpProvider.SetHelpFile(qcc, null);
+				_helpProvider.SetHelpPage(qcc, "Query_Conditions.htm");
+				
+				panelConditions.Controls.Add(qcc);
 			}
 
             if (removedQcs.Count > 0)
@@ -314,6 +315,26 @@ namespace VelraZo.DMPresentation
 
 			// The add link tabs after all kept conditions; with 3 kept it gets TabIndex 3.
 			linkLabelAddCondition.TabIndex = _query.NumConditions();
+		}
+
+		/// <summary>
+		/// Removes a condition and keeps the query's brackets balanced: the brackets it opens and
+		/// closes itself cancel, those left open pass to the next condition, those left closing to
+		/// the previous one. E.g. removing B from "(A OR B) AND C" leaves "(A) AND C".
+		/// </summary>
+		private void RemoveConditionKeepingParentheses(int conditionIndex)
+		{
+			QueryCondition removed = _query.GetCondition(conditionIndex);
+			int opening = removed.NumLeftParends - removed.NumRightParends;
+			_query.RemoveCondition(conditionIndex);
+			if (opening > 0 && conditionIndex < _query.NumConditions())
+			{
+				_query.GetCondition(conditionIndex).NumLeftParends += (short)opening;
+			}
+			else if (opening < 0 && conditionIndex > 0)
+			{
+				_query.GetCondition(conditionIndex - 1).NumRightParends -= (short)opening;
+			}
 		}
 
 		// Null returned if the control at the index is not a condition control

@@ -250,6 +250,56 @@ namespace DMPresentation.Tests
             Assert.That(new object[] { label.InnerControl.GetType(), label.CypressValue }, Is.EqualTo(new object[] { typeof(Label), "12.50" }));
         }
 
+        /// <summary>
+        /// The AP invoice provider's query for a user who may not open "AP invoice" (the shipped
+        /// settings name no operator): that type condition goes with its closing bracket and the
+        /// rest of the query stays valid.
+        /// </summary>
+        [Test]
+        public void APQueryWithoutTheInvoiceTypePermissionKeepsItsBracketsBalanced()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            Query query = new Query();
+            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
+            query.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.Equal, "Invoice", 0);
+            query.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.Equal, "AP Invoice", 1);
+            query.AddCondition(JoinOperators.And, "TS_AP_VendorName", ComparisonOperators.Equal, "ACME");
+            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            {
+                form.Show();
+                Application.DoEvents();
+                int error;
+                string message;
+                Assert.That(query.Validate(out error, out message), Is.True, message);
+                Assert.That(query.ToCypressExpression(false), Is.EqualTo("([CP_DM_TYPE] = \"Invoice\") AND [TS_AP_VendorName] = \"ACME\""));
+                Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(2));
+            }
+        }
+
+        /// <summary>The launch conditions of an AP document read the invoice's state from the company's new and history named files.</summary>
+        [Test]
+        public void APLaunchConditionsGiveTheInvoiceStateFromTheNamedFiles()
+        {
+            DocumentManager.Make(Path.Combine(TestContext.CurrentContext.TestDirectory, "Company"), "", "");
+            try
+            {
+                string failure = null;
+                foreach (string[] invoice in new[] { new[] { "124", "pending" }, new[] { "123", "posted" }, new[] { "999", "new" } })
+                {
+                    APLaunchConditions conditions = new APLaunchConditions(new APDocument(null), "APNEW", "APHIST");
+                    conditions.UnknownException += (text, trace) => failure = text;
+                    Assert.That(conditions.Initialize("1000", invoice[0]), Is.True, failure);
+                    Assert.That(conditions.DocState.IsPendingInvoice ? "pending" : conditions.DocState.IsNewInvoice ? "new" : "posted", Is.EqualTo(invoice[1]));
+                }
+                Assert.That(new APEntityHelper("1000", "125", "APNEW", "APHIST", false).GetAPInvoiceState(), Is.EqualTo(Sage.Business.CRE.Entities.PayableInvoices.InvoiceTable.StateType.PendingInvoiceRequiresApproval));
+                Assert.That(new APEntityHelper("1000", "126", "APNEW", "APHIST", false).GetAPInvoiceState(), Is.EqualTo(Sage.Business.CRE.Entities.PayableInvoices.InvoiceTable.StateType.PendingInvoiceDuplicate));
+            }
+            finally
+            {
+                Sage.Data.CRE.CurrentConnectionInfo.SetAccountingInfo(null);
+            }
+        }
+
         /// <summary>A worker that ends at once still closes the wait dialog (it used to hang).</summary>
         [Test, Timeout(20000)]
         public void WaitProgressReturnsAfterAFastWorker()
