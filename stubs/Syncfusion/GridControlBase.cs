@@ -115,6 +115,7 @@ namespace Syncfusion.Windows.Forms.Grid
     {
         private const int RowHeaderWidth = 18;
         private readonly Dictionary<long, GridStyleInfo> _cells = new Dictionary<long, GridStyleInfo>();
+        private bool _querying;
         private int _rowCount, _colCount;
         private IList _list;
         private PropertyDescriptorCollection _props;
@@ -263,7 +264,11 @@ namespace Syncfusion.Windows.Forms.Grid
                 long key = ((long)rowIndex << 32) | (uint)colIndex;
                 if (!_cells.TryGetValue(key, out style)) _cells[key] = style = new GridStyleInfo();
             }
-            Model.RaiseQueryCellInfo(new GridQueryCellInfoEventArgs(rowIndex, colIndex, style));
+            // One QueryCellInfo at a time: a cell that a handler reads comes with its own value.
+            if (_querying) return style;
+            _querying = true;
+            try { Model.RaiseQueryCellInfo(new GridQueryCellInfoEventArgs(rowIndex, colIndex, style)); }
+            finally { _querying = false; }
             return style;
         }
 

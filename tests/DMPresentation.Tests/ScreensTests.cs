@@ -43,10 +43,7 @@ namespace DMPresentation.Tests
             Directory.CreateDirectory(Path.Combine(version, "DMServer", "Temp"));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "DMClient")))
                 File.Copy(file, Path.Combine(version, "DMClient", Path.GetFileName(file)));
-            // The shipped settings plus the vault's document-type index, which the coding pane lists.
-            string settings = File.ReadAllText(Path.Combine(bin, "Settings", "DocumentManagement.xml")).Replace("<IndexDefinitions>",
-                "<IndexDefinitions><Index IndexID='CP_DM_TYPE'><DisplaySpecification Type='ComboBox'><Description Value='Document type' /></DisplaySpecification></Index>");
-            File.WriteAllText(Path.Combine(version, "DMServer", "Settings", "DocumentManagement.xml"), settings);
+            File.Copy(Path.Combine(bin, "Settings", "DocumentManagement.xml"), Path.Combine(version, "DMServer", "Settings", "DocumentManagement.xml"));
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Timberline\General").SetValue("CompressDMXml", "false");
             Directory.CreateDirectory(Path.Combine(version, "DMServer", "Settings", "Default"));
             File.Copy(Path.Combine(bin, "Settings", "Default", "ControlSpecifications.xml"), Path.Combine(version, "DMServer", "Settings", "Default", "ControlSpecifications.xml"));
@@ -234,6 +231,39 @@ namespace DMPresentation.Tests
                 Assert.That(FindAll<InboxUserControl>(form).Count(), Is.EqualTo(1));
                 Assert.That(FindAll<CodingPane>(form).Count(), Is.EqualTo(1));
             }
+        }
+
+        /// <summary>
+        /// The security migration wizard lists the DM operators beside the suite's users (a user linked to the
+        /// operator's Windows account is filled in), makes a suite user for an operator left without one and finishes.
+        /// </summary>
+        [Test]
+        public void SecurityMigrationWizardMapsOperatorsToTheSuitesUsers()
+        {
+            Directory.CreateDirectory(Path.Combine(TestRoot.Root, "System"));
+            File.WriteAllText(Path.Combine(TestRoot.Root, "System", "Security.xml"), "<SecurityStore>"
+                + "<USERS><USER_ID>201</USER_ID><USER_NAME>jdoe</USER_NAME><LINKED_WINDOWS_USER>DOM\\ann</LINKED_WINDOWS_USER></USERS>"
+                + "<USERS><USER_ID>202</USER_ID><USER_NAME>rsmith</USER_NAME></USERS></SecurityStore>");
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("<Operators />", "<Operators><Operator LogonID='ann' Domain='DOM' Name='Ann' Delete='false' />"
+                + "<Operator LogonID='bob' Domain='DOM' Name='Bob' Delete='false' /></Operators>"));
+            DocumentManager dm = TestRoot.Manager();
+            using (DmSecurityMigrationWizard wizard = new DmSecurityMigrationWizard(dm))
+            {
+                wizard.Show();
+                Application.DoEvents();
+                ((Button)wizard.Controls.Find("btnNext", true).Single()).PerformClick();
+                Syncfusion.Windows.Forms.Grid.GridDataBoundGrid grid = FindAll<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(wizard).Single();
+                Assert.That(new[] { grid[1, 1].Text, grid[1, 3].Text, grid[2, 1].Text, grid[2, 3].Text }, Is.EqualTo(new[] { "Ann", "jdoe", "Bob", "" }));
+                ((Button)wizard.Controls.Find("btnFinish", true).Single()).PerformClick();
+            }
+            File.WriteAllText(file, before);
+            string bob = dm.Settings.OperatorList.GetDMOperatorForCredentials("DOM", "bob").SageUserId;
+            Assert.That(dm.Settings.OperatorList.GetDMOperatorForCredentials("DOM", "ann").SageUserId, Is.EqualTo("201"));
+            Assert.That(new Sage.Business.Security.UserServices().RetrieveUserById(bob) && bob != "201" && bob != "202", Is.True, "a suite user made for Bob");
+            Assert.That(dm.Settings.ConfigurationSettings.SageSecurityUpgraded, Is.True);
+            Assert.That(_messages, Is.Empty);
         }
 
         /// <summary>The factory makes the control of each index's display type, and a label when read-only.</summary>
