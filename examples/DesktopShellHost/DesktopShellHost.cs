@@ -1,6 +1,6 @@
 // Does the desktop shell's part for the DM plug-in (052) and no more: creates the shell window,
 // loads the AppDriver from VelraZo.DMTasks.dll, initializes it and starts one task from its task XML.
-// Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings]
+// Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings | inbox | security]
 using System;
 using System.IO;
 using System.Reflection;
@@ -23,8 +23,11 @@ namespace DesktopShellHost
             if (!driver.Initialize(shell)) return;
             shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("APP_DRIVERS_LOADED").Xml, null);
 
-            string info = kind == "settings"
-                ? "ID='ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX' ShortName='Settings' Type='" + Tasks + ".DMTask, " + Tasks + "' ContentWindow='" + Tasks + ".ConfigContentWindow, " + Tasks + "'"
+            string window = kind == "settings" ? "ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX' ShortName='Settings' ContentWindow='ConfigContentWindow"
+                : kind == "inbox" ? "DM-Inbox' ShortName='Inbox' ContentWindow='InboxContentWindow"
+                : kind == "security" ? "7B259C9F-309C-483a-A43E-6CAA30DBA5AD' ShortName='Security' ContentWindow='DmSecurityMigrationWizardContentWindow" : null;
+            string info = window != null
+                ? "ID='" + window.Replace("ContentWindow='", "ContentWindow='" + Tasks + ".") + ", " + Tasks + "' Type='" + Tasks + ".DMTask, " + Tasks + "'"
                 : "ID='DM-Query-" + (args.Length > 2 ? args[2] : "2") + "-" + (args.Length > 1 ? args[1] : "") + "' QueryName='" + (args.Length > 1 ? args[1] : "")
                   + "' QueryType='" + (args.Length > 2 ? args[2] : "2") + "' Type='" + Tasks + ".QueryTask, " + Tasks + "' ContentWindow='" + Tasks + ".QueryContentWindow, " + Tasks + "'";
             ITaskFactory factory = new TaskReferenceFactory();

@@ -40,12 +40,11 @@ namespace DMTasks.Tests
                 File.Copy(file, Path.Combine(version, "DMClient", Path.GetFileName(file)));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "Settings", "Default")))
                 File.Copy(file, Path.Combine(server, "Settings", "Default", Path.GetFileName(file)));
-            // The shipped settings with the Windows user as an operator and the document-type index the coding pane lists.
+            // The shipped settings with the Windows user as an operator.
             System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
             settings.Load(Path.Combine(bin, "Settings", "DocumentManagement.xml"));
             settings.SelectSingleNode("//Operators").InnerXml = "<Operator LogonID='" + Environment.UserName + "' Domain='" + Environment.UserDomainName
                 + "' Name='Jane Doe' SageUserId='101' SageUserName='jane' Email='jane@example.com' Delete='false' />";
-            settings.SelectSingleNode("//IndexDefinitions").InnerXml += "<Index IndexID='CP_DM_TYPE'><DisplaySpecification Type='ComboBox'><Description Value='Document type' /></DisplaySpecification></Index>";
             settings.Save(Path.Combine(server, "Settings", "DocumentManagement.xml"));
             Directory.CreateDirectory(Path.Combine(_root, "Accounting.System"));
             File.Copy(Path.Combine(bin, "DM.ico"), Paths.ResolveUrl("tsPath://Accounting.System/DM.ico"));
