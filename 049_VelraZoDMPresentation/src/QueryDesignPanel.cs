@@ -33,6 +33,9 @@ namespace VelraZo.DMPresentation
 			queryFilterDesignPanel.OnConditionClickEvent += new EventHandler<OnLinkClickEventArgs>(queryFilterDesignPanel_OnConditionClickEvent);
 			queryFilterDesignPanel.OnConditionEnterEvent += new EventHandler<OnLinkEnterEventArgs>(queryFilterDesignPanel_OnConditionEnterEvent);
 			queryFilterDesignPanel.OnConditionLeaveEvent += new EventHandler<OnLinkLeaveEventArgs>(queryFilterDesignPanel_OnConditionLeaveEvent);
+			// Scrolling follows the content: bars forced over docked children only leave Mono's ScrollableControl
+			// an empty range, and hiding the panel then fails in ScrollBar.Value.
+			this.AutoScroll = true;
 			this.HScroll = true; //show the vertical and horizontal scroll bars if the query panel is too small to show all the controls at one time
 			this.VScroll = true;
 		}

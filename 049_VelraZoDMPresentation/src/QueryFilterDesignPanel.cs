@@ -46,6 +46,9 @@ namespace VelraZo.DMPresentation
 			// This call is required by the Windows.Forms Form Designer.
 			InitializeComponent();
 
+			// Scrolling follows the content: bars forced over docked children only leave Mono's ScrollableControl
+			// an empty range, and hiding the panel then fails in ScrollBar.Value.
+			AutoScroll = true;
 			HScroll = true;
 			VScroll = true;
 		}

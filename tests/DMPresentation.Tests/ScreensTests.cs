@@ -198,12 +198,7 @@ namespace DMPresentation.Tests
             }
         }
 
-        /// <summary>
-        /// The query screen opens over the web-UI control with the query's condition on its design
-        /// panel. (Running it hides that panel, which Mono's ScrollableControl refuses for a panel
-        /// with forced scroll bars: ArgumentOutOfRangeException in ScrollBar.Value; past that, the
-        /// first result document asks 006's IDVUpdater for its security.)
-        /// </summary>
+        /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel.</summary>
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
         {
