@@ -219,13 +219,16 @@ namespace RulesBasedRoutingSupport
             if (suiteManager != null)
             {
                 // Both statics hold the same object, so after the first release the second may act
-                // on an already released wrapper.
-                Marshal.ReleaseComObject(suiteManager);
+                // on an already released wrapper. Only a runtime callable wrapper has a COM
+                // reference to release.
+                if (Marshal.IsComObject(suiteManager))
+                    Marshal.ReleaseComObject(suiteManager);
                 suiteManager = null;
             }
             if (objectFactory != null)
             {
-                Marshal.ReleaseComObject(objectFactory);
+                if (Marshal.IsComObject(objectFactory))
+                    Marshal.ReleaseComObject(objectFactory);
                 objectFactory = null;
             }
             // Forces collection so released runtime callable wrappers are finalised promptly.
