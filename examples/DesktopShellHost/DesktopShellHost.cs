@@ -1,5 +1,6 @@
 // Does the desktop shell's part for the DM plug-in (052) and no more: creates the shell window,
-// loads the AppDriver from VelraZo.DMTasks.dll, initializes it and starts one task from its task XML.
+// loads the AppDriver from VelraZo.DMTasks.dll, initializes it, lists the user queries (052's QueryTaskFolder)
+// in the shell's task list and starts one task from its task XML.
 // Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings]
 using System;
 using System.IO;
@@ -22,6 +23,10 @@ namespace DesktopShellHost
             IAppDriver driver = (IAppDriver)Activator.CreateInstance(plugin.GetType(Tasks + ".AppDriver"));
             if (!driver.Initialize(shell)) return;
             shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("APP_DRIVERS_LOADED").Xml, null);
+            TaskFolderBase queries = (TaskFolderBase)Activator.CreateInstance(plugin.GetType(Tasks + ".QueryTaskFolder"));
+            queries.Initialize(shell, "<TaskInfo Name='User queries' QueryType='2'><DynamicProvider><TaskElement><TaskInfo Type='" + Tasks + ".QueryTask, " + Tasks
+                + "' ContentWindow='" + Tasks + ".QueryContentWindow, " + Tasks + "' /></TaskElement></DynamicProvider></TaskInfo>");
+            shell.AddTaskFolder(queries);
 
             string info = kind == "settings"
                 ? "ID='ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX' ShortName='Settings' Type='" + Tasks + ".DMTask, " + Tasks + "' ContentWindow='" + Tasks + ".ConfigContentWindow, " + Tasks + "'"

@@ -15,6 +15,8 @@ namespace Sage.UI.AppShell
         private readonly Hashtable _windows = new Hashtable();
         private readonly Hashtable _tasks = new Hashtable();
         private readonly ActiveTaskRegistry _registry = new ActiveTaskRegistry();
+        private readonly ListBox _taskList = new ListBox { Name = "TaskList", Dock = DockStyle.Left, Width = 200 };
+        private readonly ArrayList _folders = new ArrayList();
 
         public AppShellWindow(string id)
         {
@@ -22,9 +24,11 @@ namespace Sage.UI.AppShell
             Text = "Desktop";
             LocalMessageBoard = MessageBoardFactory.Make();
             BroadcastMessageBoard = MessageBoardFactory.Make();
+            DesktopBroadcastProxySupport.Board = BroadcastMessageBoard;
             GlobalDataStore = new GlobalDataStore();
             ImageManager = new ImageManager();
             Controls.Add(_content);
+            Controls.Add(_taskList);
             Controls.Add(_toolStrip);
             Controls.Add(_statusBar);
         }
@@ -38,6 +42,21 @@ namespace Sage.UI.AppShell
         public IImageManager ImageManager { get; private set; }
         public IToolBar ToolBar { get { return this; } }
         public ActiveTaskRegistry ActiveTaskRegistry { get { return _registry; } }
+
+        /// <summary>Lists a task folder's tasks in the task list, again whenever its contents change.</summary>
+        public void AddTaskFolder(TaskFolderBase folder)
+        {
+            _folders.Add(folder);
+            folder.FolderContentsChanged += delegate { BeginInvoke(new MethodInvoker(ShowTasks)); };
+            ShowTasks();
+        }
+
+        private void ShowTasks()
+        {
+            _taskList.Items.Clear();
+            foreach (TaskFolderBase folder in _folders)
+                foreach (ITask task in folder.SubElements) _taskList.Items.Add(task.ShortName);
+        }
 
         // IContentWindows: the window's form is docked in the content area.
         public bool Contains(string id) { return _windows.ContainsKey(id); }
@@ -90,5 +109,23 @@ namespace Sage.UI.AppShell
             _toolStrip.Items.Add(strip);
         }
         void IToolBar.Remove(string id) { _toolStrip.Items.RemoveByKey(id); }
+    }
+
+    /// <summary>
+    /// The shell's named board "DESKTOP_BROADCAST" for 038's MessageBoardProvider (listed in the
+    /// SupportedProxies folder): a proxy over the broadcast board of the shell running in this process.
+    /// </summary>
+    public class DesktopBroadcastProxySupport : ISupportMessageBoardProxy
+    {
+        internal static IMessageBoard Board;
+
+        public bool CanParseName(string namedMsgBoard, out IMessageBoardProxy mbProxy)
+        {
+            mbProxy = null;
+            if (Board == null || !string.Equals(namedMsgBoard, "DESKTOP_BROADCAST", StringComparison.OrdinalIgnoreCase))
+                return false;
+            mbProxy = new MessageBoardProxy(namedMsgBoard, Board);
+            return true;
+        }
     }
 }
