@@ -236,6 +236,34 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>The coding pane sets up its routing grids although the suite refuses its routing objects.</summary>
+        [Test]
+        public void CodingPaneLoadsTheRoutingTabPastTheSuitesRefusal()
+        {
+            using (InboxForm form = new InboxForm(TestRoot.Manager()))
+            {
+                form.Show();
+                Application.DoEvents();
+                CodingPane pane = FindAll<CodingPane>(form).Single();
+                Assert.That(((DataGridView)pane.Controls.Find("dataGridViewRouteRecipients", true).Single()).Columns.Count, Is.EqualTo(5));
+            }
+        }
+
+        /// <summary>The coding pane's hide/show button switches between its two arrows.</summary>
+        [Test]
+        public void HideShowButtonSwitchesItsArrows()
+        {
+            using (Form form = new Form())
+            {
+                form.Controls.Add(new HideShowPane());
+                form.Show();
+                Button button = (Button)form.Controls.Find("cmdHideShow", true).Single();
+                Assert.That(button.Text, Is.EqualTo(">>"));
+                button.PerformClick();
+                Assert.That(button.Text, Is.EqualTo("<<"));
+            }
+        }
+
         /// <summary>The factory makes the control of each index's display type, and a label when read-only.</summary>
         [Test]
         public void IndexControlFactoryMakesControlPerDisplayType()

@@ -137,5 +137,23 @@ namespace DMTasks.Tests
             Assert.AreEqual("DM-Query-UserQuery-Open invoices", task.ID);
             Assert.AreEqual("Open invoices", ((QueryTask)task).QueryName);
         }
+
+        /// <summary>A saved query reaches the shell's query folder: the query screen posts its refresh on the shell's named board.</summary>
+        [Test, Order(5)]
+        public void QueryScreensRefreshReachesTheFolderOverTheShellsBroadcastBoard()
+        {
+            string proxies = Path.Combine(LibraryManager.SharedConfigLocation, "Messaging", "Version 3.0", "SupportedProxies");
+            Directory.CreateDirectory(proxies);
+            File.WriteAllText(Path.Combine(proxies, "DesktopShell.xml"), "<SupportedProxies><SupportedProxy Assembly='Sage.UI.AppShell' Type='"
+                + typeof(DesktopBroadcastProxySupport).FullName + "'/></SupportedProxies>");
+            QueryTaskFolder folder = new QueryTaskFolder();
+            folder.Initialize(_shell, "<TaskInfo Name='My queries' QueryType='2'><DynamicProvider><TaskElement><TaskInfo Type='"
+                + typeof(QueryTask).AssemblyQualifiedName + "' /></TaskElement></DynamicProvider></TaskInfo>");
+            Assert.AreEqual(1, folder.SubElements.Count);
+            System.Threading.ManualResetEvent changed = new System.Threading.ManualResetEvent(false);
+            folder.FolderContentsChanged += delegate { changed.Set(); };
+            typeof(VelraZo.DMPresentation.QueryForm).GetMethod("RefreshQueryFolders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            Assert.IsTrue(changed.WaitOne(10000));
+        }
     }
 }
