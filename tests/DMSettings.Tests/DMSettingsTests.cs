@@ -219,7 +219,7 @@ namespace DMSettings.Tests
             custom.DisplayTypeDescription = "TextBox";
             indexes.AddCustomIndex(custom);
             custom.SetHideInQuery(true);
-            Assert.AreEqual(4, indexes.CustomIndexes.Count + indexes.QueryIndexes.Count);
+            Assert.AreEqual(doc.SelectNodes("//IndexDefinitions/Index").Count + 1, indexes.CustomIndexes.Count + indexes.QueryIndexes.Count);
             indexes.CreateListPersist().SaveTo(doc);
             doc.Save(Path.Combine(_server, "Settings", "DocumentManagement.xml"));
 
