@@ -8,7 +8,8 @@
 //                    references (checked, not stored) and parameter_list (merged). The import
 //                    log gets "Message I-" lines and "Message E-" lines for what failed.
 //   Documents      - capture, index values, queries in the filter language (FilterExpression.cs),
-//                    batches in queues, stamps, document security, routing to a recipient's inbox.
+//                    batches in queues, stamps, document security, routing to a recipient's inbox,
+//                    deletion (the document, its inbox entries and its file).
 //   Licences       - NewNamedLicense/DeleteNamedLicense always refuse: there is no licence key.
 // Errors are COMExceptions, as a COM server's are.
 using System;
@@ -41,6 +42,7 @@ namespace Cypress.DVA
         void SetStamp(int docId, int stampType, int transparency, int x, int y, object stampBitmap, object stampData);
         void RouteDocToInbox(int docId, string recipientName, string inboxName, string inboxFolderName, string note);
         void GetInboxDocuments(string recipientName, string inboxName, out object docIds);
+        void DeleteDocument(int docId);
         void GetDocumentInfo(int docId, out string title, out int pageCount, out string queueName);
         void SetDocumentSecurityRole(int docId, string roleName, int permissions);
         void ClearDocumentSecurityRole(int docId, string roleName);
@@ -663,6 +665,22 @@ namespace Cypress.DVA
                 }
             }
             docIds = ids.ToArray();
+        }
+
+        /// <summary>Deletes a document or batch from the vault: its entry (inbox routes included) and its captured file.</summary>
+        public virtual void DeleteDocument(int docId)
+        {
+            Vault vault = Connected();
+            using (vault.Lock())
+            {
+                XmlDocument docs = vault.LoadDocuments();
+                XmlElement doc = Document(docs, docId);
+                docs.DocumentElement.RemoveChild(doc);
+                vault.Save(docs);
+                string file = Path.Combine(vault.FilesFolder, doc.GetAttribute("file"));
+                if (doc.GetAttribute("file").Length > 0 && File.Exists(file))
+                    File.Delete(file);
+            }
         }
 
         /// <summary>

@@ -2,9 +2,13 @@
 // 9f73a958-3084-11d3-8c1b-006008b059ff), which can't be had here and which Mono's AxHost could not
 // host anyway. The AxCypressInbox wrapper (002) uses it when no ActiveX control can be created: it
 // implements the control's dispatch interface _DCypressInbox and calls the _DCypressInboxEvents sinks
-// advised to it, as the control calls its connection point. What it keeps and does: see
-// DocumentViewerStandIn.
+// advised to it, as the control calls its connection point. Connected to a vault (DocuVault), it
+// logs on as the current account (LogonDomain, else the account's own domain) and lists the
+// documents routed to the inboxes of the recipients whose identity holds that account
+// (VaultDocuments). What else it keeps and does: see DocumentViewerStandIn.
+using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using CYPRESSINBOXLib;
 
 namespace CypressViewerControls
@@ -31,6 +35,22 @@ namespace CypressViewerControls
 		}
 
 		IEnumerable<_DCypressInboxEvents> Sinks { get { return new List<_DCypressInboxEvents>(sinks.Values); } }
+
+		/// <summary>Lists the documents in the inboxes of the logged-on account's recipients; a vault that can't be reached lists none.</summary>
+		protected override void OnDocuVaultChanged()
+		{
+			try
+			{
+				string domain = string.IsNullOrEmpty(LogonDomain) ? Environment.UserDomainName : LogonDomain;
+				foreach (ViewerDocument doc in VaultDocuments.Inbox(DocuVault, domain, Environment.UserName))
+					if (FindDocument(doc.DbName, doc.DocId) == null)
+						documents.Add(doc);
+				ShowState();
+			}
+			catch (COMException)
+			{
+			}
+		}
 
 		#region Inbox properties
 		public string RecipDbase { get; set; }

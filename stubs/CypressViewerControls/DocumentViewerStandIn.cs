@@ -623,6 +623,8 @@ namespace CypressViewerControls
 			DocumentViewerStandIn holder;
 			if (DocLocks.TryGetValue(LockKey(doc), out holder) && holder != this)
 				return NotAllowed;
+			if (doc.SourceVault != null && !VaultDocuments.Delete(doc))
+				return NotFound;
 			RemoveDocument(doc);
 			return Success;
 		}

@@ -1,10 +1,14 @@
 // Stands in for what the document server's viewer controls fetch from their vault (the DocuVault
-// property, "vault@machine"): the documents a query finds and the batches of the scan queues, read
+// property, "vault@machine"): the documents a query finds, those routed to the inboxes of the
+// logged-on account's recipient and the batches of the scan queues, read
 // through the document-server stand-in (stubs/Cypress.DVA) over the same vault folder, with
 // their titles, page counts, queues and index values; a control reads the index values of such a
-// document from the vault when asked, and those set or cleared in it go back to the vault. The vault's name is their database name.
+// document from the vault when asked, and those set or cleared in it go back to the vault; a
+// document deleted in a control is deleted in the vault. The vault's name is their database name.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
 using Cypress.DVA;
 
 namespace CypressViewerControls
@@ -27,6 +31,60 @@ namespace CypressViewerControls
 			object ids, queues;
 			dva.GetBatchList("", out ids, out queues);
 			return Read(dva, docuVault, (Array)ids);
+		}
+
+		/// <summary>
+		/// The documents routed to any inbox of the recipients in the vault's address book whose
+		/// identity holds the account domain\account (the one the control logs on with).
+		/// </summary>
+		public static List<ViewerDocument> Inbox(string docuVault, string domain, string account)
+		{
+			CypressDVAClass dva = Connect(docuVault);
+			string folder = Path.Combine(Path.GetTempPath(), "inbox-" + Guid.NewGuid().ToString("N"));
+			XmlDocument book = new XmlDocument();
+			try
+			{
+				dva.Export((int)DvaExportTypes.Recipient, "", folder);
+				book.Load(Path.Combine(folder, "DocuVault_address_book.xml"));
+			}
+			finally
+			{
+				if (Directory.Exists(folder))
+					Directory.Delete(folder, true);
+			}
+			List<object> ids = new List<object>();
+			foreach (XmlElement recipient in book.SelectNodes("//recipient"))
+			{
+				bool holds = false;
+				foreach (XmlElement user in recipient.SelectNodes("identity/user"))
+					holds |= string.Equals(user.GetAttribute("account_name"), account, StringComparison.OrdinalIgnoreCase)
+						&& string.Equals(user.GetAttribute("domain_name"), domain, StringComparison.OrdinalIgnoreCase);
+				if (!holds)
+					continue;
+				foreach (XmlElement inbox in recipient.SelectNodes("inbox_list/inbox"))
+				{
+					object found;
+					dva.GetInboxDocuments(recipient.GetAttribute("obj_name"), inbox.GetAttribute("obj_name"), out found);
+					foreach (object id in (Array)found)
+						if (!ids.Contains(id))
+							ids.Add(id);
+				}
+			}
+			return Read(dva, docuVault, ids.ToArray());
+		}
+
+		/// <summary>Deletes the document in its vault; false when the vault no longer has it.</summary>
+		public static bool Delete(ViewerDocument doc)
+		{
+			try
+			{
+				Connect(doc.SourceVault).DeleteDocument(doc.DocId);
+				return true;
+			}
+			catch (System.Runtime.InteropServices.COMException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>Takes the document's index values from its vault again (the control asks the server each time); false when the vault no longer has it.</summary>
