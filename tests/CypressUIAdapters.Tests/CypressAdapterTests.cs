@@ -52,6 +52,15 @@ namespace CypressUIAdapters.Tests
 			dva.SetDocumentIndexes(invoice2, new object[] { "Vendor" }, new object[] { "Globex" });
 			dva.CaptureBatch(file, "AP Invoices", "tester");
 			batch2 = dva.CaptureBatch(file, "AP Invoices", "tester");
+
+			string book = Path.Combine(root, "book.xml"), inbox = "<inbox_list><inbox obj_name='Action required' /></inbox_list>";
+			File.WriteAllText(book, "<docuvault_settings docuvault_name='" + Vault + "'><recipient_list>"
+				+ "<recipient obj_name='Me'><identity><user domain_name='" + Environment.UserDomainName + "' account_name='" + Environment.UserName + "' /></identity>" + inbox + "</recipient>"
+				+ "<recipient obj_name='Bob'><identity><user domain_name='" + Environment.UserDomainName + "' account_name='bob' /></identity>" + inbox + "</recipient>"
+				+ "</recipient_list></docuvault_settings>");
+			dva.Import(book, (int)DvaImportTypes.Replace, Path.Combine(root, "import.log"));
+			dva.RouteDocToInbox(invoice2, "Me", "Action required", "", "");
+			dva.RouteDocToInbox(invoice1, "Bob", "Action required", "", "");
 		}
 
 		[OneTimeTearDown]
@@ -123,6 +132,34 @@ namespace CypressUIAdapters.Tests
 			Assert.That(query.StandIn.LockedDocument.DocId, Is.EqualTo(invoice2));
 			adapter.ReleaseDocLock();
 			Assert.That(query.StandIn.LockedDocument, Is.Null);
+		}
+
+		[Test]
+		public void InboxListsWhatIsRoutedToTheLoggedOnAccountsRecipient()
+		{
+			AxCypressInbox inbox = new AxCypressInbox();
+			CypressAdapter adapter = Open(inbox);
+			adapter.SetActiveDocument(0);
+			string db;
+			Assert.That(adapter.GetActiveDocument(out db), Is.EqualTo(invoice2));
+			Assert.That(adapter.GetDocumentIndexes(db, invoice2).GetSingleValue("Vendor"), Is.EqualTo("Globex"));
+			Assert.That(inbox.StandIn.Documents.Count, Is.EqualTo(1), "Bob's inbox is not listed");
+		}
+
+		[Test]
+		public void DeletedDocumentIsGoneFromTheVault()
+		{
+			CypressDVAClass dva = new CypressDVAClass();
+			dva.ConnectDB(Vault + "@127.0.0.1");
+			int doomed = dva.CaptureFile(Path.Combine(root, "scan.pdf"), "tester", "Invoice", -1, 1);
+			dva.SetDocumentIndexes(doomed, new object[] { "Vendor" }, new object[] { "Initech" });
+			CypressAdapter adapter = Open(new AxCypressWebUI());
+			adapter.DoQuery("[Vendor] = \"Initech\"");
+
+			adapter.DeleteDocument(Vault, doomed);
+			object found;
+			dva.Query("[Vendor] = \"Initech\"", CypressDVAClass.ObjectDocument, out found);
+			Assert.That(found, Is.Empty);
 		}
 
 		[Test]
