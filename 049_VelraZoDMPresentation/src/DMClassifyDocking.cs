@@ -182,9 +182,13 @@ namespace VelraZo.DMPresentation
             _userControl.TabIndex   = 0;
 
             _parentForm.Controls.Add(_userControl);
+            System.Drawing.Point location = _userControl.Location;
 
             _userControl.Dock    = DockStyle.Left;
             _userControl.Anchor  = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+            // Anchoring undocks the view; it goes back to where it was placed (the query view below the form's
+            // header), which Mono does not do by itself.
+            _userControl.Location = location;
             _userControl.Width   = _parentForm.ClientSize.Width;
             _userControl.Height  = _controlToDock.Height;
         }

@@ -72,10 +72,26 @@ namespace Sage.UI.AppShell
                 f.TopLevel = false;
                 f.FormBorderStyle = FormBorderStyle.None;
                 f.Dock = DockStyle.Fill;
+                f.Load += delegate { RestoreStacking(f); };
                 _content.Controls.Add(f);
             }
             IContentWindowContainerEvents events = window as IContentWindowContainerEvents;
             if (events != null) { events.OnLoad(); events.OnActivate(); }
+        }
+        /// <summary>
+        /// Leaving top level recreates the form's window; once it is loaded, Mono has stacked each child window above the
+        /// ones before it, so the first control of a collection (the front one) would lie behind the others. Each is sent
+        /// back in turn, which restores the collection's order on screen.
+        /// </summary>
+        private static void RestoreStacking(Control parent)
+        {
+            Control[] children = new Control[parent.Controls.Count];
+            parent.Controls.CopyTo(children, 0);
+            foreach (Control child in children)
+            {
+                child.SendToBack();
+                RestoreStacking(child);
+            }
         }
         public void Remove(string id)
         {
