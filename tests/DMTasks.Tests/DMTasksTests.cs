@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,8 @@ using NUnit.Framework;
 using Sage.Configuration;
 using Sage.Messaging;
 using Sage.UI.AppShell;
+using Cypress.DVA;
+using VelraZo.DMPresentation;
 using VelraZo.DMQuery;
 using VelraZo.DMTasks;
 
@@ -44,7 +47,7 @@ namespace DMTasks.Tests
             System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
             settings.Load(Path.Combine(bin, "Settings", "DocumentManagement.xml"));
             settings.SelectSingleNode("//Operators").InnerXml = "<Operator LogonID='" + Environment.UserName + "' Domain='" + Environment.UserDomainName
-                + "' Name='Jane Doe' SageUserId='101' SageUserName='jane' Email='jane@example.com' Delete='false' />";
+                + "' Name='Jane Doe' SageUserId='6f1c2a3b-0d4e-4f5a-8b6c-7d8e9fa0b1c2' SageUserName='jane' Email='jane@example.com' Delete='false' />";
             settings.Save(Path.Combine(server, "Settings", "DocumentManagement.xml"));
             Directory.CreateDirectory(Path.Combine(_root, "Accounting.System"));
             File.Copy(Path.Combine(bin, "DM.ico"), Paths.ResolveUrl("tsPath://Accounting.System/DM.ico"));
@@ -57,6 +60,8 @@ namespace DMTasks.Tests
             services.SetValue("Server", "Port", FreePort());
             services.SetValue("Endpoints", "IXmlPersistService", "net.tcp://127.0.0.1:" + FreePort() + "/DocuVaultServices/XmlPersistService");
             _host = DocuVaultServicesHost.ServicesHost.Open();
+            // The query screen extends the Windows search path variable "Path" when it closes.
+            Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH"));
 
             _shell = new AppShellWindow("Shell1");
             _driver = new AppDriver();
@@ -153,6 +158,97 @@ namespace DMTasks.Tests
             folder.FolderContentsChanged += delegate { changed.Set(); };
             typeof(VelraZo.DMPresentation.QueryForm).GetMethod("RefreshQueryFolders", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
             Assert.IsTrue(changed.WaitOne(10000));
+        }
+
+        /// <summary>
+        /// Three invoices in the vault and the user query "ACME invoices" (vendor is ACME), saved through 050; the query
+        /// screen is opened by name through its task in the shown shell, as the shell's task list opens it.
+        /// </summary>
+        QueryForm OpenSavedQuery()
+        {
+            CypressDVAClass dva = new CypressDVAClass();
+            dva.ConnectDB("DocuVault@127.0.0.1");
+            string file = Path.Combine(_root, "scan.tif");
+            File.WriteAllText(file, "scanned invoice");
+            foreach (string vendor in new[] { "ACME", "Globex", "ACME" })
+                dva.SetDocumentIndexes(dva.CaptureFile(file, "clerk", "APInvoice", 365, 1), new object[] { "CP_DM_TYPE", "TS_AP_VendorName" }, new object[] { "APInvoice", vendor });
+            VelraZo.DMBusiness.DocumentManager dm = VelraZo.DMBusiness.DocumentManager.Make();
+            Query query = new Query { QueryName = "ACME invoices", Type = Query.QueryType.UserQuery, IndexListReference = dm.Settings.IndexList.QueryIndexes };
+            query.AddCondition("TS_AP_VendorName", VelraZo.DMCommon.ComparisonOperators.Is, "ACME");
+            new QueryFileWriter(query).ForceSave();
+
+            _shell.Size = new Size(1000, 700);
+            _shell.Show();
+            ITaskFactory factory = new TaskReferenceFactory();
+            factory.Initialize(_shell);
+            factory.CreateTask("<Task><TaskInfo ID='DM-Query-2-ACME invoices' QueryName='ACME invoices' QueryType='2' Type='" + typeof(QueryTask).AssemblyQualifiedName
+                + "' ContentWindow='VelraZo.DMTasks.QueryContentWindow, VelraZo.DMTasks' /></Task>").Execute();
+            Application.DoEvents();
+            return FindAll<QueryForm>(_shell).Single();
+        }
+
+        /// <summary>A saved query opened by name shows its condition on the query screen.</summary>
+        [Test, Order(6)]
+        public void SavedQueryOpensByNameWithItsConditions()
+        {
+            using (DismissMessageBoxes())
+            {
+                QueryForm form = OpenSavedQuery();
+                Assert.That(FindAll<Control>(form).Where(c => c.GetType().Name == "QueryConditionControl").SelectMany(c => FindAll<Control>(c)).Select(c => c.Text),
+                    Is.SupersetOf(new[] { "Vendor name", "ACME" }));
+                Assert.IsTrue(form.Controls.Find("buttonFindNow", true).Single().Enabled);
+                Control conditions = form.Controls.Find("panelConditions", true).Single();
+                Assert.AreEqual(conditions.BackColor.ToArgb(), OnScreen(conditions, new Point(conditions.Width / 2, conditions.Height - 5)).ToArgb(), "the conditions are in front");
+            }
+        }
+
+        /// <summary>Find on that query lists the two ACME invoices in the web-UI control, not the other one.</summary>
+        [Test, Order(7)]
+        public void FindListsTheDocumentsOfTheSavedQuery()
+        {
+            using (DismissMessageBoxes())
+            {
+                QueryForm form = FindAll<QueryForm>(_shell).Single();
+                ((Button)form.Controls.Find("buttonFindNow", true).Single()).PerformClick();
+                CypressViewerControls.CypressWebUIStandIn results = FindAll<CypressViewerControls.CypressWebUIStandIn>(form).Single();
+                Assert.AreEqual(new[] { 1, 3 }, results.Documents.Select(d => d.DocId).ToArray());
+                ListBox list = FindAll<ListBox>(results).Single();
+                Assert.AreEqual(SystemColors.Highlight.ToArgb(), OnScreen(list, new Point(list.Width / 2, list.ItemHeight / 2)).ToArgb(), "the first document is seen selected");
+            }
+        }
+
+        /// <summary>Closes the message boxes the screens show while a test runs (the suite refusing its routing objects).</summary>
+        static IDisposable DismissMessageBoxes()
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray())
+                    f.Close();
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>The colour shown on the screen at a point of a control, once the screen is painted.</summary>
+        static Color OnScreen(Control control, Point at)
+        {
+            for (int i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            using (Bitmap shot = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(shot))
+                    g.CopyFromScreen(control.PointToScreen(at), Point.Empty, new Size(1, 1));
+                return shot.GetPixel(0, 0);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<T> FindAll<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T) yield return (T)c;
+                foreach (T inner in FindAll<T>(c)) yield return inner;
+            }
         }
     }
 }
