@@ -23,6 +23,7 @@ namespace DesktopShellHost
             IAppDriver driver = (IAppDriver)Activator.CreateInstance(plugin.GetType(Tasks + ".AppDriver"));
             if (!driver.Initialize(shell)) return;
             shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("APP_DRIVERS_LOADED").Xml, null);
+            shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("DATA_FOLDER_CHANGED").Xml, null); // the shell opened its data folder
             TaskFolderBase queries = (TaskFolderBase)Activator.CreateInstance(plugin.GetType(Tasks + ".QueryTaskFolder"));
             queries.Initialize(shell, "<TaskInfo Name='User queries' QueryType='2'><DynamicProvider><TaskElement><TaskInfo Type='" + Tasks + ".QueryTask, " + Tasks
                 + "' ContentWindow='" + Tasks + ".QueryContentWindow, " + Tasks + "' /></TaskElement></DynamicProvider></TaskInfo>");
