@@ -671,10 +671,9 @@ namespace VelraZo.DMPresentation
         dataGridViewRouteRecipients.DataSource = RoutingSettingData.Recipients;
       else
       {
-        // With no setting loaded, the grid is bound to a single blank recipient so it still has a
-        // data source.
-        RoutingRecipientSettingsData rrsData = new RoutingRecipientSettingsData();
-        dataGridViewRouteRecipients.DataSource = rrsData;
+        // With no setting loaded, the grid is bound to an empty list of recipients so it still has a
+        // data source and shows no rows.
+        dataGridViewRouteRecipients.DataSource = new RoutingRecipientSettingsData[0];
       }
     }
 

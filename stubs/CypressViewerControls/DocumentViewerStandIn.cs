@@ -1,7 +1,7 @@
 // Stands in for the document server's ActiveX viewer controls (the inbox control, CYPRESSINBOXLib,
 // the web-UI query control, CYPRESSWEBUILib, and the scan control, CYPRESSSCANLib): what they share. A plain panel
 // that lists the documents it holds and shows the current one (its page and index values) as text,
-// with no viewer drawing. It keeps in memory what is set through its methods (the current document
+// with no viewer drawing, and its stamp types (a double click on one is DoubleClickStamp). It keeps in memory what is set through its methods (the current document
 // and page, the selection, index values of documents and pages, stamps, metadata, security roles,
 // toolbar buttons, property tabs, the document lock) and raises the control's events when its
 // methods change the state or when a user action is played on it (ClickButton, DoubleClickStamp,
@@ -42,6 +42,7 @@ namespace CypressViewerControls
 		readonly Label header = new Label();
 		readonly ListBox list = new ListBox();
 		readonly Label details = new Label();
+		readonly ListBox stamps = new ListBox();
 		bool showing;
 
 		public readonly Dictionary<int, bool> ButtonsShown = new Dictionary<int, bool>();
@@ -69,9 +70,18 @@ namespace CypressViewerControls
 				if (!showing && list.SelectedIndex >= 0)
 					SetActiveDocument(list.SelectedIndex);
 			};
+			stamps.Dock = DockStyle.Bottom;
+			stamps.Height = 45;
+			stamps.IntegralHeight = false;
+			stamps.DoubleClick += delegate
+			{
+				if (stamps.SelectedItem != null)
+					DoubleClickStamp((int)stamps.SelectedItem);
+			};
 			BackColor = SystemColors.Window;
 			BorderStyle = BorderStyle.FixedSingle;
 			Controls.Add(list);
+			Controls.Add(stamps);
 			Controls.Add(details);
 			Controls.Add(header);
 		}
@@ -165,7 +175,7 @@ namespace CypressViewerControls
 
 		/// <summary>
 		/// The user asks to put a stamp on the current document: RequestActivatingStamp asks the
-		/// host, OnStampAllowed tells its answer; when allowed the stamp becomes active.
+		/// host, OnStampAllowed tells its answer; the stamp is active only when allowed.
 		/// </summary>
 		public int RequestStamp(int stampType)
 		{
@@ -174,8 +184,7 @@ namespace CypressViewerControls
 				return NoStamp;
 			int answer = FireRequestActivatingStamp(stampType);
 			FireOnStampAllowed(answer == 0 ? 1 : 0);
-			if (answer == 0)
-				stamp.Active = true;
+			stamp.Active = answer == 0;
 			return Answer(answer);
 		}
 
@@ -243,7 +252,27 @@ namespace CypressViewerControls
 			return Success;
 		}
 
-		public int InvokeRoute() { return current == null ? NotAllowed : Answer(FireOnRoute()); }
+		/// <summary>
+		/// The control's route: OnRoute lets the host keep the document first; then the route
+		/// dialog sends the current document of a vault to the inbox of a recipient of its address book.
+		/// </summary>
+		public int InvokeRoute()
+		{
+			if (current == null)
+				return NotAllowed;
+			int answer = FireOnRoute();
+			if (answer != 0 || current.SourceVault == null)
+				return Answer(answer);
+			string[] target;
+			using (RouteDialog dialog = new RouteDialog(VaultDocuments.Inboxes(current.SourceVault)))
+				target = dialog.ShowDialog(this) == DialogResult.OK ? dialog.Target : null;
+			if (target == null)
+				return Canceled;
+			VaultDocuments.Route(current, target[0], target[1]);
+			current.RoutedTo = target[0] + "/" + target[1];
+			return Success;
+		}
+
 		public int InvokeEmail() { return current == null ? NotAllowed : Answer(FireOnEmail()); }
 		public int InvokePrint() { return current == null ? NotAllowed : Answer(FireOnPrint()); }
 		public int InvokeFax() { return current == null ? NotAllowed : Answer(FireOnFax()); }
@@ -445,10 +474,13 @@ namespace CypressViewerControls
 				return InvalidImage;
 			ViewerStamp stamp;
 			if (!doc.Stamps.TryGetValue(lStampType, out stamp))
-				doc.Stamps[lStampType] = stamp = new ViewerStamp();
+				doc.Stamps[lStampType] = stamp = new ViewerStamp { Active = true };
 			stamp.Bitmap = vbaStampBitmap;
 			stamp.Data = vbaStampData;
 			stamp.Transparent = lTransparent;
+			ShowState();
+			if (doc.SourceVault != null && !VaultDocuments.WriteStamp(doc, lStampType, stamp))
+				return NotFound;
 			return Success;
 		}
 
@@ -700,11 +732,14 @@ namespace CypressViewerControls
 			{
 				showing = false;
 			}
+			stamps.Items.Clear();
 			if (current == null)
 			{
 				details.Text = "No document";
 				return;
 			}
+			foreach (int stampType in current.Stamps.Keys)
+				stamps.Items.Add(stampType);
 			StringBuilder text = new StringBuilder();
 			text.AppendFormat("{0}  page {1} of {2}", current, currentPage, current.PageCount);
 			text.AppendLine();

@@ -4,7 +4,8 @@
 // through the document-server stand-in (stubs/Cypress.DVA) over the same vault folder, with
 // their titles, page counts, queues and index values; a control reads the index values of such a
 // document from the vault when asked, and those set or cleared in it go back to the vault; a
-// document deleted in a control is deleted in the vault. The vault's name is their database name.
+// document deleted, routed or stamped in a control is deleted, routed or stamped in the vault. The
+// vault's name is their database name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,20 +41,8 @@ namespace CypressViewerControls
 		public static List<ViewerDocument> Inbox(string docuVault, string domain, string account)
 		{
 			CypressDVAClass dva = Connect(docuVault);
-			string folder = Path.Combine(Path.GetTempPath(), "inbox-" + Guid.NewGuid().ToString("N"));
-			XmlDocument book = new XmlDocument();
-			try
-			{
-				dva.Export((int)DvaExportTypes.Recipient, "", folder);
-				book.Load(Path.Combine(folder, "DocuVault_address_book.xml"));
-			}
-			finally
-			{
-				if (Directory.Exists(folder))
-					Directory.Delete(folder, true);
-			}
 			List<object> ids = new List<object>();
-			foreach (XmlElement recipient in book.SelectNodes("//recipient"))
+			foreach (XmlElement recipient in AddressBook(dva).SelectNodes("//recipient"))
 			{
 				bool holds = false;
 				foreach (XmlElement user in recipient.SelectNodes("identity/user"))
@@ -71,6 +60,53 @@ namespace CypressViewerControls
 				}
 			}
 			return Read(dva, docuVault, ids.ToArray());
+		}
+
+		/// <summary>Each inbox of each recipient in the vault's address book: { recipient, inbox }.</summary>
+		public static List<string[]> Inboxes(string docuVault)
+		{
+			List<string[]> inboxes = new List<string[]>();
+			foreach (XmlElement recipient in AddressBook(Connect(docuVault)).SelectNodes("//recipient"))
+				foreach (XmlElement inbox in recipient.SelectNodes("inbox_list/inbox"))
+					inboxes.Add(new[] { recipient.GetAttribute("obj_name"), inbox.GetAttribute("obj_name") });
+			return inboxes;
+		}
+
+		static XmlDocument AddressBook(CypressDVAClass dva)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "inbox-" + Guid.NewGuid().ToString("N"));
+			XmlDocument book = new XmlDocument();
+			try
+			{
+				dva.Export((int)DvaExportTypes.Recipient, "", folder);
+				book.Load(Path.Combine(folder, "DocuVault_address_book.xml"));
+			}
+			finally
+			{
+				if (Directory.Exists(folder))
+					Directory.Delete(folder, true);
+			}
+			return book;
+		}
+
+		/// <summary>Routes the document to a recipient's inbox in its vault.</summary>
+		public static void Route(ViewerDocument doc, string recipient, string inbox)
+		{
+			Connect(doc.SourceVault).RouteDocToInbox(doc.DocId, recipient, inbox, "", "");
+		}
+
+		/// <summary>Puts a stamp set in the control on the document in its vault; false when the vault no longer has it.</summary>
+		public static bool WriteStamp(ViewerDocument doc, int stampType, ViewerStamp stamp)
+		{
+			try
+			{
+				Connect(doc.SourceVault).SetStamp(doc.DocId, stampType, stamp.Transparent, 0, 0, stamp.Bitmap, stamp.Data);
+				return true;
+			}
+			catch (System.Runtime.InteropServices.COMException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>Deletes the document in its vault; false when the vault no longer has it.</summary>
