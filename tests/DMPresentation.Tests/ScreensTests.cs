@@ -58,6 +58,8 @@ namespace DMPresentation.Tests
             EndpointAddress address = null;
             DVClientConfiguration.GetBinding(typeof(IXmlPersistService).Name, ref binding, ref address);
             _host.AddServiceEndpoint(typeof(IXmlPersistService), binding, address.Uri);
+            DVClientConfiguration.GetBinding(typeof(IDVUpdater).Name, ref binding, ref address);
+            _host.AddServiceEndpoint(typeof(IDVUpdater), binding, address.Uri);
             _host.Open();
             // The query screen extends the Windows search path variable "Path" when it closes.
             Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH"));
@@ -82,10 +84,15 @@ namespace DMPresentation.Tests
         }
     }
 
-    /// <summary>006's settings-file service as the screens reach it: files under the server's settings folders.</summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
-    public class ServerSide : IXmlPersistService
+    /// <summary>006's settings-file service as the screens reach it: files under the server's settings folders; and 006's vault updates.</summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+    public class ServerSide : IXmlPersistService, IDVUpdater
     {
+        public string UpdateDocuVault(string mtd, string argument)
+        {
+            return new DocuVaultServices.DVUpdater().UpdateDocuVault(mtd, argument);
+        }
+
         public string Save(string mtd, string xml)
         {
             MessageTypeDescriptorReader reader = new MessageTypeDescriptorReader(mtd);
@@ -226,6 +233,170 @@ namespace DMPresentation.Tests
                 Assert.That(FindAll<InboxUserControl>(form).Count(), Is.EqualTo(1));
                 Assert.That(FindAll<CodingPane>(form).Count(), Is.EqualTo(1));
             }
+        }
+
+        const string Me = "6f1c2d3e-0000-4000-8000-000000000101";
+
+        /// <summary>
+        /// The inbox screen over the vault of DMServerName.xml holding three invoices (the first two
+        /// classified as AP invoices), all routed to the inbox of the logged-on account's recipient; the
+        /// settings name that account a privileged operator who may classify and route AP invoices,
+        /// whose received and coding stamps are stampIds. Runs job on the open screen, then restores the settings.
+        /// </summary>
+        void OnInbox(string stampIds, Action<InboxForm, CypressViewerControls.CypressInboxStandIn, int[]> job)
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("<Operators />", "<Operators><Operator LogonID='" + Environment.UserName + "' Domain='" + Environment.UserDomainName
+                + "' Name='Me' SageUserId='" + Me + "' Delete='false'><Security Privileged='true' /></Operator></Operators>")
+                .Replace("ReceivedStampID=\"\" CodingStampID=\"\"", stampIds).Replace("ApprovedStampID=\"\">", "ApprovedStampID=\"\"><Security><Security><SecuredOperators><SecuredOperator SageId='"
+                + Me + "' PermissionView='True' PermissionRead='True' PermissionRoute='True' PermissionClassification='True' /></SecuredOperators></Security></Security>"));
+            Cypress.DVA.CypressDVAClass dva = new Cypress.DVA.CypressDVAClass();
+            dva.ConnectDB("DocuVault@localhost");
+            string book = Path.Combine(TestRoot.Root, "book.xml"), inbox = "<inbox_list><inbox obj_name='Action required' /></inbox_list>";
+            File.WriteAllText(book, "<docuvault_settings docuvault_name='DocuVault'><recipient_list>"
+                + "<recipient obj_name='Me'><identity><user domain_name='" + Environment.UserDomainName + "' account_name='" + Environment.UserName + "' /></identity>" + inbox + "</recipient>"
+                + "<recipient obj_name='Bob'><identity><user domain_name='" + Environment.UserDomainName + "' account_name='bob' /></identity>" + inbox + "</recipient>"
+                + "</recipient_list></docuvault_settings>");
+            dva.Import(book, (int)Cypress.DVA.DvaImportTypes.Replace, Path.Combine(TestRoot.Root, "import.log"));
+            int[] ids = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                File.WriteAllText(book, "scanned invoice");
+                ids[i] = dva.CaptureFile(book, "clerk", "APInvoice", -1, 1);
+                dva.SetDocumentIndexes(ids[i], i < 2 ? new object[] { "CP_DM_TYPE", "TS_AP_VendorName" } : new object[] { "TS_AP_VendorName" },
+                    i < 2 ? new object[] { "AP invoice", "ACME" } : new object[] { "Globex" });
+                dva.RouteDocToInbox(ids[i], "Me", "Action required", "", "");
+            }
+            try
+            {
+                using (InboxForm form = new InboxForm(TestRoot.Manager()))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    job(form, FindAll<AxCYPRESSINBOXLib.AxCypressInbox>(form).Single().StandIn, ids);
+                }
+            }
+            finally
+            {
+                foreach (int id in ids)
+                    dva.DeleteDocument(id);
+                File.WriteAllText(file, before);
+            }
+        }
+
+        static object IndexInVault(int id, string name)
+        {
+            Cypress.DVA.CypressDVAClass dva = new Cypress.DVA.CypressDVAClass();
+            dva.ConnectDB("DocuVault@localhost");
+            object names, values;
+            dva.GetDocumentIndexes(id, out names, out values);
+            int at = Array.IndexOf((object[])names, name);
+            return at < 0 ? null : ((object[])values)[at];
+        }
+
+        /// <summary>A classified document opens in the coding pane with its type, its routing grid empty (no routing setting loaded).</summary>
+        [Test]
+        public void InboxOpensAClassifiedDocument()
+        {
+            OnInbox("ReceivedStampID=\"\" CodingStampID=\"\"", (form, inbox, ids) =>
+            {
+                Assert.That(inbox.Documents.Select(d => d.DocId), Is.EquivalentTo(ids));
+                inbox.SetActiveDocument(inbox.Documents.ToList().FindIndex(d => d.DocId == ids[0]));
+                CodingPane pane = FindAll<CodingPane>(form).Single();
+                Assert.That(pane.Controls.Find("CP_DM_TYPE", true).Single().Text, Is.EqualTo("AP invoice"));
+                Assert.That(((DataGridView)pane.Controls.Find("dataGridViewRouteRecipients", true).Single()).Rows.Count, Is.EqualTo(0));
+            });
+        }
+
+        /// <summary>Choosing the document type of an unclassified document and saving puts the type and the index values typed in the vault.</summary>
+        [Test]
+        public void InboxClassifiesADocument()
+        {
+            OnInbox("ReceivedStampID=\"\" CodingStampID=\"\"", (form, inbox, ids) =>
+            {
+                inbox.SetActiveDocument(inbox.Documents.ToList().FindIndex(d => d.DocId == ids[2]));
+                CodingPane pane = FindAll<CodingPane>(form).Single();
+                ComboBox type = (ComboBox)pane.Controls.Find("CP_DM_TYPE", true).Single();
+                type.SelectedItem = "AP invoice";
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(type, new object[] { EventArgs.Empty });
+                TextBox amount = (TextBox)pane.Controls.Find("TS_AP_Amount", true).Single();
+                amount.Focus();
+                foreach (char c in "75.5")
+                    amount.SelectedText = c.ToString();
+                Button save = (Button)pane.Controls.Find("cmdSave", true).Single();
+                Assert.That(save.Enabled, Is.True);
+                save.PerformClick();
+                Assert.That(IndexInVault(ids[2], "CP_DM_TYPE"), Is.EqualTo("AP invoice"));
+                Assert.That(IndexInVault(ids[2], "TS_AP_Amount"), Is.EqualTo(75.5));
+            });
+        }
+
+        /// <summary>
+        /// The coding pane's route (send to inbox) routes the document through the inbox control's route dialog to
+        /// the inbox of the recipient picked there.
+        /// </summary>
+        [Test]
+        public void InboxRoutesADocumentToTheRecipientPicked()
+        {
+            OnInbox("ReceivedStampID=\"\" CodingStampID=\"\"", (form, inbox, ids) =>
+            {
+                inbox.SetActiveDocument(inbox.Documents.ToList().FindIndex(d => d.DocId == ids[1]));
+                CodingPane pane = FindAll<CodingPane>(form).Single();
+                Timer pick = new Timer { Interval = 100 };
+                pick.Tick += delegate
+                {
+                    foreach (CypressViewerControls.RouteDialog dialog in Application.OpenForms.OfType<CypressViewerControls.RouteDialog>().ToArray())
+                    {
+                        ListBox targets = FindAll<ListBox>(dialog).Single();
+                        targets.SelectedItem = "Bob / Action required";
+                        dialog.DialogResult = DialogResult.OK;
+                    }
+                };
+                pick.Start();
+                // The button stays disabled here: it asks 006's IDVUpdater for the document's security, which
+                // impersonates the stored account (LogonUser, Windows-only); this is its click.
+                typeof(CodingPane).GetMethod("cmdRoute_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(pane, new object[] { pane, EventArgs.Empty });
+                pick.Dispose();
+                Cypress.DVA.CypressDVAClass dva = new Cypress.DVA.CypressDVAClass();
+                dva.ConnectDB("DocuVault@localhost");
+                object routed;
+                dva.GetInboxDocuments("Bob", "Action required", out routed);
+                Assert.That(routed, Is.EqualTo(new object[] { ids[1] }));
+            });
+        }
+
+        /// <summary>
+        /// A double click on a document's coding stamp opens the stamp dialog on the stamp's fields; what is typed
+        /// there is saved in the vault.
+        /// </summary>
+        [Test]
+        public void InboxStampDialogSavesTheStampsFields()
+        {
+            OnInbox("ReceivedStampID=\"Received\" CodingStampID=\"Coding\"", (form, inbox, ids) =>
+            {
+                // The stamps the document got when it was captured (drawing new ones needs gdi32's CreateDC, Windows-only).
+                inbox.SetStamp("DocuVault", ids[0], (int)StampTypes.Received, 0, new byte[] { 1 }, "");
+                inbox.SetStamp("DocuVault", ids[0], (int)StampTypes.Coding, 0, new byte[] { 1 }, "");
+                inbox.SetActiveDocument(inbox.Documents.ToList().FindIndex(d => d.DocId == ids[0]));
+                Timer type = new Timer { Interval = 100 };
+                type.Tick += delegate
+                {
+                    foreach (StampDialog dialog in Application.OpenForms.OfType<StampDialog>().ToArray())
+                    {
+                        Control vendor = dialog.Controls.Find("TS_AP_VendorName", true).Single();
+                        Button ok = FindAll<Button>(dialog).Single(b => b.DialogResult == DialogResult.OK);
+                        vendor.Focus();
+                        vendor.Text = "Initech";
+                        ok.Focus();
+                        ok.PerformClick();
+                    }
+                };
+                type.Start();
+                inbox.DoubleClickStamp((int)StampTypes.Coding);
+                type.Dispose();
+                Assert.That(IndexInVault(ids[0], "TS_AP_VendorName"), Is.EqualTo("Initech"));
+            });
         }
 
         /// <summary>
