@@ -1,7 +1,8 @@
 // Stands in for the document server's ActiveX viewer controls (the inbox control, CYPRESSINBOXLib,
 // the web-UI query control, CYPRESSWEBUILib, and the scan control, CYPRESSSCANLib): what they share. A plain panel
 // that lists the documents it holds and shows the current one (its page and index values) as text,
-// with no viewer drawing, and its stamp types (a double click on one is DoubleClickStamp). It keeps in memory what is set through its methods (the current document
+// with no viewer drawing, its stamp types (a double click on one is DoubleClickStamp) and a toolbar
+// of the buttons the host shows (a click on one is ClickButton). It keeps in memory what is set through its methods (the current document
 // and page, the selection, index values of documents and pages, stamps, metadata, security roles,
 // toolbar buttons, property tabs, the document lock) and raises the control's events when its
 // methods change the state or when a user action is played on it (ClickButton, DoubleClickStamp,
@@ -43,6 +44,7 @@ namespace CypressViewerControls
 		readonly ListBox list = new ListBox();
 		readonly Label details = new Label();
 		readonly ListBox stamps = new ListBox();
+		readonly ToolStrip toolbar = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
 		bool showing;
 
 		public readonly Dictionary<int, bool> ButtonsShown = new Dictionary<int, bool>();
@@ -83,6 +85,7 @@ namespace CypressViewerControls
 			Controls.Add(list);
 			Controls.Add(stamps);
 			Controls.Add(details);
+			Controls.Add(toolbar);
 			Controls.Add(header);
 		}
 
@@ -241,6 +244,7 @@ namespace CypressViewerControls
 		public int ShowButton(int lButtonID, int lShow)
 		{
 			ButtonsShown[lButtonID] = lShow != 0;
+			ShowToolbar();
 			return Success;
 		}
 
@@ -249,7 +253,23 @@ namespace CypressViewerControls
 			if (lState < 0 || lState > 2)
 				return InvalidParam;
 			ButtonStates[lButtonID] = lState;
+			ShowToolbar();
 			return Success;
+		}
+
+		/// <summary>One toolbar button, named by the control's button id, for each button shown; disabled ones are greyed.</summary>
+		void ShowToolbar()
+		{
+			toolbar.Items.Clear();
+			foreach (KeyValuePair<int, bool> button in ButtonsShown)
+			{
+				if (!button.Value)
+					continue;
+				int id = button.Key;
+				ToolStripItem item = toolbar.Items.Add(((toolbar_btn_id_val)id).ToString().Replace("_btn_id_v", "").Replace("_btn_v", ""));
+				item.Enabled = !ButtonStates.ContainsKey(id) || ButtonStates[id] != (int)toolbar_btn_state_val.toolbar_btn_state_disabled_v;
+				item.Click += delegate { ClickButton(id); };
+			}
 		}
 
 		/// <summary>

@@ -61,6 +61,8 @@ namespace DMPresentation.Tests
             DVClientConfiguration.GetBinding(typeof(IDVUpdater).Name, ref binding, ref address);
             _host.AddServiceEndpoint(typeof(IDVUpdater), binding, address.Uri);
             _host.Open();
+            // Mono's HTTP client may wait out its timeout on a kept-alive connection; each call takes a fresh one.
+            System.Net.ServicePointManager.MaxServicePointIdleTime = 0;
             // The query screen extends the Windows search path variable "Path" when it closes.
             Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH"));
             Directory.CreateDirectory(Path.Combine(Root, "Accounting.System"));

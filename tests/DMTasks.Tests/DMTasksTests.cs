@@ -60,6 +60,7 @@ namespace DMTasks.Tests
             services.SetValue("Server", "Port", FreePort());
             services.SetValue("Endpoints", "IXmlPersistService", "net.tcp://127.0.0.1:" + FreePort() + "/DocuVaultServices/XmlPersistService");
             _host = DocuVaultServicesHost.ServicesHost.Open();
+            System.Net.ServicePointManager.MaxServicePointIdleTime = 0; // Mono's HTTP client may wait out its timeout on a kept-alive connection
             // The query screen extends the Windows search path variable "Path" when it closes.
             Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH"));
 
@@ -212,7 +213,7 @@ namespace DMTasks.Tests
                 ((Button)form.Controls.Find("buttonFindNow", true).Single()).PerformClick();
                 CypressViewerControls.CypressWebUIStandIn results = FindAll<CypressViewerControls.CypressWebUIStandIn>(form).Single();
                 Assert.AreEqual(new[] { 1, 3 }, results.Documents.Select(d => d.DocId).ToArray());
-                ListBox list = FindAll<ListBox>(results).Single();
+                ListBox list = FindAll<ListBox>(results).First(l => l.Dock == DockStyle.Fill);
                 Assert.AreEqual(SystemColors.Highlight.ToArgb(), OnScreen(list, new Point(list.Width / 2, list.ItemHeight / 2)).ToArgb(), "the first document is seen selected");
             }
         }

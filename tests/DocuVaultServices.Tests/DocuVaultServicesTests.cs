@@ -63,6 +63,7 @@ namespace DocuVaultServices.Tests
             // GetXmlFileInfo replies; the binary net.tcp encoding carries them intact.
             services.SetValue("Endpoints", "IXmlPersistService", "net.tcp://127.0.0.1:" + FreePort() + "/DocuVaultServices/XmlPersistService");
             _host = ServicesHost.Open();
+            System.Net.ServicePointManager.MaxServicePointIdleTime = 0; // Mono's HTTP client may wait out its timeout on a kept-alive connection
         }
 
         [OneTimeTearDown]
