@@ -18,6 +18,7 @@ namespace DesktopShellHost
         public static void Main(string[] args)
         {
             string kind = args.Length > 0 ? args[0] : "query";
+            System.Net.ServicePointManager.MaxServicePointIdleTime = 0; // a fresh connection per call: Mono's client may hang on a kept-alive one (README)
             AppShellWindow shell = new AppShellWindow("DesktopShell") { Width = 1000, Height = 700 };
             Assembly plugin = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Tasks + ".dll"));
             IAppDriver driver = (IAppDriver)Activator.CreateInstance(plugin.GetType(Tasks + ".AppDriver"));
