@@ -340,20 +340,21 @@ namespace VelraZo.DMPresentation
 			}
 		}
 
-		// Null returned if the control at the index is not a condition control
+		// Null returned if no condition control stands for the index (an empty query)
 		private QueryConditionControl GetQueryConditionControl(int index)
 		{
-			QueryConditionControl qcc;
+			// Among the panel's fixed controls the condition controls stand in reverse order of
+			// their conditions (loaded ones are added last first, an added one is put in front).
+			List<QueryConditionControl> conditionControls = new List<QueryConditionControl>();
+			foreach (Control child in panelConditions.Controls)
+			{
+				if (child is QueryConditionControl)
+				{
+					conditionControls.Insert(0, (QueryConditionControl)child);
+				}
+			}
 
-			// Maps a condition index to a child position in panelConditions. With 3 conditions,
-			// index 0 maps to child 4 and index 2 to child 2.
-			int conditionIndex = _query.NumConditions() - index + 1;
-			
-			// The "as" cast gives null rather than throwing when that position holds a control
-			// that is not a condition control.
-			qcc = panelConditions.Controls[conditionIndex] as QueryConditionControl;
-
-			return qcc;
+			return index < conditionControls.Count ? conditionControls[index] : null;
 		}
 
 		/// <summary>

@@ -126,7 +126,15 @@ namespace Syncfusion.Windows.Forms.Grid
                 else if (renderer is GridComboBoxCellRenderer && (e.KeyCode == Keys.F4 || (e.KeyCode == Keys.Down && e.Alt))) { ShowCellDropDown(style); e.Handled = true; }
             };
             if (renderer is GridComboBoxCellRenderer)
+            {
                 box.MouseDown += delegate { ShowCellDropDown(style); };
+                ListBox list = ((GridComboBoxCellRenderer)renderer).ListBoxPart;
+                list.Click += delegate
+                {
+                    if (list.SelectedItem != null && _renderer != null) _renderer.ControlText = list.SelectedItem.ToString();
+                    _drop.Close();
+                };
+            }
             renderer.Editor = box;
             Controls.Add(box);
             box.Focus();
@@ -144,15 +152,7 @@ namespace Syncfusion.Windows.Forms.Grid
             GridCurrentCellShowingDropDownEventArgs e = new GridCurrentCellShowingDropDownEventArgs { Size = new Size(Math.Max(ColWidths[CurrentCell.ColIndex], 120), 120) };
             if (CurrentCellShowingDropDown != null) CurrentCellShowingDropDown(this, e);
             if (e.Cancel || list.Items.Count == 0) return;
-            if (_drop == null)
-            {
-                _drop = new ToolStripDropDown { AutoSize = false, Padding = Padding.Empty };
-                list.Click += delegate
-                {
-                    if (list.SelectedItem != null && _renderer != null) _renderer.ControlText = list.SelectedItem.ToString();
-                    _drop.Close();
-                };
-            }
+            if (_drop == null) _drop = new ToolStripDropDown { AutoSize = false, Padding = Padding.Empty };
             _drop.Items.Clear();
             list.Size = e.Size;
             _drop.Items.Add(new ToolStripControlHost(list) { AutoSize = false, Size = e.Size, Margin = Padding.Empty });
@@ -161,14 +161,14 @@ namespace Syncfusion.Windows.Forms.Grid
             _drop.Show(PointToScreen(new Point(r.Left, r.Bottom)));
         }
 
-        /// <summary>Ends editing, writing the editor's text into the cell unless CurrentCellAcceptedChanges cancels.</summary>
+        /// <summary>Writes the editor's text into the cell, then raises CurrentCellAcceptedChanges (as the grid does, after saving); ends editing unless it cancels.</summary>
         internal bool CommitEdit()
         {
             if (!EditorActive) return true;
+            StoreCellValue(CurrentCell.RowIndex, CurrentCell.ColIndex, _renderer.ControlText);
             CancelEventArgs accepted = new CancelEventArgs();
             if (CurrentCellAcceptedChanges != null) CurrentCellAcceptedChanges(this, accepted);
             if (accepted.Cancel) return false;
-            StoreCellValue(CurrentCell.RowIndex, CurrentCell.ColIndex, _renderer.ControlText);
             CloseEditor();
             return true;
         }

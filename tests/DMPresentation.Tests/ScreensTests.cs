@@ -408,14 +408,8 @@ namespace DMPresentation.Tests
         [Test]
         public void SecurityMigrationWizardMapsOperatorsToTheSuitesUsers()
         {
-            Directory.CreateDirectory(Path.Combine(TestRoot.Root, "System"));
-            File.WriteAllText(Path.Combine(TestRoot.Root, "System", "Security.xml"), "<SecurityStore>"
-                + "<USERS><USER_ID>201</USER_ID><USER_NAME>jdoe</USER_NAME><LINKED_WINDOWS_USER>DOM\\ann</LINKED_WINDOWS_USER></USERS>"
-                + "<USERS><USER_ID>202</USER_ID><USER_NAME>rsmith</USER_NAME></USERS></SecurityStore>");
             string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
-            string before = File.ReadAllText(file);
-            File.WriteAllText(file, before.Replace("<Operators />", "<Operators><Operator LogonID='ann' Domain='DOM' Name='Ann' Delete='false' />"
-                + "<Operator LogonID='bob' Domain='DOM' Name='Bob' Delete='false' /></Operators>"));
+            string before = WriteOperatorsAndSuiteUsers(file);
             DocumentManager dm = TestRoot.Manager();
             using (DmSecurityMigrationWizard wizard = new DmSecurityMigrationWizard(dm))
             {
@@ -432,6 +426,73 @@ namespace DMPresentation.Tests
             Assert.That(new Sage.Business.Security.UserServices().RetrieveUserById(bob) && bob != "201" && bob != "202", Is.True, "a suite user made for Bob");
             Assert.That(dm.Settings.ConfigurationSettings.SageSecurityUpgraded, Is.True);
             Assert.That(_messages, Is.Empty);
+        }
+
+        /// <summary>
+        /// Picking a suite user for the last unmapped operator through the cell's drop-down turns Finish on once
+        /// the cell is left; a later pick in the same cell takes too.
+        /// </summary>
+        [Test]
+        public void SecurityMigrationWizardTakesEachPickOfTheLastOperatorsSuiteUser()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = WriteOperatorsAndSuiteUsers(file);
+            using (DmSecurityMigrationWizard wizard = new DmSecurityMigrationWizard(TestRoot.Manager()))
+            {
+                wizard.Show();
+                Application.DoEvents();
+                ((Button)wizard.Controls.Find("btnNext", true).Single()).PerformClick();
+                Syncfusion.Windows.Forms.Grid.GridDataBoundGrid grid = FindAll<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(wizard).Single();
+                Button finish = (Button)wizard.Controls.Find("btnFinish", true).Single();
+                foreach (string user in new[] { "rsmith", "tlee" })
+                {
+                    grid.CurrentCell.MoveTo(2, 3);
+                    grid.CurrentCell.BeginEdit();
+                    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(grid.Controls.OfType<TextBox>().Single(), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+                    ListBox list = ((Syncfusion.Windows.Forms.Grid.GridComboBoxCellRenderer)grid.CurrentCell.Renderer).ListBoxPart;
+                    list.SelectedItem = user;
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                    grid.CurrentCell.MoveTo(1, 3);
+                    Assert.That(new object[] { grid[2, 3].Text, finish.Enabled }, Is.EqualTo(new object[] { user, true }));
+                }
+            }
+            File.WriteAllText(file, before);
+        }
+
+        /// <summary>Suite users jdoe (linked to DOM\ann), rsmith and tlee; operators Ann and Bob. Gives the settings file's text before.</summary>
+        static string WriteOperatorsAndSuiteUsers(string file)
+        {
+            Directory.CreateDirectory(Path.Combine(TestRoot.Root, "System"));
+            File.WriteAllText(Path.Combine(TestRoot.Root, "System", "Security.xml"), "<SecurityStore>"
+                + "<USERS><USER_ID>201</USER_ID><USER_NAME>jdoe</USER_NAME><LINKED_WINDOWS_USER>DOM\\ann</LINKED_WINDOWS_USER></USERS>"
+                + "<USERS><USER_ID>202</USER_ID><USER_NAME>rsmith</USER_NAME></USERS><USERS><USER_ID>203</USER_ID><USER_NAME>tlee</USER_NAME></USERS></SecurityStore>");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("<Operators />", "<Operators><Operator LogonID='ann' Domain='DOM' Name='Ann' Delete='false' />"
+                + "<Operator LogonID='bob' Domain='DOM' Name='Bob' Delete='false' /></Operators>"));
+            return before;
+        }
+
+        /// <summary>
+        /// Find on a query whose opening bracket is never closed highlights the condition that opens it and
+        /// focuses it, which opens it for editing.
+        /// </summary>
+        [Test]
+        public void FindWithAnUnmatchedBracketTakesTheUserToItsCondition()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            Query query = new Query();
+            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
+            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
+            query.AddCondition(JoinOperators.Or, 1, "TS_AP_VendorName", ComparisonOperators.Is, "Initech", 0);
+            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            {
+                form.Show();
+                Application.DoEvents();
+                ((Button)form.Controls.Find("buttonFindNow", true).Single()).PerformClick();
+                Control second = FindAll<Control>(form).Single(c => c.GetType().Name == "QueryConditionControl" && c.TabIndex == 1);
+                Assert.That(new object[] { second.ContainsFocus, second.GetType().GetProperty("CurrentState").GetValue(second, null).ToString() }, Is.EqualTo(new object[] { true, "Dynamic" }));
+            }
         }
 
         /// <summary>The coding pane sets up its routing grids although the suite refuses its routing objects.</summary>
