@@ -24,6 +24,7 @@ namespace VelraZo.DMBusiness
         private readonly ConfigurationMediator _settings;
         private List<DMDocument> _documents = new List<DMDocument>();
         private EventHandler<DocumentChangingEventArgs> _documentChanging;
+        private EventHandler<DocumentChangedEventArgs> _batchChanged;
 
         public DMDocumentsCollection(CypressAdapter adapter, ConfigurationMediator settings)
         {
@@ -62,19 +63,44 @@ namespace VelraZo.DMBusiness
         {
             add
             {
-                if (_documentChanging == null)
+                if (_documentChanging == null && IsScan)
+                    _adapter.BatchChanging += AdapterBatchChanging;
+                else if (_documentChanging == null)
                     _adapter.DocumentChanging += AdapterDocumentChanging;
                 _documentChanging += value;
             }
             remove
             {
                 _documentChanging -= value;
-                if (_documentChanging == null)
+                if (_documentChanging == null && IsScan)
+                    _adapter.BatchChanging -= AdapterBatchChanging;
+                else if (_documentChanging == null)
                     _adapter.DocumentChanging -= AdapterDocumentChanging;
             }
         }
 
-        public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add { _adapter.DocumentChanged += value; } remove { _adapter.DocumentChanged -= value; } }
+        /// <summary>The control shows another document; a scan control's batch change is raised as such (with the batch's queue).</summary>
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged
+        {
+            add
+            {
+                if (!IsScan)
+                {
+                    _adapter.DocumentChanged += value;
+                    return;
+                }
+                if (_batchChanged == null)
+                    _adapter.BatchChanged += AdapterBatchChanged;
+                _batchChanged += value;
+            }
+            remove
+            {
+                if (!IsScan)
+                    _adapter.DocumentChanged -= value;
+                else if ((_batchChanged -= value) == null)
+                    _adapter.BatchChanged -= AdapterBatchChanged;
+            }
+        }
         public event EventHandler<OnStampActivatedEventArgs> OnStampActivate { add { _adapter.OnStampActivate += value; } remove { _adapter.OnStampActivate -= value; } }
         public event EventHandler<OnSelectionChangedEventArgs> OnSelectionChanged { add { _adapter.OnSelectionChanged += value; } remove { _adapter.OnSelectionChanged -= value; } }
         public event EventHandler<OnStampAllowedEventArgs> OnStampAllowed { add { _adapter.OnStampAllowed += value; } remove { _adapter.OnStampAllowed -= value; } }
@@ -171,7 +197,9 @@ namespace VelraZo.DMBusiness
 
         public void Dispose()
         {
-            if (_documentChanging != null)
+            if (_documentChanging != null && IsScan)
+                _adapter.BatchChanging -= AdapterBatchChanging;
+            else if (_documentChanging != null)
                 _adapter.DocumentChanging -= AdapterDocumentChanging;
             _documentChanging = null;
             _documents.Clear();
@@ -253,6 +281,20 @@ namespace VelraZo.DMBusiness
         private DMDocument FindOrOpen(string dbName, int id, CypressDocType type)
         {
             return _documents.Find(d => d.Is(dbName, id)) ?? new DMDocument(this, dbName, id, type);
+        }
+
+        private void AdapterBatchChanged(object sender, BatchChangedEventArgs e)
+        {
+            EventHandler<DocumentChangedEventArgs> handler = _batchChanged;
+            if (handler != null)
+                handler(sender, new DocumentChangedEventArgs(e.DBName, e.BatchId, false, e.QueueName));
+        }
+
+        private void AdapterBatchChanging(object sender, BatchChangingEventArgs e)
+        {
+            DocumentChangingEventArgs args = new DocumentChangingEventArgs(e.DBName, e.BatchId, e.CanCancel, e.ReturnCode);
+            AdapterDocumentChanging(sender, args);
+            e.ReturnCode = args.ReturnCode;
         }
 
         private void AdapterDocumentChanging(object sender, DocumentChangingEventArgs e)

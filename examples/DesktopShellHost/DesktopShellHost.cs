@@ -1,7 +1,7 @@
 // Does the desktop shell's part for the DM plug-in (052) and no more: creates the shell window,
 // loads the AppDriver from VelraZo.DMTasks.dll, initializes it, lists the user queries (052's QueryTaskFolder)
 // in the shell's task list and starts one task from its task XML.
-// Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings | inbox | security]
+// Usage: DesktopShellHost.exe [query "<query name>" [queryType number] | settings | inbox | scan | security]
 using System;
 using System.IO;
 using System.Reflection;
@@ -32,6 +32,7 @@ namespace DesktopShellHost
 
             string window = kind == "settings" ? "ANNA-BORIS-CLARA-DIEGO-ELENA-FELIX' ShortName='Settings' ContentWindow='ConfigContentWindow"
                 : kind == "inbox" ? "DM-Inbox' ShortName='Inbox' ContentWindow='InboxContentWindow"
+                : kind == "scan" ? "DM-Scan' ShortName='Scan' ContentWindow='ScanContentWindow"
                 : kind == "security" ? "7B259C9F-309C-483a-A43E-6CAA30DBA5AD' ShortName='Security' ContentWindow='DmSecurityMigrationWizardContentWindow" : null;
             string info = window != null
                 ? "ID='" + window.Replace("ContentWindow='", "ContentWindow='" + Tasks + ".") + ", " + Tasks + "' Type='" + Tasks + ".DMTask, " + Tasks + "'"

@@ -41,13 +41,16 @@ namespace DMTasks.Tests
                 Directory.CreateDirectory(Path.Combine(server, sub));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "DMClient")))
                 File.Copy(file, Path.Combine(version, "DMClient", Path.GetFileName(file)));
+            // Task leases of ten minutes: under Mono each keep-alive is refused (LogonUser) with a message box on the lease's thread.
+            File.WriteAllText(Path.Combine(version, "DMClient", "DMServerName.xml"), File.ReadAllText(Path.Combine(bin, "DMClient", "DMServerName.xml")).Replace("LeaseInterval='3'", "LeaseInterval='600'"));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "Settings", "Default")))
                 File.Copy(file, Path.Combine(server, "Settings", "Default", Path.GetFileName(file)));
-            // The shipped settings with the Windows user as an operator.
+            // The shipped settings with the Windows user as a privileged operator who may classify AP invoices.
             System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
             settings.Load(Path.Combine(bin, "Settings", "DocumentManagement.xml"));
             settings.SelectSingleNode("//Operators").InnerXml = "<Operator LogonID='" + Environment.UserName + "' Domain='" + Environment.UserDomainName
-                + "' Name='Jane Doe' SageUserId='6f1c2a3b-0d4e-4f5a-8b6c-7d8e9fa0b1c2' SageUserName='jane' Email='jane@example.com' Delete='false' />";
+                + "' Name='Jane Doe' SageUserId='6f1c2a3b-0d4e-4f5a-8b6c-7d8e9fa0b1c2' SageUserName='jane' Email='jane@example.com' Delete='false'><Security Privileged='true' /></Operator>";
+            ((System.Xml.XmlElement)settings.SelectSingleNode("//DocumentTypes/Document")).InnerXml += "<Security><Security><SecuredOperators><SecuredOperator SageId='6f1c2a3b-0d4e-4f5a-8b6c-7d8e9fa0b1c2' PermissionView='True' PermissionRead='True' PermissionClassification='True' /></SecuredOperators></Security></Security>";
             settings.Save(Path.Combine(server, "Settings", "DocumentManagement.xml"));
             Directory.CreateDirectory(Path.Combine(_root, "Accounting.System"));
             File.Copy(Path.Combine(bin, "DM.ico"), Paths.ResolveUrl("tsPath://Accounting.System/DM.ico"));
@@ -215,6 +218,51 @@ namespace DMTasks.Tests
                 Assert.AreEqual(new[] { 1, 3 }, results.Documents.Select(d => d.DocId).ToArray());
                 ListBox list = FindAll<ListBox>(results).First(l => l.Dock == DockStyle.Fill);
                 Assert.AreEqual(SystemColors.Highlight.ToArgb(), OnScreen(list, new Point(list.Width / 2, list.ItemHeight / 2)).ToArgb(), "the first document is seen selected");
+            }
+        }
+
+        /// <summary>
+        /// The scan screen, started from its task XML as the inbox is, lists the batches captured into a queue of the vault;
+        /// one selected is classified in the coding pane (type, vendor, Save) into the vault and shows so when selected again.
+        /// </summary>
+        [Test, Order(8)]
+        public void ScanScreenClassifiesABatchIntoTheVault()
+        {
+            CypressDVAClass dva = new CypressDVAClass();
+            dva.ConnectDB("DocuVault@127.0.0.1");
+            string file = Path.Combine(_root, "queues.xml");
+            File.WriteAllText(file, "<docuvault_settings docuvault_name='DocuVault'><queue_list><queue obj_name='AP scans' /></queue_list></docuvault_settings>");
+            dva.Import(file, (int)DvaImportTypes.Replace, Path.Combine(_root, "import.log"));
+            File.WriteAllText(file, "scanned invoices");
+            int[] batches = { dva.CaptureBatch(file, "AP scans", "clerk"), dva.CaptureBatch(file, "AP scans", "clerk") };
+            using (DismissMessageBoxes())
+            {
+                ITaskFactory factory = new TaskReferenceFactory();
+                factory.Initialize(_shell);
+                factory.CreateTask("<Task><TaskInfo ID='DM-Scan' ShortName='Scan' Type='" + typeof(DMTask).AssemblyQualifiedName
+                    + "' ContentWindow='VelraZo.DMTasks.ScanContentWindow, VelraZo.DMTasks' /></Task>").Execute();
+                Application.DoEvents();
+                ScanForm form = FindAll<ScanForm>(_shell).Single();
+                CypressViewerControls.CypressScanStandIn scan = FindAll<CypressViewerControls.CypressScanStandIn>(form).Single();
+                Assert.AreEqual(batches, scan.Documents.Select(d => d.DocId).ToArray());
+                scan.SetActiveDocument(1);
+                CodingPane pane = FindAll<CodingPane>(form).Single();
+                ComboBox type = (ComboBox)pane.Controls.Find("CP_DM_TYPE", true).Single();
+                type.SelectedItem = "AP invoice";
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(type, new object[] { EventArgs.Empty });
+                TextBox vendor = (TextBox)pane.Controls.Find("TS_AP_VendorName", true).Single();
+                vendor.Focus();
+                foreach (char c in "Initech")
+                    vendor.SelectedText = c.ToString();
+                ((Button)pane.Controls.Find("cmdSave", true).Single()).PerformClick();
+                object names, values;
+                dva.GetDocumentIndexes(batches[1], out names, out values);
+                Assert.AreEqual(new object[] { "AP invoice", "Initech" }, new[] { "CP_DM_TYPE", "TS_AP_VendorName" }.Select(n => ((object[])values)[Array.IndexOf((object[])names, n)]).ToArray());
+                // The pane follows the batch selected: the other one is unclassified, this one is read back.
+                scan.SetActiveDocument(0);
+                Assert.AreEqual("", type.Text);
+                scan.SetActiveDocument(1);
+                Assert.AreEqual(new[] { "AP invoice", "Initech" }, new[] { type.Text, pane.Controls.Find("TS_AP_VendorName", true).Single().Text });
             }
         }
 
