@@ -8,7 +8,7 @@
 //                    references (checked, not stored) and parameter_list (merged). The import
 //                    log gets "Message I-" lines and "Message E-" lines for what failed.
 //   Documents      - capture, index values, queries in the filter language (FilterExpression.cs),
-//                    batches in queues, stamps, document security, routing to a recipient's inbox,
+//                    batches in queues, stamps (set and read back), document security, routing to a recipient's inbox,
 //                    deletion (the document, its inbox entries and its file).
 //   Licences       - NewNamedLicense/DeleteNamedLicense always refuse: there is no licence key.
 // Errors are COMExceptions, as a COM server's are.
@@ -40,6 +40,7 @@ namespace Cypress.DVA
         void Query(string expression, int objectType, out object docIds);
         void GetBatchList(string queueName, out object batchIds, out object queueNames);
         void SetStamp(int docId, int stampType, int transparency, int x, int y, object stampBitmap, object stampData);
+        void GetStamps(int docId, out object stampTypes, out object transparencies, out object stampBitmaps, out object stampData);
         void RouteDocToInbox(int docId, string recipientName, string inboxName, string inboxFolderName, string note);
         void GetInboxDocuments(string recipientName, string inboxName, out object docIds);
         void DeleteDocument(int docId);
@@ -612,7 +613,34 @@ namespace Cypress.DVA
                 stamp.SetAttribute("y", y.ToString(CultureInfo.InvariantCulture));
                 byte[] bitmap = stampBitmap as byte[];
                 stamp.InnerText = bitmap == null ? "" : Convert.ToBase64String(bitmap);
+                stamp.RemoveAttribute("data");
+                stamp.RemoveAttribute("text");
+                if (stampData is byte[])
+                    stamp.SetAttribute("data", Convert.ToBase64String((byte[])stampData));
+                else if (stampData != null)
+                    stamp.SetAttribute("text", Convert.ToString(stampData, CultureInfo.InvariantCulture));
             });
+        }
+
+        /// <summary>The stamps a document holds: their types, transparencies, bitmaps and data (bytes or text, as set).</summary>
+        public virtual void GetStamps(int docId, out object stampTypes, out object transparencies, out object stampBitmaps, out object stampData)
+        {
+            Vault vault = Connected();
+            XmlDocument docs;
+            using (vault.Lock())
+                docs = vault.LoadDocuments();
+            List<object> types = new List<object>(), transparent = new List<object>(), bitmaps = new List<object>(), data = new List<object>();
+            foreach (XmlElement stamp in Document(docs, docId).SelectNodes("stamp"))
+            {
+                types.Add(int.Parse(stamp.GetAttribute("type"), CultureInfo.InvariantCulture));
+                transparent.Add(int.Parse(stamp.GetAttribute("transparency"), CultureInfo.InvariantCulture));
+                bitmaps.Add(Convert.FromBase64String(stamp.InnerText));
+                data.Add(stamp.HasAttribute("text") ? (object)stamp.GetAttribute("text") : stamp.HasAttribute("data") ? Convert.FromBase64String(stamp.GetAttribute("data")) : null);
+            }
+            stampTypes = types.ToArray();
+            transparencies = transparent.ToArray();
+            stampBitmaps = bitmaps.ToArray();
+            stampData = data.ToArray();
         }
 
         /// <summary>

@@ -2,7 +2,7 @@
 // property, "vault@machine"): the documents a query finds, those routed to the inboxes of the
 // logged-on account's recipient and the batches of the scan queues, read
 // through the document-server stand-in (stubs/Cypress.DVA) over the same vault folder, with
-// their titles, page counts, queues and index values; a control reads the index values of such a
+// their titles, page counts, queues, index values and stamps; a control reads the index values of such a
 // document from the vault when asked, and those set or cleared in it go back to the vault; a
 // document deleted, routed or stamped in a control is deleted, routed or stamped in the vault. The
 // vault's name is their database name.
@@ -146,6 +146,15 @@ namespace CypressViewerControls
 				doc.Indexes[((object[])names)[i]] = ((object[])values)[i];
 		}
 
+		/// <summary>The stamps the document holds in the vault, as the control shows them (active).</summary>
+		static void ReadStamps(CypressDVAClass dva, ViewerDocument doc)
+		{
+			object types, transparencies, bitmaps, data;
+			dva.GetStamps(doc.DocId, out types, out transparencies, out bitmaps, out data);
+			for (int i = 0; i < ((object[])types).Length; i++)
+				doc.Stamps[(int)((object[])types)[i]] = new ViewerStamp { Bitmap = ((object[])bitmaps)[i], Data = ((object[])data)[i], Transparent = (int)((object[])transparencies)[i], Active = true };
+		}
+
 		/// <summary>
 		/// Writes index values set in the control back to the document's vault: each index named
 		/// holds the value given instead of those it had (values null: the index is cleared).
@@ -198,6 +207,7 @@ namespace CypressViewerControls
 				doc.Queue = queue;
 				doc.SourceVault = docuVault;
 				ReadIndexes(dva, doc);
+				ReadStamps(dva, doc);
 				found.Add(doc);
 			}
 			return found;

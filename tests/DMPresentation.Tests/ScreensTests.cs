@@ -243,7 +243,8 @@ namespace DMPresentation.Tests
         /// The inbox screen over the vault of DMServerName.xml holding three invoices (the first two
         /// classified as AP invoices), all routed to the inbox of the logged-on account's recipient; the
         /// settings name that account a privileged operator who may classify and route AP invoices,
-        /// whose received and coding stamps are stampIds. Runs job on the open screen, then restores the settings.
+        /// whose received and coding stamps are stampIds (the classified ones hold those stamps in the vault, as captured).
+        /// Runs job on the open screen, then restores the settings.
         /// </summary>
         void OnInbox(string stampIds, Action<InboxForm, CypressViewerControls.CypressInboxStandIn, int[]> job)
         {
@@ -269,6 +270,9 @@ namespace DMPresentation.Tests
                 dva.SetDocumentIndexes(ids[i], i < 2 ? new object[] { "CP_DM_TYPE", "TS_AP_VendorName" } : new object[] { "TS_AP_VendorName" },
                     i < 2 ? new object[] { "AP invoice", "ACME" } : new object[] { "Globex" });
                 dva.RouteDocToInbox(ids[i], "Me", "Action required", "", "");
+                if (i < 2)
+                    foreach (StampTypes stamp in new[] { StampTypes.Received, StampTypes.Coding })
+                        dva.SetStamp(ids[i], (int)stamp, (int)TransparencyVals.Transparent, 0, 0, new byte[] { 1 }, new byte[0]);
             }
             try
             {
@@ -369,17 +373,15 @@ namespace DMPresentation.Tests
         }
 
         /// <summary>
-        /// A double click on a document's coding stamp opens the stamp dialog on the stamp's fields; what is typed
-        /// there is saved in the vault.
+        /// A document whose type names stamps opens with the stamps it holds in the vault (drawing missing ones needs
+        /// gdi32's CreateDC, Windows-only); a double click on its coding stamp opens the stamp dialog on the stamp's
+        /// fields, and what is typed there is saved in the vault.
         /// </summary>
         [Test]
         public void InboxStampDialogSavesTheStampsFields()
         {
             OnInbox("ReceivedStampID=\"Received\" CodingStampID=\"Coding\"", (form, inbox, ids) =>
             {
-                // The stamps the document got when it was captured (drawing new ones needs gdi32's CreateDC, Windows-only).
-                inbox.SetStamp("DocuVault", ids[0], (int)StampTypes.Received, 0, new byte[] { 1 }, "");
-                inbox.SetStamp("DocuVault", ids[0], (int)StampTypes.Coding, 0, new byte[] { 1 }, "");
                 inbox.SetActiveDocument(inbox.Documents.ToList().FindIndex(d => d.DocId == ids[0]));
                 Timer type = new Timer { Interval = 100 };
                 type.Tick += delegate
