@@ -82,6 +82,8 @@ namespace Syncfusion.Windows.Forms.Grid
 
         public GridCurrentCellInfo CurrentCellInfo { get { return new GridCurrentCellInfo(this); } }
 
+        private bool _accepting;
+
         internal bool EditorActive { get { return _renderer != null && _renderer.Editor != null; } }
 
         internal GridCellRendererBase CurrentRenderer
@@ -164,10 +166,12 @@ namespace Syncfusion.Windows.Forms.Grid
         /// <summary>Writes the editor's text into the cell, then raises CurrentCellAcceptedChanges (as the grid does, after saving); ends editing unless it cancels.</summary>
         internal bool CommitEdit()
         {
-            if (!EditorActive) return true;
+            if (!EditorActive || _accepting) return true; // an EndEdit from a CurrentCellAcceptedChanges handler
             StoreCellValue(CurrentCell.RowIndex, CurrentCell.ColIndex, _renderer.ControlText);
             CancelEventArgs accepted = new CancelEventArgs();
-            if (CurrentCellAcceptedChanges != null) CurrentCellAcceptedChanges(this, accepted);
+            _accepting = true;
+            try { if (CurrentCellAcceptedChanges != null) CurrentCellAcceptedChanges(this, accepted); }
+            finally { _accepting = false; }
             if (accepted.Cancel) return false;
             CloseEditor();
             return true;

@@ -462,6 +462,29 @@ namespace DMPresentation.Tests
             File.WriteAllText(file, before);
         }
 
+        /// <summary>A name typed into the operators page's grid is taken into the operator when the cell is left.</summary>
+        [Test]
+        public void OperatorsPageTakesATypedName()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = WriteOperatorsAndSuiteUsers(file);
+            DocumentManager dm = TestRoot.Manager();
+            using (Form form = new Form())
+            {
+                OperatorDetails page = new OperatorDetails();
+                form.Controls.Add(page);
+                form.Show();
+                page.InitReferenceCache(dm);
+                page.LoadDetailsGrid();
+                Syncfusion.Windows.Forms.Grid.GridDataBoundGrid grid = FindAll<Syncfusion.Windows.Forms.Grid.GridDataBoundGrid>(page).Single();
+                grid.CurrentCell.BeginEdit();
+                grid.CurrentCell.Renderer.ControlText = "Annie";
+                Assert.That(grid.CurrentCell.EndEdit(), Is.True);
+                File.WriteAllText(file, before);
+                Assert.That(dm.Settings.OperatorList.GetDMOperatorForCredentials("DOM", "ann").Name, Is.EqualTo("Annie"));
+            }
+        }
+
         /// <summary>Suite users jdoe (linked to DOM\ann), rsmith and tlee; operators Ann and Bob. Gives the settings file's text before.</summary>
         static string WriteOperatorsAndSuiteUsers(string file)
         {
