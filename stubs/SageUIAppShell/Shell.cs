@@ -1,5 +1,5 @@
 // Stand-in for the desktop application shell's main window: the IAppShell a plug-in (052) is given.
-// Content windows are shown docked in its content area; the toolbar is a ToolStrip.
+// Content windows are shown docked in its content area, which grows to a window's size; the toolbar is a ToolStrip.
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -71,8 +71,15 @@ namespace Sage.UI.AppShell
             {
                 f.TopLevel = false;
                 f.FormBorderStyle = FormBorderStyle.None;
-                f.Dock = DockStyle.Fill;
-                f.Load += delegate { RestoreStacking(f); };
+                f.Load += delegate
+                {
+                    // Loaded, the form has its own size (scaled to the font); the shell grows, within the screen, to give it that room.
+                    System.Drawing.Rectangle screen = Screen.FromControl(this).WorkingArea;
+                    Width = Math.Min(screen.Right - Left, Width + Math.Max(0, f.Width - _content.ClientSize.Width));
+                    Height = Math.Min(screen.Bottom - Top, Height + Math.Max(0, f.Height - _content.ClientSize.Height));
+                    f.Dock = DockStyle.Fill;
+                    RestoreStacking(f);
+                };
                 _content.Controls.Add(f);
             }
             IContentWindowContainerEvents events = window as IContentWindowContainerEvents;
