@@ -224,6 +224,24 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>Add Condition on the query screen adds the text-search condition (the shipped settings define its index).</summary>
+        [Test]
+        public void QueryScreenAddsACondition()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            Query query = new Query();
+            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
+            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
+            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            {
+                form.Show();
+                Application.DoEvents();
+                FindAll<QueryFilterDesignPanel>(form).Single().AddNewCondition();
+                Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(2));
+                Assert.That(query.GetCondition(1).ComparisonIndex.Id, Is.EqualTo("CP_DM_TEXT"));
+            }
+        }
+
         /// <summary>The inbox screen opens with its coding pane docked beside the inbox control.</summary>
         [Test]
         public void InboxScreenOpensWithCodingPane()
