@@ -485,6 +485,32 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>A new classification field named on the page starts as a text field and takes the type picked then.</summary>
+        [Test]
+        public void ClassificationFieldsPageNamesANewField()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            using (Form form = new Form())
+            {
+                CodingFieldsControl page = new CodingFieldsControl();
+                form.Controls.Add(page);
+                page.InitReferenceCache(dm);
+                form.Show();
+                ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
+                ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
+                ListViewItem item = list.Items[list.Items.Count - 1];
+                typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(list, new object[] { new LabelEditEventArgs(item.Index, "Project code") });
+                item.Text = "Project code"; // the list takes the label after the event
+                Index field = dm.Settings.IndexList[item.SubItems[1].Text];
+                Assert.That(field.DisplayTypeDescription, Is.EqualTo("TextBox"));
+                ((ComboBox)page.Controls.Find("cmbType", true).Single()).Text = "Number";
+                page.UpdateOnExit();
+                Assert.That(field.Description, Is.EqualTo("Project code"));
+                Assert.That(field.DisplayTypeDescription, Is.EqualTo("Number"));
+            }
+        }
+
         /// <summary>Suite users jdoe (linked to DOM\ann), rsmith and tlee; operators Ann and Bob. Gives the settings file's text before.</summary>
         static string WriteOperatorsAndSuiteUsers(string file)
         {
