@@ -503,7 +503,7 @@ namespace DMPresentation.Tests
             }
         }
 
-        /// <summary>A new classification field named on the page starts as a text field and takes the type picked then.</summary>
+        /// <summary>A new classification field named on the page starts as a text field, takes the type picked then and shows it again when selected.</summary>
         [Test]
         public void ClassificationFieldsPageNamesANewField()
         {
@@ -514,18 +514,30 @@ namespace DMPresentation.Tests
                 form.Controls.Add(page);
                 page.InitReferenceCache(dm);
                 form.Show();
-                ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
                 ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
-                ListViewItem item = list.Items[list.Items.Count - 1];
-                typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(list, new object[] { new LabelEditEventArgs(item.Index, "Project code") });
-                item.Text = "Project code"; // the list takes the label after the event
+                Func<string, ListViewItem> newField = name =>
+                {
+                    ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
+                    ListViewItem added = list.Items[list.Items.Count - 1];
+                    typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new LabelEditEventArgs(added.Index, name) });
+                    added.Text = name; // the list takes the label after the event
+                    return added;
+                };
+                ListViewItem item = newField("Project code");
                 Index field = dm.Settings.IndexList[item.SubItems[1].Text];
                 Assert.That(field.DisplayTypeDescription, Is.EqualTo("TextBox"));
-                ((ComboBox)page.Controls.Find("cmbType", true).Single()).Text = "Number";
+                ComboBox type = (ComboBox)page.Controls.Find("cmbType", true).Single();
+                type.Text = "Date";
                 page.UpdateOnExit();
                 Assert.That(field.Description, Is.EqualTo("Project code"));
-                Assert.That(field.DisplayTypeDescription, Is.EqualTo("Number"));
+                Assert.That(field.DisplayType, Is.EqualTo(Index.IndexDisplayType.Date));
+                foreach (ListViewItem shown in new[] { newField("Phase"), item })
+                {
+                    list.FocusedItem = shown;
+                    shown.Selected = true; // shown again, a field reads back its type
+                }
+                Assert.That(type.Text, Is.EqualTo("Date"));
             }
         }
 
