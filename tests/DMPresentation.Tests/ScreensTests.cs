@@ -207,7 +207,7 @@ namespace DMPresentation.Tests
             }
         }
 
-        /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel.</summary>
+        /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel; Add Condition adds the text-search condition (the shipped settings define its index).</summary>
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
         {
@@ -221,21 +221,6 @@ namespace DMPresentation.Tests
                 Application.DoEvents();
                 Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(1));
                 Assert.That(FindAll<QueryUserControl>(form).Single().CypressAdapter.GetControlType(), Is.EqualTo(CypressAdapter.CypressControlTypes.Query));
-            }
-        }
-
-        /// <summary>Add Condition on the query screen adds the text-search condition (the shipped settings define its index).</summary>
-        [Test]
-        public void QueryScreenAddsACondition()
-        {
-            DocumentManager dm = TestRoot.Manager();
-            Query query = new Query();
-            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
-            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
-            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
-            {
-                form.Show();
-                Application.DoEvents();
                 FindAll<QueryFilterDesignPanel>(form).Single().AddNewCondition();
                 Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(2));
                 Assert.That(query.GetCondition(1).ComparisonIndex.Id, Is.EqualTo("CP_DM_TEXT"));
