@@ -165,7 +165,7 @@ namespace DMBusiness.Tests
             DocumentManager dm = DocumentManager.Make("/data/company1", "clerk", "pw");
             Assert.AreEqual("/data/company1", ((Sage.Data.CRE.AccountingConnectionInfo)Sage.Data.CRE.CurrentConnectionInfo.GetAccountingInfo()).Database);
             ConfigurationMediator settings = dm.Settings;
-            Assert.AreEqual(28, settings.IndexList.Count);
+            Assert.AreEqual(30, settings.IndexList.Count);
             Assert.AreEqual(1, settings.DocumentTypeList.Count);
             Assert.AreEqual(1, settings.DocumentGroupList.Count);
             Assert.AreEqual(0, settings.OperatorList.Count + settings.OperatorGroupList.Count);

@@ -242,7 +242,7 @@ namespace DMSettings.Tests
                 Assert.AreEqual("Job number", new IndexDataReader(new Index("TS_Job", xml.DocumentElement), sm).GetDescription());
                 DocumentType type = new DocumentType("JobCost", null, "<Document><DisplayConditions ServiceID='IsShown' Text='yes'/></Document>");
                 Assert.IsTrue(new DocumentTypeDataReader(type, sm).GetDisplayConditions());
-                Assert.AreEqual("DateTime", new ClassificationFieldTypeBuilder().GetValueFromDisplay("Date"));
+                Assert.AreEqual("Date", new ClassificationFieldTypeBuilder().GetValueFromDisplay("Date"));
             }
         }
 
