@@ -211,20 +211,28 @@ namespace DMPresentation.Tests
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
         {
-            DocumentManager dm = TestRoot.Manager();
-            Query query = new Query();
-            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
-            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
-            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            Query query;
+            using (QueryForm form = ShowQueryScreen(q => q.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME"), out query))
             {
-                form.Show();
-                Application.DoEvents();
                 Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(1));
                 Assert.That(FindAll<QueryUserControl>(form).Single().CypressAdapter.GetControlType(), Is.EqualTo(CypressAdapter.CypressControlTypes.Query));
                 FindAll<QueryFilterDesignPanel>(form).Single().AddNewCondition();
                 Assert.That(FindAll<Control>(form).Count(c => c.GetType().Name == "QueryConditionControl"), Is.EqualTo(2));
                 Assert.That(query.GetCondition(1).ComparisonIndex.Id, Is.EqualTo("CP_DM_TEXT"));
             }
+        }
+
+        /// <summary>The query screen, shown, over a new query of the settings' query indexes with the conditions added.</summary>
+        static QueryForm ShowQueryScreen(Action<Query> addConditions, out Query query)
+        {
+            DocumentManager dm = TestRoot.Manager();
+            query = new Query();
+            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
+            addConditions(query);
+            QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow);
+            form.Show();
+            Application.DoEvents();
+            return form;
         }
 
         /// <summary>The inbox screen opens with its coding pane docked beside the inbox control.</summary>
@@ -546,15 +554,13 @@ namespace DMPresentation.Tests
         [Test]
         public void FindWithAnUnmatchedBracketTakesTheUserToItsCondition()
         {
-            DocumentManager dm = TestRoot.Manager();
-            Query query = new Query();
-            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
-            query.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
-            query.AddCondition(JoinOperators.Or, 1, "TS_AP_VendorName", ComparisonOperators.Is, "Initech", 0);
-            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            Query query;
+            using (QueryForm form = ShowQueryScreen(q =>
+                {
+                    q.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "ACME");
+                    q.AddCondition(JoinOperators.Or, 1, "TS_AP_VendorName", ComparisonOperators.Is, "Initech", 0);
+                }, out query))
             {
-                form.Show();
-                Application.DoEvents();
                 ((Button)form.Controls.Find("buttonFindNow", true).Single()).PerformClick();
                 Control second = FindAll<Control>(form).Single(c => c.GetType().Name == "QueryConditionControl" && c.TabIndex == 1);
                 Assert.That(new object[] { second.ContainsFocus, second.GetType().GetProperty("CurrentState").GetValue(second, null).ToString() }, Is.EqualTo(new object[] { true, "Dynamic" }));
@@ -611,16 +617,14 @@ namespace DMPresentation.Tests
         [Test]
         public void APQueryWithoutTheInvoiceTypePermissionKeepsItsBracketsBalanced()
         {
-            DocumentManager dm = TestRoot.Manager();
-            Query query = new Query();
-            query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
-            query.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.Equal, "Invoice", 0);
-            query.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.Equal, "AP Invoice", 1);
-            query.AddCondition(JoinOperators.And, "TS_AP_VendorName", ComparisonOperators.Equal, "ACME");
-            using (QueryForm form = new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow))
+            Query query;
+            using (QueryForm form = ShowQueryScreen(q =>
+                {
+                    q.AddCondition(1, "CP_DM_TYPE", ComparisonOperators.Equal, "Invoice", 0);
+                    q.AddCondition(JoinOperators.Or, 0, "CP_DM_TYPE", ComparisonOperators.Equal, "AP Invoice", 1);
+                    q.AddCondition(JoinOperators.And, "TS_AP_VendorName", ComparisonOperators.Equal, "ACME");
+                }, out query))
             {
-                form.Show();
-                Application.DoEvents();
                 int error;
                 string message;
                 Assert.That(query.Validate(out error, out message), Is.True, message);
