@@ -5,7 +5,7 @@ namespace VelraZo.DMIndex
   /// <summary>
   /// One entry of an index's pick list: the text shown and the value saved.
   /// </summary>
-  public class DisplayItem
+  public class DisplayItem : IComparable
   {
     private readonly string _display;
     private readonly string _value;
@@ -37,6 +37,14 @@ namespace VelraZo.DMIndex
     public override string ToString()
     {
       return _display;
+    }
+
+    /// <summary>
+    /// Pick lists sort by the text shown.
+    /// </summary>
+    public int CompareTo(object obj)
+    {
+      return string.Compare(_display, ((DisplayItem)obj).Display, StringComparison.CurrentCulture);
     }
   }
 }

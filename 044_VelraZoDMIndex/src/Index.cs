@@ -39,7 +39,8 @@ namespace VelraZo.DMIndex
       SubTypeComboBox,
       ComboList,
       SelectList,
-      SimpleList,
+      SimpleList = SelectList, // one pick-list type under the names its callers use
+      NonForeign = SelectList,
       ComplexList,
       PredefinedList,
       DataList,
@@ -48,7 +49,6 @@ namespace VelraZo.DMIndex
       DataCombo,
       DataComboNoEdit,
       ProfileStamp,
-      NonForeign,
       ForeignWindow,
       FREEFORM,
       EXISTING_VALUES_COMBO,

@@ -119,6 +119,9 @@ namespace VelraZo.DMPresentation
 			_docTypeListCache = dm.Settings.DocumentTypeList;
 			_indexListCache = dm.Settings.IndexList;
 			FillCustomFldType();
+			// Opened first, the page was shown before it had its cache: it loads now.
+			if (Visible)
+				LoadClassificationFields();
 		}
 
 		/// <summary>
@@ -483,10 +486,10 @@ namespace VelraZo.DMPresentation
 		{
 			OnSelectionChanged_ClsFld(sender, e);
 			ListViewItem item = new ListViewItem(StringGenerator.GenerateUniqueListItemName(lstCodeFlds, DMResources.msgNewField, DMResources.msgFormatHyphen));
-			item.Focused = true;
 			// The hidden second column holds the field id. A new row starts with msgEmpty there,
 			// which marks it as not yet having an id or a cache entry.
 			lstCodeFlds.Items.Add(item).SubItems.Add(DMResources.msgEmpty);
+			item.Focused = true;
 			item.EnsureVisible();
 			item.BeginEdit();
 		}

@@ -508,16 +508,7 @@ namespace DMPresentation.Tests
                 page.InitReferenceCache(dm);
                 form.Show();
                 ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
-                Func<string, ListViewItem> newField = name =>
-                {
-                    ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
-                    ListViewItem added = list.Items[list.Items.Count - 1];
-                    typeof(ListView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(list, new object[] { new LabelEditEventArgs(added.Index, name) });
-                    added.Text = name; // the list takes the label after the event
-                    return added;
-                };
-                ListViewItem item = newField("Project code");
+                ListViewItem item = NameNewField(page, "Project code");
                 Index field = dm.Settings.IndexList[item.SubItems[1].Text];
                 Assert.That(field.DisplayTypeDescription, Is.EqualTo("TextBox"));
                 ComboBox type = (ComboBox)page.Controls.Find("cmbType", true).Single();
@@ -525,12 +516,103 @@ namespace DMPresentation.Tests
                 page.UpdateOnExit();
                 Assert.That(field.Description, Is.EqualTo("Project code"));
                 Assert.That(field.DisplayType, Is.EqualTo(Index.IndexDisplayType.Date));
-                foreach (ListViewItem shown in new[] { newField("Phase"), item })
+                foreach (ListViewItem shown in new[] { NameNewField(page, "Phase"), item })
                 {
                     list.FocusedItem = shown;
                     shown.Selected = true; // shown again, a field reads back its type
                 }
                 Assert.That(type.Text, Is.EqualTo("Date"));
+            }
+        }
+
+        /// <summary>New on the classification fields page, then the name typed into the row's editor and the editor ended (Mono's ListView); the row is given back.</summary>
+        static ListViewItem NameNewField(CodingFieldsControl page, string name)
+        {
+            ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
+            ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
+            ListViewItem added = list.Items[list.Items.Count - 1];
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            object items = typeof(ListView).GetField("item_control", flags).GetValue(list);
+            ((TextBox)items.GetType().GetField("edit_text_box", flags).GetValue(items)).Text = name;
+            items.GetType().GetMethod("EndEdit", flags).Invoke(items, new object[] { added });
+            return added;
+        }
+
+        /// <summary>
+        /// A pick-list field's items, put in order on the page, go through the settings save to the server and back:
+        /// the field read again holds them in that order and the coding pane gives it a drop-down of them.
+        /// </summary>
+        [Test]
+        public void PickListFieldKeepsItsItemsFromThePageIntoTheCodingPane()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file), id;
+            using (Form form = new Form())
+            {
+                DocumentManager dm = TestRoot.Manager();
+                CodingFieldsControl page = new CodingFieldsControl();
+                form.Controls.Add(page);
+                page.InitReferenceCache(dm);
+                form.Show();
+                id = NameNewField(page, "Cost code").SubItems[1].Text;
+                ComboBox type = (ComboBox)page.Controls.Find("cmbType", true).Single();
+                type.SelectedItem = "Pick list";
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(type, new object[] { EventArgs.Empty });
+                ListView items = (ListView)page.Controls.Find("lstItems", true).Single();
+                Button newItem = (Button)page.Controls.Find("btnNewItem", true).Single(), up = (Button)page.Controls.Find("btnUpArrow", true).Single();
+                foreach (string name in new[] { "Labor", "Material", "Equipment" })
+                {
+                    newItem.PerformClick();
+                    items.Items[items.Items.Count - 1].Text = name;
+                }
+                items.Items[2].Selected = true;
+                up.PerformClick();
+                page.UpdateOnExit();
+                dm.Settings.Save();
+            }
+            DocumentManager read = TestRoot.Manager();
+            Index field = read.Settings.IndexList[id];
+            File.WriteAllText(file, before);
+            Assert.That(field.SelectList.Cast<DisplayItem>().Select(i => i.Display), Is.EqualTo(new[] { "Labor", "Equipment", "Material" }));
+            ListIndexControl pane = (ListIndexControl)new IndexControlFactory(read).CreateIndexControl(field);
+            pane.Value = "Material";
+            Assert.That(((Syncfusion.Windows.Forms.Tools.ComboBoxAdv)pane.InnerControl).Items.Cast<object>().Select(i => i.ToString()), Is.EquivalentTo(new[] { "Labor", "Equipment", "Material" }));
+        }
+
+        /// <summary>
+        /// After setup the wizard opened first on the classification fields page lists the server's pick-list field with its
+        /// items in their order, names a new field there and refuses a second field of that name.
+        /// </summary>
+        [Test]
+        public void ClassificationFieldsPageOpenedFirstListsTheFieldsAndNamesANewOneOnce()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("</IndexDefinitions>", "<Index IndexID='TS_DM_COSTCODE' IsCustom='true'><DisplaySpecification Type='SimpleList'>"
+                + "<Description Value='Cost code' /></DisplaySpecification><DataSpecification><SimpleList><ListItem Display='Labor' />"
+                + "<ListItem Display='Equipment' /><ListItem Display='Material' /></SimpleList></DataSpecification></Index></IndexDefinitions>"));
+            DocumentManager dm = TestRoot.Manager();
+            dm.Settings.ConfigurationSettings.SetupMode = false;
+            dm.Settings.ConfigurationSettings.CurrentPanel = 1;
+            File.WriteAllText(file, before);
+            using (Form shell = new Form())
+            using (Form frame = new ConfigFrame(dm) { TopLevel = false })
+            {
+                shell.Show(); // the wizard loads inside a window already shown, as the desktop shell docks it
+                shell.Controls.Add(frame);
+                frame.Show();
+                Application.DoEvents();
+                CodingFieldsControl page = FindAll<CodingFieldsControl>(frame).Single();
+                Assert.That(page.Visible, Is.True);
+                Assert.That(((ListView)page.Controls.Find("lstCodeFlds", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text), Is.EqualTo(new[] { "Cost code" }));
+                Assert.That(((ListView)page.Controls.Find("lstItems", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text), Is.EqualTo(new[] { "Labor", "Equipment", "Material" }));
+                ListViewItem field = NameNewField(page, "Project code");
+                page.UpdateOnExit();
+                Assert.That(dm.Settings.IndexList[field.SubItems[1].Text].Description, Is.EqualTo("Project code"));
+                int fields = dm.Settings.IndexList.CustomIndexes.Count;
+                NameNewField(page, "Project code");
+                Assert.That(_messages, Is.Not.Empty);
+                Assert.That(dm.Settings.IndexList.CustomIndexes.Count, Is.EqualTo(fields));
             }
         }
 
