@@ -52,7 +52,11 @@ namespace DMPresentation.Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "DocumentManagement", "DVServices").SetValue("Server", "Port", port.ToString(CultureInfo.InvariantCulture));
+            IKeyedValues services = DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "DocumentManagement", "DVServices");
+            services.SetValue("Server", "Port", port.ToString(CultureInfo.InvariantCulture));
+            // Over net.tcp: Mono's HTTP client now and then waits out its timeout on a call.
+            foreach (string contract in new[] { "IXmlPersistService", "IDVUpdater" })
+                services.SetValue("Endpoints", contract, "net.tcp://127.0.0.1:" + (++port).ToString(CultureInfo.InvariantCulture) + "/DocuVaultServices/" + contract);
             _host = new ServiceHost(new ServerSide());
             System.ServiceModel.Channels.Binding binding = null;
             EndpointAddress address = null;
@@ -596,11 +600,13 @@ namespace DMPresentation.Tests
             dm.Settings.ConfigurationSettings.CurrentPanel = 1;
             File.WriteAllText(file, before);
             using (Form shell = new Form())
-            using (Form frame = new ConfigFrame(dm) { TopLevel = false })
+            using (Form frame = new ConfigFrame(dm))
             {
-                shell.Show(); // the wizard loads inside a window already shown, as the desktop shell docks it
+                shell.Show(); // as the desktop shell docks it: the wizard's window is taken, docked in the shown shell, then shown
+                frame.Handle.ToString();
+                frame.TopLevel = false;
                 shell.Controls.Add(frame);
-                frame.Show();
+                frame.Visible = true;
                 Application.DoEvents();
                 CodingFieldsControl page = FindAll<CodingFieldsControl>(frame).Single();
                 Assert.That(page.Visible, Is.True);
