@@ -275,6 +275,9 @@ namespace VelraZo.DMPresentation
                     // The slider is 40 pixels tall and starts 14 above the label. The 16-pixel
                     // label therefore sits inside it, with 10 pixels below.
                     pnlSlider.Location = new Point( 0, ((LinkLabel)navPanel.Controls[i]).Location.Y - 14);
+                    // A clicked link holds the focus; it hands it to the slider while it still has
+                    // its link (Mono's LinkLabel would look up the emptied link when it loses it).
+                    if (navPanel.Controls[i].Focused) pnlSlider.Focus();
                     ((LinkLabel)(navPanel.Controls[i])).LinkArea = area;
                     ((LinkLabel)(navPanel.Controls[i])).BackColor = panel2.BackColor;
                 }

@@ -207,6 +207,33 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>After setup pages are reached by their links only: two pages opened so (a click focuses the link), then Finish saves the settings.</summary>
+        [Test]
+        public void SettingsWizardMovesByItsLinksAndFinishSaves()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("<Operators />", "<Operators><Operator LogonID='ann' Domain='DOM' Name='Ann' Delete='false'><Security Privileged='true' /></Operator></Operators>"));
+            DocumentManager dm = TestRoot.Manager();
+            dm.Settings.ConfigurationSettings.SetupMode = false;
+            dm.Settings.ConfigurationSettings.CurrentPanel = 0;
+            using (Form frame = new ConfigFrame(dm))
+            {
+                frame.Show();
+                Application.DoEvents();
+                foreach (string name in new[] { "lnkLabel3", "lnkLabel1" }) // Operators, then Document Types
+                {
+                    Control link = frame.Controls.Find(name, true).Single();
+                    link.Focus();
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(link, new object[] { EventArgs.Empty });
+                }
+                ((Button)frame.Controls.Find("btnFinish", true).Single()).PerformClick();
+            }
+            string after = File.ReadAllText(file);
+            File.WriteAllText(file, before);
+            Assert.That(after, Does.Not.Contain("LastSettingsSaveTime=\"0\"").And.Contain("SetupMode=\"False\""));
+        }
+
         /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel; Add Condition adds the text-search condition (the shipped settings define its index).</summary>
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
