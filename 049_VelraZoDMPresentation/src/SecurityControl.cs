@@ -335,6 +335,8 @@ namespace VelraZo.DMPresentation
             }
             // Fit the the displayed permissions closer
             this.chkPerms.Height = 19 * this.chkPerms.Items.Count;
+            // Mono's Items.Add(item, state) sets the state after the item is drawn and draws it no more
+            this.chkPerms.Invalidate();
         }
 
         private void SetPermsVisibility()
