@@ -161,7 +161,7 @@ namespace VelraZo.DMPresentation
                 return;
             if (CommonUIFunctions.DMMessageBox(this, DMResources.msgWarningDeleteDocType, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
                 return;
-            _current.IsDeleted = true;
+            _docTypeListCache.DocTypeCollection.Remove(_current);
             _current = null;
             lstDocTypes.Items.Remove(lstDocTypes.SelectedItems[0]);
             if (lstDocTypes.Items.Count > 0)
