@@ -286,7 +286,6 @@ namespace VelraZo.DMPresentation {
             this.ucPrivOper.Name = "ucPrivOper";
             this.ucPrivOper.SelectedPrivilegedOperators = ((System.Collections.ArrayList)(resources.GetObject("ucPrivOper.SelectedPrivilegedOperators")));
             this.ucPrivOper.SetupMode = false;
-            this.ucPrivOper.Size = new System.Drawing.Size(256, 56);
             this.ucPrivOper.TabIndex = 7;
             this.ucPrivOper.Visible = false;
             this.ucPrivOper.UpdateObjectEvent += new System.EventHandler<System.EventArgs>(this.OnUpdate_ucPrivOper);
@@ -301,7 +300,6 @@ namespace VelraZo.DMPresentation {
             this.ucPowerOper.Name = "ucPowerOper";
             this.ucPowerOper.SelectedPowerOperators = ((System.Collections.ArrayList)(resources.GetObject("ucPowerOper.SelectedPowerOperators")));
             this.ucPowerOper.SetupMode = false;
-            this.ucPowerOper.Size = new System.Drawing.Size(256, 56);
             this.ucPowerOper.TabIndex = 9;
             this.ucPowerOper.Visible = false;
             this.ucPowerOper.UpdateObjectEvent += new System.EventHandler<System.EventArgs>(this.OnUpdate_ucPowerOper);
@@ -331,7 +329,6 @@ namespace VelraZo.DMPresentation {
             this.ucOperGroups.Location = new System.Drawing.Point(312, 160);
             this.ucOperGroups.Name = "ucOperGroups";
             this.ucOperGroups.SetupMode = false;
-            this.ucOperGroups.Size = new System.Drawing.Size(168, 64);
             this.ucOperGroups.TabIndex = 6;
             this.ucOperGroups.Visible = false;
             this.ucOperGroups.Paint += new System.Windows.Forms.PaintEventHandler(this.OnPaint_ConfigFrame);
@@ -344,7 +341,6 @@ namespace VelraZo.DMPresentation {
             this.ucOperDetails.Location = new System.Drawing.Point(16, 160);
             this.ucOperDetails.Name = "ucOperDetails";
             this.ucOperDetails.SetupMode = false;
-            this.ucOperDetails.Size = new System.Drawing.Size(272, 72);
             this.ucOperDetails.TabIndex = 4;
             this.ucOperDetails.Visible = false;
             this.ucOperDetails.UpdateObjectEvent += new System.EventHandler<System.EventArgs>(this.ucOperDetails_UpdateObjectEvent);

@@ -207,6 +207,26 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>Shown in the scaled wizard, the privileged and power operator, operator details and groups pages keep their anchored lists inside the page.</summary>
+        [Test]
+        public void SetupWizardPagesKeepTheirAnchoredListsInside()
+        {
+            foreach (var shown in new[] { Tuple.Create(3, "ucPrivOper", "AddRemovePrivOper"), Tuple.Create(4, "ucPowerOper", "AddRemovePowerOper"),
+                Tuple.Create(5, "ucOperDetails", "grdDetails"), Tuple.Create(7, "ucOperGroups", "AddRemoveOperGroups") })
+            {
+                DocumentManager dm = TestRoot.Manager();
+                dm.Settings.ConfigurationSettings.CurrentPanel = shown.Item1; // in setup mode
+                using (Form frame = new ConfigFrame(dm) { Size = new Size(800, 600) }) // room for its pages, as the shell gives it (Mono scrolls a page too small by moving its lists)
+                {
+                    frame.Show();
+                    Application.DoEvents();
+                    Control page = frame.Controls.Find(shown.Item2, true).Single();
+                    Assert.That(page.Visible, Is.True);
+                    Assert.That(page.ClientRectangle.Contains(page.Controls.Find(shown.Item3, true).Single().Bounds), Is.True, shown.Item3);
+                }
+            }
+        }
+
         /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel; Add Condition adds the text-search condition (the shipped settings define its index).</summary>
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
