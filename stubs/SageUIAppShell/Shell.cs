@@ -1,5 +1,5 @@
 // Stand-in for the desktop application shell's main window: the IAppShell a plug-in (052) is given.
-// Content windows are shown docked in its content area, which grows to a window's size; the toolbar is a ToolStrip.
+// Content windows are shown docked in its content area, which grows to the screen's working area; the toolbar is a ToolStrip.
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -73,10 +73,11 @@ namespace Sage.UI.AppShell
                 f.FormBorderStyle = FormBorderStyle.None;
                 f.Load += delegate
                 {
-                    // Loaded, the form has its own size (scaled to the font); the shell grows, within the screen, to give it that room.
+                    // Loaded, the form is scaled to the font, and its parts may want more room than its own size (the settings
+                    // wizard's pages are wider than its page area): the shell grows to the screen's working area.
                     System.Drawing.Rectangle screen = Screen.FromControl(this).WorkingArea;
-                    Width = Math.Min(screen.Right - Left, Width + Math.Max(0, f.Width - _content.ClientSize.Width));
-                    Height = Math.Min(screen.Bottom - Top, Height + Math.Max(0, f.Height - _content.ClientSize.Height));
+                    Width = screen.Right - Left;
+                    Height = screen.Bottom - Top;
                     f.Dock = DockStyle.Fill;
                     RestoreStacking(f);
                 };

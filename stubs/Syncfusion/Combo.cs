@@ -147,7 +147,7 @@ namespace Syncfusion.Windows.Forms.Tools
 
         public void ShowDropDown() { ShowPopup(); }
 
-        protected override void OnResize(EventArgs e) { base.OnResize(e); LayoutParts(); }
+        protected override void OnLayout(LayoutEventArgs e) { base.OnLayout(e); LayoutParts(); }
 
         private void LayoutParts()
         {
