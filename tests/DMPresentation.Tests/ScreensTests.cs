@@ -236,6 +236,7 @@ namespace DMPresentation.Tests
             string after = File.ReadAllText(file);
             File.WriteAllText(file, before);
             Assert.That(after, Does.Not.Contain("LastSettingsSaveTime=\"0\"").And.Contain("SetupMode=\"False\""));
+        }
 
         /// <summary>Shown in the scaled wizard, the privileged and power operator, operator details and groups pages keep their anchored lists inside the page.</summary>
         [Test]
