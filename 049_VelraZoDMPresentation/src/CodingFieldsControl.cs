@@ -479,11 +479,12 @@ namespace VelraZo.DMPresentation
 		#region Event Handlers
 
 		/// <summary>
-		/// Both the New button and the New menu item land here. Calling the selection handler first
-		/// saves the field shown now to the cache before a new row takes focus.
+		/// Both the New button and the New menu item land here. The field shown now is saved to the
+		/// cache before a new row takes focus (the selection handler saves only when the focus moved).
 		/// </summary>
 		private void OnClick_NewClsFld(object sender, System.EventArgs e)
 		{
+			UpdateClassificationFldCache(_LastClassFldID);
 			OnSelectionChanged_ClsFld(sender, e);
 			ListViewItem item = new ListViewItem(StringGenerator.GenerateUniqueListItemName(lstCodeFlds, DMResources.msgNewField, DMResources.msgFormatHyphen));
 			// The hidden second column holds the field id. A new row starts with msgEmpty there,
@@ -596,6 +597,8 @@ namespace VelraZo.DMPresentation
 			// it.
 			if (lstCodeFlds.Items[e.Item].SubItems[1].Text.CompareTo(DMResources.msgEmpty) == 0)
 			{
+				// The cache entry reads the row's text, which takes the edited label only after this handler.
+				lstCodeFlds.Items[e.Item].Text = label;
 				lstCodeFlds.Items[e.Item].SubItems[1].Text = _LastClassFldID =  GenerateUniqueClsFldID(label);
 				UpdateClassificationFldCache(_LastClassFldID);
 			}

@@ -591,13 +591,14 @@ namespace DMPresentation.Tests
 
         /// <summary>
         /// A pick-list field's items, put in order on the page, go through the settings save to the server and back:
-        /// the field read again holds them in that order and the coding pane gives it a drop-down of them.
+        /// the field read again holds them in that order and the coding pane gives it a drop-down of them. A second
+        /// field made after it (New) is captioned by its own name and leaves the first its name, type and items.
         /// </summary>
         [Test]
         public void PickListFieldKeepsItsItemsFromThePageIntoTheCodingPane()
         {
             string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
-            string before = File.ReadAllText(file), id;
+            string before = File.ReadAllText(file), id, zone;
             using (Form form = new Form())
             {
                 DocumentManager dm = TestRoot.Manager();
@@ -618,12 +619,25 @@ namespace DMPresentation.Tests
                 }
                 items.Items[2].Selected = true;
                 up.PerformClick();
+                ListViewItem second = NameNewField(page, "Zone");
+                zone = second.SubItems[1].Text;
+                GroupBox group = (GroupBox)page.Controls.Find("grpAttributes", true).Single();
+                Assert.That(group.Text, Is.EqualTo("Zone:"));
+                type.SelectedItem = "Date";
+                ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
+                list.FocusedItem = list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == id);
+                list.FocusedItem.Selected = true;
+                Assert.That(group.Text, Is.EqualTo("Cost code:"));
+                Assert.That(items.Items.Cast<ListViewItem>().Select(i => i.Text), Is.EqualTo(new[] { "Labor", "Equipment", "Material" }));
                 page.UpdateOnExit();
                 dm.Settings.Save();
             }
             DocumentManager read = TestRoot.Manager();
             Index field = read.Settings.IndexList[id];
             File.WriteAllText(file, before);
+            Assert.That(field.Description, Is.EqualTo("Cost code"));
+            Assert.That(read.Settings.IndexList[zone].Description, Is.EqualTo("Zone"));
+            Assert.That(read.Settings.IndexList[zone].DisplayType, Is.EqualTo(Index.IndexDisplayType.Date));
             Assert.That(field.SelectList.Cast<DisplayItem>().Select(i => i.Display), Is.EqualTo(new[] { "Labor", "Equipment", "Material" }));
             ListIndexControl pane = (ListIndexControl)new IndexControlFactory(read).CreateIndexControl(field);
             pane.Value = "Material";
