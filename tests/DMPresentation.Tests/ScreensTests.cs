@@ -619,8 +619,7 @@ namespace DMPresentation.Tests
                 }
                 items.Items[2].Selected = true;
                 up.PerformClick();
-                ListViewItem second = NameNewField(page, "Zone");
-                zone = second.SubItems[1].Text;
+                zone = NameNewField(page, "Zone").SubItems[1].Text;
                 GroupBox group = (GroupBox)page.Controls.Find("grpAttributes", true).Single();
                 Assert.That(group.Text, Is.EqualTo("Zone:"));
                 type.SelectedItem = "Date";
