@@ -32,16 +32,16 @@ namespace ActivityBar
 		// SetControlVisible - does property assignation to Control with thread safety
 		public static void SetControlVisibleThreadSafe(Control parent, Control control, bool visible)
 		{
-			// Returns without doing anything until both handles exist, because InvokeRequired is
+			// Returns without doing anything until the parent handle exists, because InvokeRequired is
 			// false on any thread while no handle exists and the assignment would then run on the
 			// worker thread.
-			if (!parent.IsHandleCreated || !control.IsHandleCreated)
+			if (!parent.IsHandleCreated)
 			{
 				return;
 			}
-			if(control.InvokeRequired)
+			if(control.InvokeRequired || parent.InvokeRequired)
 			{
-				// The thread test is on control but the call is marshalled through parent, which
+				// The thread test is on control and parent and the call is marshalled through parent, which
 				// only works if both were created on the same thread.
 				parent.Invoke(new SetControlVisibleCallback(SetControlVisibleThreadSafe), parent, control, visible);
 			}
