@@ -1275,7 +1275,7 @@ namespace dmUses
 			[DllImport("Kernel32.dll", EntryPoint = "RtlZeroMemory")] 
 			public static extern void ZeroMemory ([In] ref OSVERSIONINFOEX dest, int size); 
 
-			[DllImport("kernel32.dll", EntryPoint = "GetVersionEx")] 
+			[DllImport("kernel32.dll", EntryPoint = "GetVersionEx", CharSet = CharSet.Unicode)] 
 			public static extern bool GetVersionEx (ref OSVERSIONINFOEX osvi);
 		}
 
