@@ -123,6 +123,15 @@ namespace dmUses
             {
                 string TemString = ex.Message;
                 EventLogger.WriteMessage(DMUses.msgAppTitle, TemString, MessageType.Error);
+                MessageBox.Show(TemString, DMUses.msgAppTitle, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                try
+                {
+                    if (new ServiceController(serviceName).Status == ServiceControllerStatus.Stopped)
+                        IsWindowsServiceStarted(serviceName);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
