@@ -526,7 +526,7 @@ namespace DocuVaultMaintain {
             StorageProgChoiceForm f = new StorageProgChoiceForm();
             f.ShowDialog();
             _options = f.Options;
-            return f.DialogResult == DialogResult.OK;
+            return f.DialogResult == DialogResult.OK && _options.Count > 0;
         }
         
         private void StopDocuVault() {

@@ -195,7 +195,12 @@ namespace DocuVaultMaintain
 				{
 					// The file is chosen only after OK, from inside Closing, and its name becomes
 					// the second entry.
-					this.saveFileDialog1.ShowDialog();
+					if(this.saveFileDialog1.ShowDialog() != DialogResult.OK)
+					{
+						_options.Clear();
+						DialogResult = DialogResult.Cancel;
+						return;
+					}
 					this._options.Add(this.saveFileDialog1.FileName);
 					Trace.WriteLine("**** " + this.saveFileDialog1.FileName);
 

@@ -98,6 +98,26 @@ namespace DocuVaultMaintain.Tests
         }
 
         [Test]
+        public void StorageReportToAFileWhoseSaveDialogIsCancelledRunsNothing()
+        {
+            string output = Execute("maintenancePage", "storageInfoRadio", dialog =>
+            {
+                Field<RadioButton>(dialog, "radFile").Checked = true;
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    Form save = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != _form && f != dialog && f.Visible);
+                    if (save != null) { timer.Stop(); save.CancelButton.PerformClick(); }
+                };
+                timer.Start();
+                Field<Button>(dialog, "button1").PerformClick();
+                timer.Dispose();
+            });
+            StringAssert.Contains("Command canceled.", output);
+            StringAssert.DoesNotContain("Executing", output);
+        }
+
+        [Test]
         public void CommandWithoutOptionsShowsOutputText()
         {
             string output = Execute("backupPage", "prepOfflineRadio");
