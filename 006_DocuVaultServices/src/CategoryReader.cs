@@ -65,10 +65,11 @@ namespace DocuVaultServices
                 successResponse.ReturnParams.Add(new ReturnParam(category, name, "xsd:string"));
               }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
               string fileName = Path.GetFileNameWithoutExtension(file);
-              File.Delete(file);
+              if (ex is System.Xml.XmlException)
+                File.Delete(file);
               loadied.ReturnParams.Add(new ReturnParam("LoadFailures", fileName, "xsd:string"));
             }
           }
