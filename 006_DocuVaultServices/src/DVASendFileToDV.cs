@@ -115,6 +115,8 @@ namespace DocuVaultServices
             }
             catch (Exception e)
             {
+                isSucceed = false;
+                retVal = e.Message;
                 string message = string.Format(System.Globalization.CultureInfo.InvariantCulture,
                     "{0}. {1} {2}",
                     e.Message, Resources.msgDDOCID, cypDocId.ToString());
@@ -307,12 +309,12 @@ namespace DocuVaultServices
 
                 if (!string.IsNullOrEmpty(receivedStampId))
                 {
-                    ApplyStamp(adapter, cypDocId.Id, configMed, receivedStampId, StampTypes.Received, dateReceived);
+                    new MessageResponseCollection(ApplyStamp(adapter, cypDocId.Id, configMed, receivedStampId, StampTypes.Received, dateReceived)).ThrowExceptionIfErrorExists();
                 }
 
                 if (!string.IsNullOrEmpty(codingStampId))
                 {
-                    ApplyStamp(adapter, cypDocId.Id, configMed, codingStampId, StampTypes.Coding, dateReceived);
+                    new MessageResponseCollection(ApplyStamp(adapter, cypDocId.Id, configMed, codingStampId, StampTypes.Coding, dateReceived)).ThrowExceptionIfErrorExists();
                 }
             }
             catch (Exception ex)
@@ -320,6 +322,7 @@ namespace DocuVaultServices
                 string exMsg = ex.Message;
 
                 EventLogger.WriteMessage("SendFileToDV::ApplyIndexes", exMsg, MessageType.Error);
+                throw;
             }
         }
         /// <summary>
@@ -412,8 +415,9 @@ namespace DocuVaultServices
             {
                 retVal = ex.Message;
 
-                EventLogger.WriteMessage("SendFileToDV::GetIndexes", retVal, MessageType.Information);
+                EventLogger.WriteMessage("SendFileToDV::GetIndexes", retVal, MessageType.Error);
                 isSucceed = false;
+                throw;
             }
 
             if (!isSucceed)

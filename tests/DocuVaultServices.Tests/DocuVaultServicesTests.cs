@@ -327,6 +327,21 @@ namespace DocuVaultServices.Tests
         }
 
         [Test]
+        public void SendFileToDVOfAnUnknownDocumentTypeFailsAndStoresNothing()
+        {
+            ConfigureVaultBeyondImpersonation();
+            string file = Path.Combine(_root, "unknown type.txt"), documents = Path.Combine(_root, "Cypress", "DocuVault", "documents.xml");
+            File.WriteAllText(file, "invoice");
+            VelraZo.DMBusiness.CypressDvaAdapterDocuments adapter = new VelraZo.DMBusiness.CypressDvaAdapterDocuments();
+            adapter.Connect("DocuVault", "127.0.0.1");
+            string reply = Update(new DVASendFileToDV(), adapter, "<Indexes><Index Name='CP_DM_TYPE' Value='NoSuchType' /><Index Name='TS_AP_Vendor' Value='ACME' /></Indexes>",
+                "FileName", Sage.Xml.XmlStringEscape.Escape(file), "Creator", "jane", "RetentionPeriod", "-1", "FileSharedInDV", "false");
+            adapter.Disconnect();
+            Assert.AreEqual(1, Responses(reply).ErrorCount);
+            Assert.IsFalse(File.Exists(documents) && File.ReadAllText(documents).Contains("unknown type.txt"));
+        }
+
+        [Test]
         public void UpdateDocuVaultMethodsChangeTheVault()
         {
             STO.LinkedSourceCodeFiles.DVImpersonator.SaveCredentials("dvuser", "secret", "TESTDOM");
