@@ -71,9 +71,10 @@ namespace DocuVaultServices
 			}
 			catch(Exception exc)
 			{
-				// Failures are only logged, so the caller still reports success.
+				// Failures are logged and passed on to the caller.
 				string strMessage = exc.Message;
 				EventLogger.WriteMessage("ClearAllIndexes",strMessage, MessageType.Error);	
+				throw;
 			}
 		}
         
