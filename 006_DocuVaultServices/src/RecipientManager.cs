@@ -38,12 +38,9 @@ namespace DocuVaultServices
                 dvaAdapter.MachineName, dvaAdapter.DVName);
 
             // create an navigator into the schema
-            XmlDocument doc = (navDMXml as XmlDocument);
-            // The navigator is rebuilt from BaseURI, which rereads the file from disk. Unsaved
-            // edits to the in-memory document are therefore ignored, and a document that was never
-            // loaded from a file has no URI.
-            XPathDocument xpathDoc = new XPathDocument(doc.BaseURI);
-            XPathNavigator navDM = xpathDoc.CreateNavigator();
+            // The navigator is created over the supplied document, so in-memory content is used
+            // as it stands.
+            XPathNavigator navDM = navDMXml.CreateNavigator();
             
             // A configured profile is reconciled against existing recipients. An unconfigured one
             // is populated in bulk from scratch.

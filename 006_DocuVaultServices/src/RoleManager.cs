@@ -276,10 +276,7 @@ namespace DocuVaultServices
         private static void UpdateRoles(CypressDvaAdapterRoles dva, System.Xml.XPath.IXPathNavigable navDMXml)
         {
             CypressRoleCollection roles = dva.GetRolesFromDV();
-            System.Xml.XmlDocument doc = navDMXml as System.Xml.XmlDocument;
-            // The XML is reread from its base URI, so navDMXml must be an XmlDocument loaded from
-            // a file; any other type makes doc null and fails here.
-            System.Xml.XPath.XPathNavigator nav = new System.Xml.XPath.XPathDocument(doc.BaseURI).CreateNavigator();
+            System.Xml.XPath.XPathNavigator nav = navDMXml.CreateNavigator();
 
             // DMUser is added to the roles collection by AddOrUpdateRole below; a missing Super
             // Role is created and added here so that its members are written.
