@@ -140,12 +140,15 @@ namespace DocuVaultServices
     internal int Count(string resourceId)
     {
       int count = 0;
-      ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
-      if (leasesList != null)
+      lock (_LeaseMap)
       {
-        foreach (ResourceLease lease in leasesList)
+        ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
+        if (leasesList != null)
         {
-          count += lease.RefCount;
+          foreach (ResourceLease lease in leasesList)
+          {
+            count += lease.RefCount;
+          }
         }
       }
 
@@ -157,13 +160,16 @@ namespace DocuVaultServices
     /// </summary>
     internal void Add(ResourceLease lease)
     {
-      ArrayList leasesList = (ArrayList)this._LeaseMap[lease.Id];
-      if (leasesList == null)
+      lock (_LeaseMap)
       {
-        leasesList = new ArrayList();
-        _LeaseMap[lease.Id] = leasesList;
+        ArrayList leasesList = (ArrayList)this._LeaseMap[lease.Id];
+        if (leasesList == null)
+        {
+          leasesList = new ArrayList();
+          _LeaseMap[lease.Id] = leasesList;
+        }
+        leasesList.Add(lease);
       }
-      leasesList.Add(lease);
     }
 
     /// <summary>
@@ -172,15 +178,18 @@ namespace DocuVaultServices
     internal ResourceLease Find(string resourceId, string clientId)
     {
       ResourceLease lease = null;
-      ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
-      if (leasesList != null)
+      lock (_LeaseMap)
       {
-        foreach (ResourceLease curLease in leasesList)
+        ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
+        if (leasesList != null)
         {
-          if (curLease.ClientId == clientId)
+          foreach (ResourceLease curLease in leasesList)
           {
-            lease = curLease;
-            break;
+            if (curLease.ClientId == clientId)
+            {
+              lease = curLease;
+              break;
+            }
           }
         }
       }
@@ -194,14 +203,17 @@ namespace DocuVaultServices
     internal ResourceLease[] Find(string resourceId)
     {
       ResourceLease[] leases;
-      ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
-      if (leasesList != null)
+      lock (_LeaseMap)
       {
-        leases = (ResourceLease[])leasesList.ToArray(typeof(ResourceLease));
-      }
-      else
-      {
-        leases = new ResourceLease[0];
+        ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
+        if (leasesList != null)
+        {
+          leases = (ResourceLease[])leasesList.ToArray(typeof(ResourceLease));
+        }
+        else
+        {
+          leases = new ResourceLease[0];
+        }
       }
       return leases;
     }
@@ -257,17 +269,20 @@ namespace DocuVaultServices
     internal int Release(string resourceId, string clientId)
     {
       int refCount = 0;
-      ResourceLease lease = Find(resourceId, clientId);
-      if (null != lease)
+      lock (_LeaseMap)
       {
-        refCount = lease.Release();
-        if (refCount <= 0)
+        ResourceLease lease = Find(resourceId, clientId);
+        if (null != lease)
         {
-          ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
-          leasesList.Remove(lease);
-          if (leasesList.Count == 0)
+          refCount = lease.Release();
+          if (refCount <= 0)
           {
-            _LeaseMap.Remove(resourceId);
+            ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
+            leasesList.Remove(lease);
+            if (leasesList.Count == 0)
+            {
+              _LeaseMap.Remove(resourceId);
+            }
           }
         }
       }
@@ -281,15 +296,18 @@ namespace DocuVaultServices
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] // the lease thread removes an expired lease concurrently
     internal void Remove(string resourceId, string clientId)
     {
-      ResourceLease lease = Find(resourceId, clientId);
-      if (lease != null)
+      lock (_LeaseMap)
       {
-        lease.Dispose();
-        ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
-        leasesList.Remove(lease);
-        if (leasesList.Count == 0)
+        ResourceLease lease = Find(resourceId, clientId);
+        if (lease != null)
         {
-          _LeaseMap.Remove(resourceId);
+          lease.Dispose();
+          ArrayList leasesList = (ArrayList)this._LeaseMap[resourceId];
+          leasesList.Remove(lease);
+          if (leasesList.Count == 0)
+          {
+            _LeaseMap.Remove(resourceId);
+          }
         }
       }
     }
