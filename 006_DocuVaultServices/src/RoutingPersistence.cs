@@ -125,6 +125,11 @@ namespace DocuVaultServices
         {
             Dictionary<System.Guid, System.DateTime> result = new Dictionary<System.Guid, System.DateTime>();
 
+            if (!Directory.Exists(PersistedWorkflowDirectoryPath()))
+            {
+                return result;
+            }
+
             // read .dta files to retrieve the date
             foreach (string infoWFFileName in Directory.GetFiles(PersistedWorkflowDirectoryPath(), "*.dta"))
             {

@@ -160,6 +160,20 @@ namespace DocuVaultServices.Tests
         }
 
         [Test]
+        public void NoTimingEventsBeforeAnyWorkflowIsPersisted()
+        {
+            string persisted = Path.Combine(_server, "Settings", "Routing", "PersistedWorkflows");
+            if (Directory.Exists(persisted))
+                Directory.Delete(persisted, true);
+            System.ServiceModel.Channels.Binding binding = null;
+            EndpointAddress address = null;
+            DVClientConfiguration.GetBinding("IRoutingPersistence", ref binding, ref address);
+            ChannelFactory<IRoutingPersistence> factory = new ChannelFactory<IRoutingPersistence>(binding, address);
+            CollectionAssert.IsEmpty(factory.CreateChannel().RetrievePersistedWorkflowsNextTimingEvents());
+            factory.Close();
+        }
+
+        [Test]
         public void SettingsFilesAreServedNodeByNodeWholeAndByCategory()
         {
             File.WriteAllText(Path.Combine(_server, "Settings", "Notes.xml"), "<Notes><Old/></Notes>");
