@@ -440,12 +440,12 @@ namespace dvPrnSetup
             //Deviating for XP as com API is failing in XP while adding the driver.
             InstallDMPrinterDriver(driverInfFile, false);
 
-            string args = " /if /b \"" + _printerName + @""" /f " + driverInfFile + @" /r """ + _portName + @""" /m """ + _driverName + @""" /h """ + driverArchitechture + @""" /l """ + _driverPath + "\"" + @" /q ";
+            string args = " /if /b \"" + _printerName + @""" /f """ + driverInfFile + @""" /r """ + _portName + @""" /m """ + _driverName + @""" /h """ + driverArchitechture + @""" /l """ + _driverPath + "\"" + @" /q ";
             // Only on Windows Server 2003 is the driver version (/v) added to the printer install
             // arguments.
             if (GetOSName().Equals(win2K3))
             {
-                args = " /if /b \"" + _printerName + @""" /f " + driverInfFile + @" /r """ + _portName + @""" /m """ + _driverName + @""" /h """ + driverArchitechture + @""" /v """ + win2kDriverVersion + @""" /l """ + _driverPath + "\"" + @" /q ";
+                args = " /if /b \"" + _printerName + @""" /f """ + driverInfFile + @""" /r """ + _portName + @""" /m """ + _driverName + @""" /h """ + driverArchitechture + @""" /v """ + win2kDriverVersion + @""" /l """ + _driverPath + "\"" + @" /q ";
             }
             _RunPrintuiDll(args);
 
@@ -695,9 +695,9 @@ namespace dvPrnSetup
         {
             public InternalSYSTEM_INFO ProcessorInformation;
             public int dwPageSize;
-            public int lpMinimumApplicationAddress;
-            public int lpMaximumApplicationAddress;
-            public int dwActiveProcessorMask;
+            public IntPtr lpMinimumApplicationAddress;
+            public IntPtr lpMaximumApplicationAddress;
+            public UIntPtr dwActiveProcessorMask;
             public int dwNumberOfProcessors;
             public int dwProcessorType;
             public int dwAllocationGranularity;
