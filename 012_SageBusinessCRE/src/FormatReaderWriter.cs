@@ -285,13 +285,19 @@ namespace Sage.Business.CRE
 			PerfTimer pt = new PerfTimer(PerfTimer.OutputType.Console);
 			// The delay flag is raised before the update and lowered only after FlushCache, so
 			// connected sessions see the new sections at once rather than half-written rows. If
-			// UpdateFromDataTable throws, the flag is left set.
+			// UpdateFromDataTable throws, the flag is still lowered.
 			DelayCacheFlush(true);
-			pt.Start();
-			UpdateFromDataTable("spSections", table);
-			pt.Total("UpdateFromDataTable sections {0}");
-			FlushCache();
-			DelayCacheFlush(false);
+			try
+			{
+				pt.Start();
+				UpdateFromDataTable("spSections", table);
+				pt.Total("UpdateFromDataTable sections {0}");
+				FlushCache();
+			}
+			finally
+			{
+				DelayCacheFlush(false);
+			}
 			// As in SaveCustomLists, the sections cache is reset here only when the broadcast
 			// could not be posted.
 			if (!SendCustomDescriptionsChangedMessage())
@@ -803,10 +809,12 @@ namespace Sage.Business.CRE
 		/// <param name="disposing"></param>
 		protected void Dispose(bool disposing)
 		{
-			// The event handlers added in Initialize are never removed here, so the connection
-			// manager and CurrentConnectionInfo keep this instance reachable after Dispose.
+			// The event handlers added in Initialize are removed here, so the connection
+			// manager and CurrentConnectionInfo no longer keep this instance reachable after Dispose.
 			if (disposing && _readCache != null)
 			{
+				_connectionManager.AccountingDataRefreshed -= new DataRefreshedHandler(_connectionManager_AccountingDataRefreshed);
+				CurrentConnectionInfo.CurrentConnectionInfoChanged -= new CurrentConnectionInfoChangedHandler(CurrentConnectionInfo_CurrentConnectionInfoChanged);
 				_readCache.Dispose();
 				_readCache = null;
 			}
