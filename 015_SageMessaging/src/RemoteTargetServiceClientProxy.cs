@@ -112,7 +112,7 @@ namespace Sage.Messaging
 
 		private const string InterfacesAssembly = "Sage.LS1.Messaging.Interfaces,Version=1.0.2.0,Culture=neutral,PublicKeyToken=3e78b2cabf12f868";
 
-		private static ITargetCache _rtsCache;
+		private ITargetCache _rtsCache;
 		private static ITargetCache _localCache;
 		private ITargetCache _rtsCache2;
 		private DataStoreUrlReader _reader = new DataStoreUrlReader();
