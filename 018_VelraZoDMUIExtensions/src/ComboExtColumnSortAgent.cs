@@ -76,7 +76,7 @@ namespace VelraZo.DMUIExtensions
       gridList.Grid.PointToRowCol(gridList.PointToClient(args.MouseClickPoint), out rowIndex, out colIndex);
 
       // only the header row should be clickable
-      if (rowIndex != 0)
+      if (rowIndex != 0 || colIndex < 1)
         return;
 
       // basic understanding of the how the columns are laid out

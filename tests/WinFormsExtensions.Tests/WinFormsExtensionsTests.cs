@@ -140,5 +140,20 @@ namespace WinFormsExtensions.Tests
             Assert.AreEqual("100,10,9", codes());
             Assert.AreEqual("100", combo.Text);
         }
+
+        [Test]
+        public void ComboExtColumnSortAgent_IgnoresAClickOnTheRowHeaderCell()
+        {
+            MultiColumnComboBox combo = new MultiColumnComboBox();
+            combo.DataSource = Table("Code", "Name", "10", "ten", "9", "nine");
+            GridListControl list = (GridListControl)combo.ListControl;
+            list.Size = new Size(200, 100);
+            list.Grid.Properties.RowHeaders = true;
+            new ComboExtColumnSortAgent { ComboBoxReference = combo }.Activate(new WorkingSet());
+            MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            mouseDown.Invoke(list.Grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            Assert.AreEqual("10,9", string.Join(",", ((DataTable)list.DataSource).Rows.Cast<DataRow>().Select(r => (string)r["Code"])));
+        }
     }
 }
