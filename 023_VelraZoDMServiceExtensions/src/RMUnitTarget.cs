@@ -7,7 +7,7 @@ namespace VelraZo.DMServiceExtensions
     class RMUnitTarget : RMDataTargetBase
     {
         const string QueryFormat =
-            "SELECT unit.Unit FROM tblSecurity sec, tblProp_Unit unit WHERE unit.Property = '{0}' AND sec.UserName IN ({1}) AND sec.Type = 'Property' AND sec.Item = unit.Property";
+            "SELECT DISTINCT unit.Unit FROM tblSecurity sec, tblProp_Unit unit WHERE unit.Property = '{0}' AND sec.UserName IN ({1}) AND sec.Type = 'Property' AND sec.Item = unit.Property";
 
         protected override string Query
         {
