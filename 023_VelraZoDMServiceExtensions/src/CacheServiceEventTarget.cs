@@ -114,7 +114,7 @@ namespace VelraZo.DMServiceExtensions
                     string password = GetPassword();
                     MessageTypeDescriptor descriptor = new MessageTypeDescriptor("SMCommCenterRequest")
                     {
-                        ExtendedXml = string.Format(CultureInfo.InvariantCulture, "<DataConnection URL=\"{0}\"/><Security UID=\"{1}\" Password=\"{2}\"/><LibraryLicense Name=\"SMCommCenter\" ID=\"C7FC4D2C-BBC3-4a0b-B58A-ED2A9CBDF07F\"/>", Xml.XmlStringEscape.Escape(path), user, password)
+                        ExtendedXml = string.Format(CultureInfo.InvariantCulture, "<DataConnection URL=\"{0}\"/><Security UID=\"{1}\" Password=\"{2}\"/><LibraryLicense Name=\"SMCommCenter\" ID=\"C7FC4D2C-BBC3-4a0b-B58A-ED2A9CBDF07F\"/>", Xml.XmlStringEscape.Escape(path), Xml.XmlStringEscape.Escape(user), Xml.XmlStringEscape.Escape(password))
                     };
 
                     // A test request checks the board. It is cached only when the request reports

@@ -376,9 +376,9 @@ class SMLocationTarget : TSCustomDataTarget
 			MessageTypeDescriptor fd = new MessageTypeDescriptor( "SMCommCenterRequest" ); 
 			fd.ExtendedXml = string.Format(System.Globalization.CultureInfo.InvariantCulture,
 				SMCommCenterRequestFormat,
-				this.AccountingDataFolder,
-				this.AccountingUid,
-				this.AccountingPwd);
+				System.Security.SecurityElement.Escape( this.AccountingDataFolder ),
+				System.Security.SecurityElement.Escape( this.AccountingUid ),
+				System.Security.SecurityElement.Escape( this.AccountingPwd ));
 
 			return fd.Xml;
 			}
