@@ -147,6 +147,13 @@ namespace BusinessCRE.Tests
         }
 
         [Test]
+        public void DistinctKeepsANullApartFromAnEmptyString()
+        {
+            DataSet result = Distinct.ApplyDistinct(Numbers(typeof(string), DBNull.Value, "", ""));
+            Assert.AreEqual(2, result.Tables[0].Rows.Count);
+        }
+
+        [Test]
         public void ResolvedSystemProcedureRunsFromTheSharedLibrary()
         {
             string call = StoredProcsNameResolver.SystemName("spCustomLists");

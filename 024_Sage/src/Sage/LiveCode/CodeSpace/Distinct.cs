@@ -28,7 +28,7 @@ namespace Sage.LiveCode.CodeSpace
                         {
                             // Each value ends with \x001 so "ab","c" and "a","bc" give different
                             // keys; a null value throws here.
-                            rowDump += String.Format("{0}\x001", obj.ToString());
+                            rowDump += obj is DBNull ? "N\x001" : String.Format("V{0}\x001", obj.ToString());
                         }
 
                         if (!hashMatches.Contains(rowDump))
