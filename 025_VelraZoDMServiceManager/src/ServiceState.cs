@@ -172,13 +172,18 @@ namespace VelraZo.DMServiceManager
 			ArgumentValidator.ValidateNonEmptyString(key, "key", "ServiceState");
 			ArgumentValidator.ValidateNonNullReference(newValue, "newValue", "ServiceState");
 
-			if (Contains(key, scope))
+			IDictionary target = (scope == ServiceStateScope.Local) ? (IDictionary)_localValues : s_globalValues;
+
+			lock (target.SyncRoot)
 			{
-				retVal = InternalUpdateValue(key, newValue, GetList(scope));
-			}
-			else
-			{
-				AddValue(key, newValue, scope);
+				if (Contains(key, scope))
+				{
+					retVal = InternalUpdateValue(key, newValue, GetList(scope));
+				}
+				else
+				{
+					AddValue(key, newValue, scope);
+				}
 			}
 
 			return retVal;
