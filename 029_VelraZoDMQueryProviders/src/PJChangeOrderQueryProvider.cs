@@ -34,9 +34,9 @@ namespace VelraZo.DMQueryProviders
 			// Validation comes first so a null query fails before the record fields are read.
 			ArgumentValidator.ValidateNonNullReference(q, "q", "PJChangeOrderQueryProvider.AddQueryConditions");
 			
-			// COJOB is used directly as the job number; unlike drawings or submittals, it is not
+			// COJOB holds the job id; as with drawings or submittals, it is
 			// passed through GetPJJobNum.
-			string jobNum		= GetField("COJOB");
+			string jobNum		= GetPJJobNum(GetField("COJOB"));
 			string coNum		= GetField("CONUM"); 
 
 			// The type string must match the document type name exactly, or nothing is found.

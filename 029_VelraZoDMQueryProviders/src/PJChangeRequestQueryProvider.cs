@@ -34,9 +34,9 @@ namespace VelraZo.DMQueryProviders
 			// Validation comes first so a null query fails before the record fields are read.
 			ArgumentValidator.ValidateNonNullReference(q, "q", "PJChangeRequestQueryProvider.AddQueryConditions");
 			
-			// CEJOB is used directly as the job number; unlike drawings or submittals, it is not
+			// CEJOB holds the job id; as with drawings or submittals, it is
 			// passed through GetPJJobNum.
-			string jobNum		= GetField("CEJOB");
+			string jobNum		= GetPJJobNum(GetField("CEJOB"));
 			string ceNum		= GetField("CENUM"); 
 
 			// The type string must match the document type name exactly, or nothing is found.

@@ -196,6 +196,15 @@ namespace DMServiceExtensions.Tests
         }
 
         [Test]
+        public void ChangeProvidersLookUpTheJobNumberOfTheRecordsJobId()
+        {
+            Assert.AreEqual("[CP_DM_TYPE] = \"Change Request\" AND [TS_DM_ChangeRequestNumber] = \"CR-2\" AND [TS_JC_Job] = \"03-001\"",
+                            LaunchersProvider(Path.Combine(Here, "Data", "Accounting"), "PJD", 18).BuildQuery().ToCypressExpression(false));
+            Assert.AreEqual("[CP_DM_TYPE] = \"Change Order\" AND [TS_DM_ChangeOrderNumber] = \"CO-3\" AND [TS_JC_Job] = \"03-001\"",
+                            LaunchersProvider(Path.Combine(Here, "Data", "Accounting"), "PJD", 22).BuildQuery().ToCypressExpression(false));
+        }
+
+        [Test]
         public void LaunchedQueryFindsTheRecordsDocumentsInTheVault()
         {
             string folder = Path.Combine(Here, "Data", "Accounting"), document = Path.Combine(_root, "scan.tif");
