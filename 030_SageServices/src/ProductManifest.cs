@@ -110,6 +110,7 @@ namespace Sage.Services
 
         public Suite GetSuite(string suitename, string suiteversion)
         {
+            lock (_suites)
             foreach (Suite suite in _suites)
             {
                 // Exact, case-sensitive match on both name and version; the first match wins.
@@ -126,6 +127,7 @@ namespace Sage.Services
         {
             System.Collections.ArrayList suitelist = new System.Collections.ArrayList();
 
+            lock (_suites)
             foreach (Suite suite in _suites)
             {
                 if (suite.HasProducts(status))
@@ -173,8 +175,8 @@ namespace Sage.Services
         private bool _saved = false;
         public void Save()
         {
-            // tell ourselves to ignore the file monitoring event
-            _saved = true;
+            // tell ourselves to ignore the file monitoring event, if a watcher will see it
+            _saved = _watcher != null;
 
             string filename = GetFileName();
             // File.CreateText overwrites the whole file; an exception during serialization leaves
@@ -278,10 +280,22 @@ namespace Sage.Services
             if (e.ChangeType == WatcherChangeTypes.Changed)
             {
 
-                // Load returns null if the file became unreadable or vanished, and Copy(null) then
-                // throws on this watcher thread.
-                ProductManifest pm = Load();
-                Copy(pm);
+                // Load returns null or throws if the file became unreadable or vanished, and the
+                // current contents are then kept.
+                ProductManifest pm;
+                try
+                {
+                    pm = Load();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (pm == null) return;
+                lock (_suites)
+                {
+                    Copy(pm);
+                }
                 pm.Dispose();
             }
         }

@@ -34,6 +34,23 @@ namespace SageServices.Tests
         }
 
         [Test]
+        public void AManifestSavedFirstTakesTheNextChangeOnDisk()
+        {
+            using (ProductManifest pm = new ProductManifest())
+            {
+                pm.Save();
+                using (ProductManifest other = new ProductManifest())
+                {
+                    other.Suites.Add(new Suite { Name = "Office", Version = "9.7" });
+                    other.Save();
+                }
+                for (int wait = 0; wait < 50 && pm.GetSuite("Office", "9.7") == null; wait++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.IsNotNull(pm.GetSuite("Office", "9.7"));
+            }
+        }
+
+        [Test]
         public void CompareSIMVersionsRules()
         {
             ProductManifestLite lite = new ProductManifestLite();
