@@ -50,19 +50,23 @@ namespace VelraZo.DMServiceExtensions
 		public void Initialize(string dataFolder, short fileNum, short recordNum,
             string uid, string pwd)
 		{
-            // Re-initializing with the same data folder is ignored, so new file or record numbers
-            // are kept only when the folder changes. The cached abbreviation, provider file and
-            // AllowQuery result are never reset, even when the folder changes.
+            // The base is re-initialized only when the data folder changes. File and record
+            // numbers are always taken, and the cached abbreviation, provider file and
+            // AllowQuery result are reset on every call.
             if (!_isInitialized || dataFolder != _dataFolder)
             {
                 Initialize(dataFolder, uid, pwd, 0);
                 _dataFolder = dataFolder;
-                _xioFileNum = fileNum;
-                _xioRecordNum = recordNum;
                 _userId = uid;
                 _passwd = pwd;
                 _isInitialized = true;
             }
+            _xioFileNum = fileNum;
+            _xioRecordNum = recordNum;
+            _abbrv = string.Empty;
+            _providerFile = string.Empty;
+            _allowQuery = false;
+            _allowQuerySet = false;
         }
 
         /// <summary>
@@ -78,8 +82,8 @@ namespace VelraZo.DMServiceExtensions
         /// </summary>
         public bool AllowQuery()
         {
-            // The check runs only once per instance. An early return on a missing abbreviation or
-            // provider file leaves the answer false permanently.
+            // The check runs only once per Initialize. An early return on a missing abbreviation or
+            // provider file leaves the answer false until the next Initialize.
             if (!_allowQuerySet)
             {
                 _allowQuerySet = true;

@@ -205,6 +205,20 @@ namespace DMServiceExtensions.Tests
         }
 
         [Test]
+        public void LauncherInitializedAgainTakesTheNewFileAndRecord()
+        {
+            string folder = Path.Combine(Here, "Data", "Accounting");
+            DMQueryLauncher launcher = new DMQueryLauncher();
+            launcher.Initialize(folder, 9, 1, "", "");
+            Assert.IsTrue(launcher.AllowQuery());
+            launcher.Initialize(folder, 13, 3, "", "");
+            Assert.IsTrue(launcher.AllowQuery());
+            object provider = typeof(DMQueryLauncher).GetMethod("GetQueryProviderInstance", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(launcher, new object[] { DocumentManager.Make(folder, "", "") });
+            Assert.IsInstanceOf<PJDrawingQueryProvider>(provider);
+        }
+
+        [Test]
         public void LaunchedQueryFindsTheRecordsDocumentsInTheVault()
         {
             string folder = Path.Combine(Here, "Data", "Accounting"), document = Path.Combine(_root, "scan.tif");
