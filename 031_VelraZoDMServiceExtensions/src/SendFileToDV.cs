@@ -82,9 +82,10 @@ namespace VelraZo.DMServiceExtensions
 					if (dvSharedFolderPath.Length > 0)
 					{
 						destFileName = System.IO.Path.Combine(dvSharedFolderPath, fileNameOnly);
-						// The copy result is not checked, so the message names the destination
-						// file even when the copy failed.
+						// A failed copy is returned as the error text and no message is sent.
 						copyFileToDVSharedFolder = this.CopyFileToDVSharedFolder(fileNameWithPath, destFileName);
+						if (!copyFileToDVSharedFolder)
+							throw new DMBaseException("The file could not be copied to the Document Management shared folder.");
 						// The file name is escaped before it goes into the message XML, so
 						// characters like & or < in a path don't break the message.
 						messageType["FileName"] = SendFileToDV.RawEscape(destFileName);
