@@ -98,5 +98,13 @@ namespace RoutingWorkflows.Tests
                 if (Directory.Exists(root)) Directory.Delete(root, true);
             }
         }
+
+        [Test]
+        public void AnEmptyContextComesBackFromItsXml()
+        {
+            Dictionary<string, string> read = new Dictionary<string, string>();
+            RulesBasedRoutingSupport.DictionarySerializer.GetDictionary(RulesBasedRoutingSupport.DictionarySerializer.GetXml(new Dictionary<string, string>()), ref read);
+            Assert.AreEqual(0, read.Count);
+        }
     }
 }

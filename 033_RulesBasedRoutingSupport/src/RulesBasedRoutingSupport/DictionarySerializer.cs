@@ -117,13 +117,15 @@ namespace RulesBasedRoutingSupport
                     xmlReader.Read();
                     // Expects the root element to be "dictionary"; any other root throws
                     // XmlException.
+                    xmlReader.MoveToContent();
+                    bool isEmptyRoot = xmlReader.IsEmptyElement;
                     xmlReader.ReadStartElement("dictionary");
 
                     string key;
                     string value;
                     // Each item must contain key and then value, in that order. The loop stops at
                     // the closing root tag, so an empty root adds nothing.
-                    while (xmlReader.NodeType != XmlNodeType.EndElement)
+                    while (!isEmptyRoot && xmlReader.NodeType != XmlNodeType.EndElement)
                     {
                         xmlReader.ReadStartElement("item");
                         key = xmlReader.ReadElementString("key");
