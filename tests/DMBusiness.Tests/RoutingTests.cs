@@ -199,6 +199,14 @@ namespace DMBusiness.Tests
         }
 
         [Test]
+        public void RoutingADocumentGoneFromTheVaultDoesNotThrowToTheWorkflow()
+        {
+            RoutingTracking route = new RoutingTracking { RoutingTrackingId = Guid.NewGuid(), DocumentTitle = "Gone", DocumentId = "987654", DocumentSource = "DM",
+                RoutedOn = DateTime.Now, Actions = new List<RoutingTrackingActions>() };
+            Assert.DoesNotThrow(() => RoutingSupportService.DocumentRouted(route));
+        }
+
+        [Test]
         public void TheRoutingLogWritesAnEntryThatReadsBack()
         {
             Logger.Warn("Route 7 <could not> be stored", new InvalidOperationException("store down"));

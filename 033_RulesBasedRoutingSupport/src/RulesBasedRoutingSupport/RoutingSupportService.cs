@@ -24,8 +24,7 @@ namespace RulesBasedRoutingSupport
                 route.RoutingTrackingId.ToString(), route.DocumentTitle);
 
             // Exceptions must not leave this method, because the workflow runtime that calls it
-            // should not see them. Only the store call is guarded; a throw from the plug-in
-            // factory or the plug-in still propagates.
+            // should not see them. The store call and the plug-in call are each guarded.
             try
             {
                 // Persist the route information to the database
@@ -38,10 +37,18 @@ namespace RulesBasedRoutingSupport
             }
 
             //So we can do any after processing on the document here (custom to the workflow type)
-            IRoutingPlugIn routingPlugIn = RoutingPlugInFactory.CreateRoutingPlugInObject(route.DocumentSource);
-            if (routingPlugIn != null)
+            try
             {
-                routingPlugIn.HandleDocumentRouted(route);
+                IRoutingPlugIn routingPlugIn = RoutingPlugInFactory.CreateRoutingPlugInObject(route.DocumentSource);
+                if (routingPlugIn != null)
+                {
+                    routingPlugIn.HandleDocumentRouted(route);
+                }
+            }
+            catch (Exception ex)
+            {
+                //DO NOT FORWARD EXCEPTIONS -- WF does not want.
+                Trace.WriteLine(string.Format("RoutingSupportService::DocumentRouted - exception caught in the routing plug-in: {0}", ex.Message));
             }
 
             VerboseTrace.WriteLine(null, "DocumentRouted - ended");
