@@ -225,13 +225,13 @@ namespace Sage.AOF
 						sb.Append("<ComponentInfo ");
 						anyProps = true;
 					}
-					// Values are not escaped, so a value containing a quote or an angle bracket
-					// produces malformed XML.
+					// Values are escaped, so a value containing a quote or an angle bracket
+					// still produces well-formed XML.
 					sb.Append(String.Format(
 							System.Threading.Thread.CurrentThread.CurrentCulture,
 							"{0}='{1}' ", 
 							pi.Name, 
-							Convert.ToString(pi.GetValue(agent, null), System.Threading.Thread.CurrentThread.CurrentCulture)));
+							System.Security.SecurityElement.Escape(Convert.ToString(pi.GetValue(agent, null), System.Threading.Thread.CurrentThread.CurrentCulture))));
 				}
 			}
 

@@ -109,6 +109,13 @@ namespace SageAOF.Tests
         }
 
         [Test]
+        public void AgentPropertyWithAnApostropheSurvivesSerialization()
+        {
+            IAgent copy = AgentSerializer.Deserialize(AgentSerializer.Serialize(new AddAgent { InstanceName = "Bob's add" }));
+            Assert.AreEqual("Bob's add", ((AddAgent)copy).InstanceName);
+        }
+
+        [Test]
         public void SerializedDataWithoutComponentGivesNoAgent()
         {
             Assert.IsNull(AgentSerializer.Deserialize("<SubAgents/>"));
