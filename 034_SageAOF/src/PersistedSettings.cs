@@ -47,6 +47,8 @@ namespace Sage.AOF
             }
             catch (System.Exception)
             {
+                _data = saveCurrent;
+                return false;
             }
 
             // A failed or null load keeps the previous data, so Data stays non-null unless the
