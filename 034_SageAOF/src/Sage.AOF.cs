@@ -610,8 +610,10 @@ namespace Sage.AOF
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ResourceAgentFactory()
 		{
+			_assembly = global::System.Reflection.Assembly.GetCallingAssembly();
 		}
 
 		public ResourceAgentFactory(string resourceBaseId, global::System.Reflection.Assembly assembly)
