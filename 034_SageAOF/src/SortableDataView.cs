@@ -637,10 +637,16 @@ namespace Sage.AOF
 				// only resort if the column being sorted changed
 				if(_resortRequired || e.ListChangedType != ListChangedType.ItemChanged)
 				{
-					// Sort raises its own Reset before the original event is forwarded below, so
-					// listeners see both.
+					// Sort raises its own Reset, which replaces the original event.
 					Sort();
+					return;
 				}
+				if(_listChanged != null)
+				{
+					int sortedIndex = (e.NewIndex >= 0 && e.NewIndex < _listView.Count) ? _sortedArray.IndexOf(_listView[e.NewIndex]) : e.NewIndex;
+					_listChanged(this, new ListChangedEventArgs(e.ListChangedType, sortedIndex, e.PropertyDescriptor));
+				}
+				return;
 			}
 			if(_listChanged != null)
 			{

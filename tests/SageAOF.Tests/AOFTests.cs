@@ -189,5 +189,21 @@ namespace SageAOF.Tests
             view.Sort("v", ListSortDirection.Descending);
             Assert.AreEqual(new[] { "c", "b", "a", "" }, Enumerable.Range(0, 4).Select(i => (string)((DataRowView)view[i])["v"]).ToArray());
         }
+
+        [Test]
+        public void SortedViewReportsAnEditedRowAtItsSortedPosition()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("v", typeof(string));
+            table.Columns.Add("note", typeof(string));
+            foreach (string v in new[] { "b", "c", "a" }) table.Rows.Add(v, "");
+            SortableDataView view = new SortableDataView(table.DefaultView);
+            view.Sort("v", ListSortDirection.Ascending);
+            ListChangedEventArgs changed = null;
+            view.ListChanged += (s, e) => changed = e;
+            table.Rows[2]["note"] = "edited";
+            Assert.AreEqual(ListChangedType.ItemChanged, changed.ListChangedType);
+            Assert.AreEqual("a", ((DataRowView)view[changed.NewIndex])["v"]);
+        }
     }
 }
