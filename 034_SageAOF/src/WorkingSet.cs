@@ -100,7 +100,10 @@ namespace Sage.AOF
             Hashtable list = (scope == WorkingSetScope.Local) ? _localValues : _AppDomainValues;
 
             // insert the new value.
-            list.Add(key, newValue);
+            lock (_AppDomainValues)
+            {
+                list.Add(key, newValue);
+            }
         }
 
         /// <summary>
@@ -280,7 +283,10 @@ namespace Sage.AOF
             }
             else
             {
-                _AppDomainValues.Clear();
+                lock (_AppDomainValues)
+                {
+                    _AppDomainValues.Clear();
+                }
             }
         }
 
@@ -290,7 +296,10 @@ namespace Sage.AOF
         public void ClearAll()
         {
             _localValues.Clear();
-            _AppDomainValues.Clear();
+            lock (_AppDomainValues)
+            {
+                _AppDomainValues.Clear();
+            }
         }
 
         /// <summary>
@@ -457,10 +466,15 @@ namespace Sage.AOF
             }
 
             // cache the old value
-            object returnValue = list[key];
+            object returnValue;
 
-            // replace the value
-            list[key] = newValue;
+            lock (_AppDomainValues)
+            {
+                returnValue = list[key];
+
+                // replace the value
+                list[key] = newValue;
+            }
 
             // return the old value
             return returnValue;
@@ -500,10 +514,15 @@ namespace Sage.AOF
             }
 
             // cache the old value
-            object returnValue = list[key];
+            object returnValue;
 
-            // remove the value
-            list.Remove(key);
+            lock (_AppDomainValues)
+            {
+                returnValue = list[key];
+
+                // remove the value
+                list.Remove(key);
+            }
 
             // return the old value
             return returnValue;
