@@ -55,10 +55,16 @@ namespace Sage.Business.AOF
 			if (_columnNames.Contains(e.Column.ColumnName))
 			{
 				_prefilling = true;
-				// If Prefill throws, the flag stays true and later changes never trigger prefill
-				// again.
-				_prefillService.Prefill((TaskSession)workingSet, e.Row, e.Column);
-				_prefilling = false;
+				// The flag is cleared even if Prefill throws, so later changes still trigger
+				// prefill.
+				try
+				{
+					_prefillService.Prefill((TaskSession)workingSet, e.Row, e.Column);
+				}
+				finally
+				{
+					_prefilling = false;
+				}
 			}
 		}
 

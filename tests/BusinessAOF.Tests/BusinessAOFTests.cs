@@ -124,6 +124,18 @@ namespace BusinessAOF.Tests
         }
 
         [Test]
+        public void PrefillRunsAgainAfterAFailedPrefill()
+        {
+            DataTable orders;
+            TaskSession session = Orders(out orders);
+            new ColumnPrefillAgent().Activate(session);
+            DataRow row = orders.Rows[0];
+            Assert.Catch(() => row["Qty"] = DBNull.Value);
+            row["Qty"] = 5;
+            Assert.AreEqual(10, row["Total"]);
+        }
+
+        [Test]
         public void RuleUnitsNeedATaskSessionAndKnownColumns()
         {
             WorkingSet plain = new WorkingSet();
