@@ -65,15 +65,15 @@ namespace Sage.Business.AOF
 
             text = text.Trim();
 
-            // Only the first alternative is anchored, but the match is removed from the front of
-            // the text, so text that starts with no listed symbol is removed wrongly. "==" matches
+            // Only the first alternative is anchored, so a match is used only when it starts at the
+            // front of the text, where it is removed from. "==" matches
             // whole and so stays a SimpleToken; only a single "=" counts as assignment.
             string variableOrIdentifierPattern = @"\A[\w]+|\!\=|[\=]{1,2}|\+|\-|\*|/|\||\&|\!|\?|\>|\<|\%|,|\.|\:|\;|\""|'|\(|\)|\[|\]";
 
             Regex regEx = new Regex(variableOrIdentifierPattern);
 
             Match regExMatch = regEx.Match(text);
-            if (regExMatch.Success)
+            if (regExMatch.Success && regExMatch.Index == 0)
             {
                 if (regExMatch.Value == "=")
                     output.Add(new AssignmentToken());
