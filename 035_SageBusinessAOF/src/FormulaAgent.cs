@@ -167,7 +167,7 @@ Note that ct means current table - or in the context of the event handler.")]
 			{
 				// All compiler errors are joined into one message, each as number, text and line
 				// and column, so a bad formula reports every problem at once.
-				if (results.Errors.Count != 0)
+				if (results.Errors.HasErrors)
 				{
 					string errorMessage = "";
 					foreach (CompilerError err in results.Errors)
