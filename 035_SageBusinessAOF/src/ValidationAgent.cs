@@ -55,7 +55,7 @@ namespace Sage.Business.AOF
         #region Private Members
 
         string _componentName;
-        bool _validateRow;
+        bool _validateRow = true;
         IValidate _validateService;
 
         #endregion
@@ -84,8 +84,9 @@ namespace Sage.Business.AOF
                 }
 
                 dataTable.ColumnChanging += new DataColumnChangeEventHandler(dataTable_ColumnChanging);
-                // Row changes are always forwarded, whatever ValidateRow is set to.
-                dataTable.RowChanging += new DataRowChangeEventHandler(dataTable_RowChanging);
+                // Row changes are forwarded unless ValidateRow is set to false.
+                if (_validateRow)
+                    dataTable.RowChanging += new DataRowChangeEventHandler(dataTable_RowChanging);
             }
             else
             {

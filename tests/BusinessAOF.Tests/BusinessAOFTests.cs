@@ -136,6 +136,17 @@ namespace BusinessAOF.Tests
         }
 
         [Test]
+        public void ValidationAgentForColumnsOnlyLeavesRowsAlone()
+        {
+            DataTable orders;
+            TaskSession session = Orders(out orders);
+            new ValidationAgent { InstanceName = "ColumnsOnly", ComponentName = "Rules", ValidateRow = false }.Activate(session);
+            int validated = Rules.RowsValidated;
+            orders.Rows[0]["Code"] = "B";
+            Assert.AreEqual(validated, Rules.RowsValidated);
+        }
+
+        [Test]
         public void RuleUnitsNeedATaskSessionAndKnownColumns()
         {
             WorkingSet plain = new WorkingSet();
