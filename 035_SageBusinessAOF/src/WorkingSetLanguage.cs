@@ -112,7 +112,7 @@ namespace Sage.Business.AOF
     @"(?i)\AwsT\((?'tablename'[\s\w]+)\)";
 
         string serviceTokenPattern =
-@"(?i)\AwsS\((?'servicename'[\s\w]+)\)\.(?'methodname'[\w]+)[ ]*\([ ]*\{(?'parameters'.*)\}\)";
+@"(?i)\AwsS\((?'servicename'[\s\w]+)\)\.(?'methodname'[\w]+)[ ]*\([ ]*\{(?'parameters'.*?)\}\)";
 
         /// <summary>
         /// The '.' is unescaped, so any character after "ct" matches; the prefix test in
@@ -231,8 +231,8 @@ namespace Sage.Business.AOF
             serviceToken.serviceName = regexMatch.Groups["servicename"].Value.Trim();
             serviceToken.methodName = regexMatch.Groups["methodname"].Value.Trim();
             string paramText = regexMatch.Groups["parameters"].Value.Trim();
-            // The parameters group is greedy up to the last "})" in the text, so anything after a
-            // second call on the same line is taken in too.
+            // The parameters group stops at the first "})" in the text, so a second call on the
+            // same line stays in the remaining text.
             serviceToken.Parameters = _parentTokenizer.Tokenize(paramText);
 
             text = text.Remove(0, regexMatch.Value.Length);

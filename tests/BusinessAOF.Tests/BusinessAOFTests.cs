@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.ObjectModel;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -182,6 +183,18 @@ namespace BusinessAOF.Tests
             Assert.AreEqual(30, orders.Rows[0]["Total"]);
             orders.Rows[0].Delete();
             Assert.AreEqual(1, deleted.Count);
+        }
+
+        [Test]
+        public void FormulaWithTwoServiceCallsOnOneLineMakesBothCalls()
+        {
+            DataTable orders;
+            TaskSession session = Orders(out orders);
+            ArrayList deleted = new ArrayList();
+            session.SetValue("Deleted", deleted);
+            new FormulaAgent { InstanceName = "TwoCalls", CommandList = new Collection<string> { "On entity deleted, wsS(Deleted).Add({e.Row}); wsS(Deleted).Add({e.Row})" } }.Activate(session);
+            orders.Rows[0].Delete();
+            Assert.AreEqual(2, deleted.Count);
         }
 
         [Test]
