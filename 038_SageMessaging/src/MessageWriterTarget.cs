@@ -90,7 +90,9 @@ namespace Sage.Messaging
         {
             //Write xmlmessage into file.
             XmlTextWriter textWriter = new XmlTextWriter(storageLocation, System.Text.Encoding.UTF8);
-                // If writing fails, no try/finally closes the file handle.
+            try
+            {
+                // If writing fails, the finally block closes the file handle.
                 textWriter.Formatting = Formatting.Indented;
 
                 textWriter.WriteStartDocument();
@@ -98,7 +100,11 @@ namespace Sage.Messaging
                 textWriter.WriteEndDocument();
 
                 textWriter.Flush();
+            }
+            finally
+            {
                 textWriter.Close();
+            }
         }
 
         /// <summary>
