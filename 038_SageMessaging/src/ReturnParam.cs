@@ -159,7 +159,7 @@ namespace Sage.Messaging
 				}
 				
 				this.Name = nodeIterator.Current.GetAttribute("Name", "");
-				this.Value = nodeIterator.Current.Value;
+				this.Value = nodeIterator.Current.InnerXml;
 				this.Type = nodeIterator.Current.GetAttribute("Type", "");
 			}
 		}

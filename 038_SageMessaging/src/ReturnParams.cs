@@ -131,10 +131,9 @@ namespace Sage.Messaging
 				XPathNodeIterator ni = np.Select("//ReturnParam");
 				while (ni.MoveNext())
 				{					
-					// Uses Value, which is the text content, while SuccessResponse uses InnerXml.
-					// Markup in a value is therefore lost on this path.
+					// Uses InnerXml, as SuccessResponse does, so markup in a value is kept.
 					_returnParams.Add(new ReturnParam(ni.Current.GetAttribute("Name", ""),
-						ni.Current.Value,
+						ni.Current.InnerXml,
 						ni.Current.GetAttribute("Type", "")));
 				}
 			}
