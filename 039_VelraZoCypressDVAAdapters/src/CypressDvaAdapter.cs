@@ -331,9 +331,10 @@ namespace VelraZo.CypressDVAAdapters
             }
             catch (Exception ex)
             {
-                // Errors are logged and not rethrown, so callers such as AddRecipientsToDV return
-                // normally when the import fails.
+                // Errors are logged and rethrown, so callers such as AddRecipientsToDV learn
+                // when the import fails.
                 EventLogger.LogException(ex);
+                throw;
             }
             finally
             {
