@@ -4,6 +4,7 @@ using System.Xml;
 using System.Xml.XPath;
 using Sage.Diagnostics;
 using System.Globalization;
+using Sage.Xml;
 
 namespace VelraZo.CypressDVAAdapters
 {
@@ -37,9 +38,9 @@ namespace VelraZo.CypressDVAAdapters
 		public string ToXml() {
 			StringBuilder emailListElements = new StringBuilder();
 			foreach (string emailAddress in this) {
-				// Addresses are written unescaped and read back as InnerXml, so markup in an
-				// address passes through unchanged.
-				emailListElements.AppendFormat(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elementNameEmailAddress, emailAddress);
+				// Addresses are written escaped and read back as text values, so markup in an
+				// address is kept as literal text.
+				emailListElements.AppendFormat(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elementNameEmailAddress, XmlStringEscape.Escape(emailAddress));
 			}
 			return string.Format(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elementNameEmailList, emailListElements.ToString());
 		}
@@ -59,7 +60,7 @@ namespace VelraZo.CypressDVAAdapters
 			XPathNavigator xpathNavigator = xpathDoc.CreateNavigator();
 			XPathNodeIterator emailAddressIterator = xpathNavigator.Select(_xpathExprEmailAddress);
 			while (emailAddressIterator.MoveNext()) {
-				this.Add(emailAddressIterator.Current.InnerXml);
+				this.Add(emailAddressIterator.Current.Value);
 			}
 
 			xmlTextReader.Close();

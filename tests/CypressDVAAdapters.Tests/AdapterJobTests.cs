@@ -108,6 +108,16 @@ namespace CypressDVAAdapters.Tests
         }
 
         [Test]
+        public void StoresAndReadsBackAnEmailAddressWithADisplayName()
+        {
+            CypressDvaAdapterRecipients adapter = Connected(new CypressDvaAdapterRecipients());
+            CypressRecipient recipient = NewRecipient("Ann");
+            recipient.EmailSettings.Emails.Add("Ann Archer <ann@example.com>");
+            adapter.AddRecipientToDV(recipient);
+            Assert.AreEqual("Ann Archer <ann@example.com>", adapter.GetRecipientsFromDV()["Ann"].EmailSettings.Emails[0]);
+        }
+
+        [Test]
         public void ReadsRolesAddsAUserToTheSuperRoleAndUpdatesARole()
         {
             CypressDvaAdapterRoles adapter = Connected(new CypressDvaAdapterRoles());
