@@ -307,7 +307,7 @@ namespace VelraZo.CypressDVAAdapters
 
 			string desc =
 				!string.IsNullOrEmpty(_desc)
-				? string.Format(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elemNameDesc, _desc)
+				? string.Format(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elemNameDesc, XmlStringEscape.Escape(_desc))
 				: "";
 
 			// Child order is type, template, length, folder mask, description, security. FromXml
@@ -371,7 +371,7 @@ namespace VelraZo.CypressDVAAdapters
 
 			XPathNavigator descNav = xpathNavigator.SelectSingleNode(_xpathIndexDesc);
 			if (descNav != null) {
-				_desc = descNav.InnerXml;
+				_desc = XmlStringEscape.UnEscape(descNav.InnerXml);
 			}
 		 
 			XPathNavigator securityNav = xpathNavigator.SelectSingleNode(_xpathIndexSecurity);

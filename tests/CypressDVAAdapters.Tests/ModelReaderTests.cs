@@ -68,6 +68,13 @@ namespace CypressDVAAdapters.Tests
         }
 
         [Test]
+        public void IndexDescriptionWithAnAmpersandSurvivesItsXmlRoundTrip()
+        {
+            CypressIndex index = new CypressIndex(new CypressIndex("TS_JC_Job", DVIndexType.Numeric, "Job & Phase").ToXml());
+            Assert.AreEqual("Job & Phase", index.Description);
+        }
+
+        [Test]
         public void ConfigureResultListsImportsInImportTypeOrder()
         {
             ConfigureResult result = new ConfigureResult();
