@@ -90,7 +90,7 @@ namespace VelraZo.CypressDVAAdapters {
 		public string ToXml() {
 			string notifyAddress = "";
 			if (!string.IsNullOrEmpty(_notifyAddress)) {
-				notifyAddress = string.Format(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elemNameNotifyAddress, _notifyAddress);
+				notifyAddress = string.Format(CultureInfo.InvariantCulture, "<{0}>{1}</{0}>", _elemNameNotifyAddress, XmlStringEscape.Escape(_notifyAddress));
 			}
 			string notifyLang = "";
 			// A locale without a language, or a language without a locale, is dropped without
@@ -125,8 +125,7 @@ namespace VelraZo.CypressDVAAdapters {
 
 			XPathNavigator notifyAddressNav = xpathNavigator.SelectSingleNode(_xpathNotificationAddress);
 			if(notifyAddressNav != null) {
-				// Value gives the element's text. ToXml wrote the address unescaped, so one
-				// containing markup does not survive the round trip.
+				// Value gives the element's text, with the escaping written by ToXml undone.
 				this._notifyAddress = notifyAddressNav.Value;
 			}
 

@@ -75,6 +75,14 @@ namespace CypressDVAAdapters.Tests
         }
 
         [Test]
+        public void NotifyAddressWithADisplayNameSurvivesItsXmlRoundTrip()
+        {
+            CypressNotification notification = new CypressNotification();
+            notification.NotifyAddress = "Ann Archer <ann@example.com>";
+            Assert.AreEqual("Ann Archer <ann@example.com>", new CypressNotification(notification.ToXml()).NotifyAddress);
+        }
+
+        [Test]
         public void ConfigureResultListsImportsInImportTypeOrder()
         {
             ConfigureResult result = new ConfigureResult();
