@@ -277,10 +277,11 @@ namespace VelraZo.CypressDVAAdapters
 				_oldDomain = "";
 			}
 			_delete = string.Compare(navOperatorDm.GetAttribute("Delete",""), "true", true, CultureInfo.InvariantCulture) == 0;
-			// This moves the stored navigator itself, because _navOperatorDm is the same object.
-			// NavOperatorDm can therefore end up on the first child instead of the operator.
-			if(navOperatorDm.MoveToFirstChild() ){
-				_privileged = string.Compare(navOperatorDm.GetAttribute("Privileged", ""), "true", true, CultureInfo.InvariantCulture) == 0;
+			// A clone is moved, because _navOperatorDm is the same object as navOperatorDm.
+			// NavOperatorDm therefore stays on the operator.
+			XPathNavigator navChild = navOperatorDm.Clone();
+			if(navChild.MoveToFirstChild() ){
+				_privileged = string.Compare(navChild.GetAttribute("Privileged", ""), "true", true, CultureInfo.InvariantCulture) == 0;
 			}
 			// For a single operator the role name is its logon id. For a group it is the group id.
 			_roleName = _logonId;
