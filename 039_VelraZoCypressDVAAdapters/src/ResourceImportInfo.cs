@@ -38,12 +38,11 @@ namespace VelraZo.CypressDVAAdapters
             get { return _manualImport; }
             set
             {
-                // The default Replace type is filled in only when nothing is set yet, so a type
-                // given earlier stays.
+                // The Replace type is always set here, replacing any type given earlier.
                 _manualImport = value;
                 // If import is immediate, then we need support of ImmediateIndexSetSchema (which is a UserData label)
                 // so we will always use DvaImportTypes.Replace.
-                if (_manualImport && _importTypeInfo == null)
+                if (_manualImport)
                     _importTypeInfo = new CypressDvaImportTypeInfo(DvaImportTypes.Replace);
             }
         }
