@@ -38,6 +38,7 @@ namespace VelraZo.CypressUIAdapters
         private AxCYPRESSSCANLib.AxCypressScan _scanOcx = null;
 
         private string _lastQry = "";
+        private string _docuVault = "";
 
         #endregion
 
@@ -54,6 +55,7 @@ namespace VelraZo.CypressUIAdapters
 
 			// Every control is connected to the same connection string read at construction.
 			string docuvault = VelraZo.DMCommon.ClientLocator.CypressConnectionString;
+			_docuVault = docuvault;
 			// The concrete control type picks the adapter's role. Exactly one of the three control
 			// fields is ever non-null, and the null checks in every member rely on that.
 			_queryOcx = ocx as AxCYPRESSWEBUILib.AxCypressWebUI;
@@ -438,6 +440,7 @@ namespace VelraZo.CypressUIAdapters
 				{
 					_queryOcx.DocuVault = value;
 				}
+				_docuVault = value;
 				// Pumps messages so the new vault setting takes hold before the next call.
 				Application.DoEvents();
 			}
@@ -2602,7 +2605,7 @@ namespace VelraZo.CypressUIAdapters
                 _lastQry = cypQryExpr;
 				// Set the DocuVault in case multiple independent CypressUI controls are in use, as
 				// the query control frequently loses this property's value.
-				_queryOcx.DocuVault = DocuVault;
+				_queryOcx.DocuVault = _docuVault;
 				// This next call will ensure the DocuVault property takes.  As an optimization,
 				// we may find that we can restrict this call to codepaths that set the DocuVault property.,
 				Application.DoEvents();
@@ -3231,8 +3234,8 @@ namespace VelraZo.CypressUIAdapters
 		    catch (DMCypressAdapterException)
 		    {
 			    // retval is still Success if the exception came from the call itself, so the
-			    // method falls through and returns true; false is returned only when a failing
-			    // code was already recorded.
+			    // failure is recorded in success and the method returns false.
+			    success = false;
 			    if (retval != CypressReturnCodes.Success)
 			    {
 				    return false;
@@ -3240,6 +3243,7 @@ namespace VelraZo.CypressUIAdapters
 		    }
 		    catch (COMException)
 		    {
+			    success = false;
 			    if (retval != CypressReturnCodes.Success)
 			    {
 				    return false;
@@ -3247,6 +3251,7 @@ namespace VelraZo.CypressUIAdapters
 		    }
 		    catch (Exception)
 		    {
+			    success = false;
 			    if (retval != CypressReturnCodes.Success)
 			    {
 				    return false;
@@ -3463,6 +3468,10 @@ namespace VelraZo.CypressUIAdapters
 			{
 				retval = (CypressReturnCodes)_scanOcx.AcquireBatchLock(dbName, batchId, lockType, lockTimeout);
 			}
+			if (retval == CypressReturnCodes.LockTimeout)
+			{
+				throw new DMCypressAdapterException(Resources.msgCypressErrorMethodNotAllowed, retval);
+			}
 			ThrowExceptionForCypressError(retval);
 		}
 
@@ -3572,6 +3581,10 @@ namespace VelraZo.CypressUIAdapters
             else if (_queryOcx != null)
             {
                 retval = (CypressReturnCodes)_queryOcx.AcquireDocLock(timeoutSec);
+            }
+            if (retval == CypressReturnCodes.LockTimeout)
+            {
+                throw new DMCypressAdapterException(Resources.msgCypressErrorMethodNotAllowed, retval);
             }
             ThrowExceptionForCypressError(retval);
         }

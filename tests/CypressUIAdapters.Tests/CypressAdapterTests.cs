@@ -135,6 +135,37 @@ namespace CypressUIAdapters.Tests
 		}
 
 		[Test]
+		public void QueryPutsBackTheVaultThatTheControlLost()
+		{
+			AxCypressWebUI query = new AxCypressWebUI();
+			CypressAdapter adapter = Open(query);
+			query.DocuVault = "";
+			Assert.That(adapter.DoQuery("[Vendor] = \"ACME\""), Is.True);
+			Assert.That(query.StandIn.Documents.Count, Is.EqualTo(1));
+		}
+
+		[Test]
+		public void DocumentLockThatAnotherViewerHoldsIsRefused()
+		{
+			CypressAdapter holder = Open(new AxCypressWebUI());
+			Form holderForm = form;
+			holder.DoQuery("[Vendor] = \"ACME\"");
+			holder.AcquireDocLock(5);
+			try
+			{
+				CypressAdapter other = Open(new AxCypressWebUI());
+				other.DoQuery("[Vendor] = \"ACME\"");
+				DMCypressAdapterException ex = Assert.Throws<DMCypressAdapterException>(() => other.AcquireDocLock(5));
+				Assert.That(ex.ErrorCode, Is.EqualTo(CypressAdapter.CypressReturnCodes.LockTimeout));
+			}
+			finally
+			{
+				holder.ReleaseDocLock();
+				holderForm.Dispose();
+			}
+		}
+
+		[Test]
 		public void InboxListsWhatIsRoutedToTheLoggedOnAccountsRecipient()
 		{
 			AxCypressInbox inbox = new AxCypressInbox();
