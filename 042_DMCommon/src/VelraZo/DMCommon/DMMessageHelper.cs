@@ -310,9 +310,8 @@ namespace VelraZo.DMCommon
             muncUrl = Sage.Xml.XmlStringEscape.Escape(muncUrl);
          }
 
-         // The value is passed through XmlStringEscape.Escape a second time at this point, so a
-         // non-empty path is escaped twice before it goes into the descriptor.
-         mtd[DMDataConnectionUrl] = XmlStringEscape.Escape(muncUrl);
+         // The value escaped above goes into the descriptor as it is.
+         mtd[DMDataConnectionUrl] = muncUrl;
 
          // Add the originator machine name argument to the message 
          string getServiceWorkerMachineName = Environment.MachineName == null ? "" : Sage.Xml.XmlStringEscape.Escape(Environment.MachineName);
