@@ -12,6 +12,8 @@ namespace VelraZo.DMCommon
 	/// </summary>
 	public static class GdiConverter
 	{
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
 		/// <summary>
 		/// Converts the .NET bitmap to GDI.
 		/// </summary>
@@ -106,6 +108,8 @@ namespace VelraZo.DMCommon
 			// Retrieve pointer to the bitmap data by finding the end of the bitmap info header.
 			int bmpData = Gdi32.GetDIBits(compDc, hBitmap, 0, bmpih.BitmapInfoHeight, 
 				new IntPtr(bmpInfo.ToInt64() + bmpih.BitmapInfoSize), bmpInfo, 0);
+			// Release the device dependent bitmap handle.
+			DeleteObject(hBitmap);
 			// Check result.
 			if (bmpData == 0)
 			{
@@ -113,6 +117,8 @@ namespace VelraZo.DMCommon
 				Marshal.FreeHGlobal(bmpInfo);
 				// Release the DC.
 				Gdi32.DeleteDC(compDc);
+				image.Dispose();
+				return null;
 			}
 			// Release the DC.
 			Gdi32.DeleteDC(compDc);
@@ -120,6 +126,8 @@ namespace VelraZo.DMCommon
 			byte[] retbytes = new byte[numBytes];
 			// The copy covers header and pixels together, using the enlarged size.
 			Marshal.Copy(bmpInfo, retbytes, 0, numBytes);
+			// Free the allocated memory block.
+			Marshal.FreeHGlobal(bmpInfo);
 			image.Dispose();
 			// Success.
 			return retbytes;
