@@ -121,6 +121,15 @@ namespace DMCommon.Tests
         }
 
         [Test]
+        public void AFailedFirstConditionFailsTheJoinedConditions()
+        {
+            QueryExpressionResultsCollection results = new QueryExpressionResultsCollection();
+            results.Add(new SingleExpressionResult(false, JoinOperators.None));
+            results.Add(new SingleExpressionResult(true, JoinOperators.And));
+            Assert.IsFalse(results.AllConditionsSucceed());
+        }
+
+        [Test]
         public void DoublesRoundTripInAnyCulture()
         {
             CultureInfo old = Thread.CurrentThread.CurrentCulture;

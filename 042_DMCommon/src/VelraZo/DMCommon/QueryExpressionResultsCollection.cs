@@ -103,6 +103,7 @@ namespace VelraZo.DMCommon
             // practice an Or item never rescues an earlier failure.
             switch (expr.JoinOperator)
             {
+               case JoinOperators.None:
                case JoinOperators.And:
                   // An And item that does not match makes the running result false.
                   previousOpResult = (!expr.ValuesMatch ? false : previousOpResult);
