@@ -110,6 +110,7 @@ namespace VelraZo.DMData
                             // pulses are sent.
                             if (n <= 0)
                             {
+                                pulseStarted = false;
                                 break;
                             }
                             txscop.Complete();
@@ -119,6 +120,7 @@ namespace VelraZo.DMData
             }
             catch (Exception exception)
             {
+                pulseStarted = false;
                 // Errors are told apart only by matching message text, so these branches depend on
                 // the exact wording of the underlying exceptions.
                 if (exception.Message.Contains("DV Impersonation failed"))
