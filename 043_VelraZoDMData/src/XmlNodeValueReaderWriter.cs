@@ -101,7 +101,15 @@ namespace VelraZo.DMData
                     {
                         // A node whose parent has already been removed is still removed from that
                         // detached parent, which does no harm.
-                        node.ParentNode.RemoveChild(node);
+                        XmlAttribute attr = node as XmlAttribute;
+                        if (attr != null)
+                        {
+                            attr.OwnerElement.Attributes.Remove(attr);
+                        }
+                        else
+                        {
+                            node.ParentNode.RemoveChild(node);
+                        }
                     }
 
                     xdoc.Save(filespec);

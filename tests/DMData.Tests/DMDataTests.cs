@@ -132,6 +132,15 @@ namespace DMData.Tests
             Assert.AreEqual(info.Xml, back.Xml);
         }
 
+        [Test]
+        public void NodeWriterDeletesTheSelectedAttributes()
+        {
+            string file = Path.Combine(_server, "Settings", "Attributes.xml");
+            File.WriteAllText(file, "<Settings><Path Server='old' Local='c'/></Settings>");
+            new XmlNodeValueReaderWriter().DeleteNodes(file, "//Path/@Server");
+            Assert.AreEqual("<Path Local=\"c\" />", new XmlNodeValueReaderWriter().ReadOuterXml(file, "//Path"));
+        }
+
         static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
