@@ -35,8 +35,8 @@ namespace VelraZo.DMIndexUpdater
 		DMIndexesCollection _idxsLastSet;
 		CypressDocId _docIdLastSet;
 		int _progressMax;
-		private static bool _consoleCancelled = false;
-		private static bool _waitingForResponse = false;
+		private static volatile bool _consoleCancelled = false;
+		private static volatile bool _waitingForResponse = false;
 		StringCollection _docTypesToReIndex = null;
 
 		/// <summary>
@@ -134,10 +134,11 @@ namespace VelraZo.DMIndexUpdater
 						//Too many hits.  Introduce the liniment.
 						if (comExc.ErrorCode == -520083185)
 						{
-							// The same catch takes any other COM error code, and the loop then
-							// moves on to the next day.
+							// Any other COM error code is rethrown.
 							ProcessDocumentsHourly(dtLoop);
 						}
+						else
+							throw;
 					}
 
 					//We know times below our resolution won't work, so jump
@@ -156,13 +157,14 @@ namespace VelraZo.DMIndexUpdater
 			{
 				// A max-hits error that reaches here comes from the per-second queries, which are
 				// not split further. It also ends the whole day loop.
-				if (_showUI && maxHitsExc.ErrorCode == -520083185)
+				if (maxHitsExc.ErrorCode == -520083185)
 				{
 					string errMsg = string.Format(CultureInfo.CurrentCulture, DMIndexUpdater.msgMaxHitsError,
 						maxHitsExc.Message);
 					DisplayMessage(_showUI, null, errMsg, DMIndexUpdater.msgAppTitle,
 						MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
+				throw;
 			}
 		}
 
@@ -307,7 +309,8 @@ namespace VelraZo.DMIndexUpdater
 		{
 			//In command-line mode we ignore all work until the user has answered the cancel prompt.
 			if (!_showUI)
-				while (_waitingForResponse);
+				while (_waitingForResponse)
+					System.Threading.Thread.Sleep(100);
 
 			// WaitProgressException is not caught in this class and leaves ReIndex.
 			if ((_showUI && _progressDlg.Cancelled) ||
@@ -422,6 +425,8 @@ namespace VelraZo.DMIndexUpdater
 					{
 						ProcessDocumentsBySecond(dtLoop);
 					}
+					else
+						throw;
 				}
 
 				dtLoop = dtLoop.AddMinutes(1);
@@ -451,6 +456,8 @@ namespace VelraZo.DMIndexUpdater
 					{
 						ProcessDocumentsByMinute(dtLoop);
 					}
+					else
+						throw;
 				}
 				dtLoop = dtLoop.AddHours(1);
 			}
