@@ -73,12 +73,13 @@ namespace VelraZo.DMInstaller
 						// The suffix is chosen before any rename, because the search checks the
 						// current IDs in the fragment.
 						string subFix = OneDotFourToOneDotFiveNewIndexes.GetSubfixForRename(indexID, docDMXml);
+						string storedIndexID = customIndexWithSameID.Attributes["IndexID"].Value;
 						// append a subfix to the index ID, iteratively appending to the Description
 						OneDotFourToOneDotFiveNewIndexes.AppendIndexWithSubfix(customIndexWithSameID, subFix);
 						// The vault and document type references move off the original ID before
 						// the new index with that ID is added.
-						ReplaceIndexInDV(indexID, indexID + subFix, docDMXml);
-						OneDotFourToOneDotFiveNewIndexes.ReplaceIndexInDMXmlDocType(indexID, indexID + subFix, docDMXml);
+						ReplaceIndexInDV(storedIndexID, storedIndexID + subFix, docDMXml);
+						OneDotFourToOneDotFiveNewIndexes.ReplaceIndexInDMXmlDocType(storedIndexID, storedIndexID + subFix, docDMXml);
 					}
 					
 					//now that we know that XML is valid, use it to create a new DVIndex

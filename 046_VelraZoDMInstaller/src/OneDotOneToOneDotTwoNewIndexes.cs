@@ -94,15 +94,16 @@ namespace VelraZo.DMInstaller
                     // document references, so it must run before ReplaceIndexInDMXmlDocType
                     // rewrites them.
                     string subFixVal = GetSubfixForRename(indexID, docDMXml);
+                    string storedIndexID = currIndex.Attributes["IndexID"].Value;
                     //Rename custom index with existing name and imported index that is accompanied with it.
                     //firstly rename the IndexID attribute of Index
                     AppendIndexWithSubfix(currIndex, subFixVal);
                     //Secondly rename Index Value of displayspecification
                     //Essentially appends to current index's display-name Specification
                     //Thirdly for DV index also
-                    ReplaceIndexInDV(indexID, indexID + subFixVal, docDMXml);
+                    ReplaceIndexInDV(storedIndexID, storedIndexID + subFixVal, docDMXml);
                     //Fourthly, rename any references in Documents and DocumentExtension
-                    ReplaceIndexInDMXmlDocType(indexID, indexID + subFixVal, docDMXml);
+                    ReplaceIndexInDMXmlDocType(storedIndexID, storedIndexID + subFixVal, docDMXml);
 
                 }
                 // Every new index is queued for the vault whether or not it clashed; a null result

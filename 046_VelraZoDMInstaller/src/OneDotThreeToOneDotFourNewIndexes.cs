@@ -89,13 +89,14 @@ namespace VelraZo.DMInstaller {
                     // the old ID and only checks candidates such as "_custom_1", "_custom_2" for
                     // collisions.
                     string strSubfix = GetSubfixForRename(indexID, docDMXml);
+                    string storedIndexID = xnIndexInDMXml.Attributes["IndexID"].Value;
 
                     AppendIndexWithSubfix(xnIndexInDMXml, strSubfix);
                     // The vault is renamed before the document types. ReplaceIndexInDV finds
                     // affected documents by the old ID in DocumentTypes, which the next call
                     // overwrites.
-                    ReplaceIndexInDV(indexID, indexID + strSubfix, docDMXml);
-                    ReplaceIndexInDMXmlDocType(indexID, indexID + strSubfix, docDMXml);
+                    ReplaceIndexInDV(storedIndexID, storedIndexID + strSubfix, docDMXml);
+                    ReplaceIndexInDMXmlDocType(storedIndexID, storedIndexID + strSubfix, docDMXml);
                 }
 
                 // Create a valid DV index from the renamed and any other indexes in upgrade.xml

@@ -77,12 +77,13 @@ namespace VelraZo.DMInstaller
 						// The suffix must be chosen before the custom node is renamed, because the
 						// search looks at the current IDs in the fragment.
 						string subFix = OneDotTwoToOneDotThreeNewIndexes.GetSubfixForRename(indexID, docDMXml);
+						string storedIndexID = customIndexWithSameID.Attributes["IndexID"].Value;
 						// append a subfix to the index ID, iteratively appending to the Description
 						OneDotTwoToOneDotThreeNewIndexes.AppendIndexWithSubfix(customIndexWithSameID, subFix);
 						// The vault and the document type references are renamed from the original
 						// ID, so the new index added below can take that ID without clashing.
-						ReplaceIndexInDV(indexID, indexID + subFix, docDMXml);
-						OneDotTwoToOneDotThreeNewIndexes.ReplaceIndexInDMXmlDocType(indexID, indexID + subFix, docDMXml);
+						ReplaceIndexInDV(storedIndexID, storedIndexID + subFix, docDMXml);
+						OneDotTwoToOneDotThreeNewIndexes.ReplaceIndexInDMXmlDocType(storedIndexID, storedIndexID + subFix, docDMXml);
 					}
 					
 					//now that we know that XML is valid, use it to create a new DVIndex
