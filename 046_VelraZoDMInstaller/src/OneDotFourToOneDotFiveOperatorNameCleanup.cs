@@ -24,6 +24,8 @@ namespace VelraZo.DMInstaller
     /// </summary>
     public class OneDotFourToOneDotFiveOperatorNameCleanup : IUpgrader
     {
+        private Collection<string> newRecipNamesThisRun = new Collection<string>();
+
         public OneDotFourToOneDotFiveOperatorNameCleanup()
         {
         }
@@ -49,6 +51,7 @@ namespace VelraZo.DMInstaller
 
             // Setup our collection of recipients to rename
             Collection<StringPair> recipsToRename = new Collection<StringPair>();
+            newRecipNamesThisRun.Clear();
 
             // Get the DV Recipients
             CypressDvaAdapterRecipients adapter = null;
@@ -113,7 +116,7 @@ namespace VelraZo.DMInstaller
         }
 
         /// <summary>
-        /// Uniqueness is checked only against DV names, not against names produced earlier in this
+        /// Uniqueness is checked against DV names and against names produced earlier in this
         /// run.
         /// </summary>
         private string StripIllegalRecipientNameCharsAndEnsureUnique
@@ -134,7 +137,8 @@ namespace VelraZo.DMInstaller
             // is already a "Mary" in the dmxml.
             //
             int uniqueNum = 0;
-            while (recipsInDv.Contains(recipNameStrippedOfIllegalCharsAndGuaranteedUnique))
+            while (recipsInDv.Contains(recipNameStrippedOfIllegalCharsAndGuaranteedUnique) ||
+                   newRecipNamesThisRun.Contains(recipNameStrippedOfIllegalCharsAndGuaranteedUnique))
             {
                 // Suffixes start at 1 and always append to the stripped base, e.g. "Mary" then
                 // "Mary_1", "Mary_2".
@@ -145,6 +149,7 @@ namespace VelraZo.DMInstaller
                                   uniqueNum);
             }
 
+            newRecipNamesThisRun.Add(recipNameStrippedOfIllegalCharsAndGuaranteedUnique);
             return recipNameStrippedOfIllegalCharsAndGuaranteedUnique;
         }
 

@@ -218,5 +218,17 @@ namespace DMInstaller.Tests
             Assert.AreEqual("<DocumentManagementConfiguration><Settings Panel=\"2\" /><DocumentTypes><Document DocumentID=\"AP\" /></DocumentTypes></DocumentManagementConfiguration>", doc.OuterXml);
             StringAssert.Contains("., Missing Node: «Missing»", log.ToString());
         }
+
+        /// <summary>An operator and a group of the same invalid name: each gets its own new name.</summary>
+        [Test]
+        public void OperatorNameCleanupGivesTwoRecipientsOfOneStrippedNameDistinctNames()
+        {
+            EmptyVault();
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<DocumentManagementConfiguration><Operators><Operator Name='Ann&lt;AP&gt;' /></Operators><OperatorGroups><Group GroupID='Ann&lt;AP&gt;' /></OperatorGroups></DocumentManagementConfiguration>");
+            new OneDotFourToOneDotFiveOperatorNameCleanup().Upgrade(doc, null, null);
+            Assert.AreEqual("Ann(AP)", doc.SelectSingleNode("//Operator/@Name").Value);
+            Assert.AreEqual("Ann(AP)_1", doc.SelectSingleNode("//Group/@GroupID").Value);
+        }
     }
 }
