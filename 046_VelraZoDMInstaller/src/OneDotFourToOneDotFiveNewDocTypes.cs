@@ -249,10 +249,10 @@ namespace VelraZo.DMInstaller
         string DocType_By_ID_XPath = @"//DocumentTypes/Document[translate(@DocumentID, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz') = '{0}']";
         /// <summary>
         /// translate() lowers only A to Z and the argument is lowered with the invariant culture,
-        /// so matching ignores ASCII case only. A value containing an apostrophe would break the
-        /// quoted XPath literal.
+        /// so matching ignores ASCII case only. The value is passed as an XPath literal, so it may
+        /// contain an apostrophe.
         /// </summary>
-        string DocType_By_Description_XPath = @"//DocumentTypes/Document[translate(@Description, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz') = '{0}']";
+        string DocType_By_Description_XPath = @"//DocumentTypes/Document[translate(@Description, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz') = {0}]";
         
         /// <summary>
         /// Find the <Document> node in the custom file that contains 
@@ -286,7 +286,7 @@ namespace VelraZo.DMInstaller
             XmlNode node = null;
             // Returns the first match in document order, or null when there is none.
             node = docDMXml.DocumentElement.SelectSingleNode(
-                String.Format( CultureInfo.InvariantCulture, DocType_By_Description_XPath, description.ToLower(CultureInfo.InvariantCulture)));
+                String.Format( CultureInfo.InvariantCulture, DocType_By_Description_XPath, OneDotOneToOneDotTwoNewDocTypes.ToXPathLiteral(description.ToLower(CultureInfo.InvariantCulture))));
             return node;
         }
 

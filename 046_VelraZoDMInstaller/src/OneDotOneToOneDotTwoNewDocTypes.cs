@@ -26,7 +26,7 @@ namespace VelraZo.DMInstaller
 		
 		readonly string DocType_By_Description_XPath = "//DocumentTypes/Document[translate(@Description, " +
 			"'ABCDEFGHIJKLMNOPQRSTUVWXYZ', " +
-			"'abcdefghijklmnopqrstuvwxyz') = '{0}']";
+			"'abcdefghijklmnopqrstuvwxyz') = {0}]";
 		#endregion
 		
 		
@@ -205,7 +205,21 @@ namespace VelraZo.DMInstaller
 		{
 			return docDMXml.DocumentElement.SelectSingleNode(
 				string.Format(CultureInfo.InvariantCulture, 
-				              DocType_By_Description_XPath, description.ToLower(CultureInfo.InvariantCulture)) );
+				              DocType_By_Description_XPath, ToXPathLiteral(description.ToLower(CultureInfo.InvariantCulture))) );
+		}
+
+
+		internal static string ToXPathLiteral(string value)
+		{
+			if (value.IndexOf('\'') < 0)
+			{
+				return "'" + value + "'";
+			}
+			if (value.IndexOf('"') < 0)
+			{
+				return "\"" + value + "\"";
+			}
+			return "concat('" + value.Replace("'", "', \"'\", '") + "')";
 		}
 
 

@@ -219,6 +219,19 @@ namespace DMInstaller.Tests
             StringAssert.Contains("., Missing Node: «Missing»", log.ToString());
         }
 
+        /// <summary>1.2's new document type "Vendor's bill" meets a custom type of that description, which is renamed.</summary>
+        [Test]
+        public void NewDocTypeStepRenamesACustomTypeWithAnApostropheInItsDescription()
+        {
+            EmptyVault();
+            string plan = Path.Combine(root, "doctypes.xml");
+            File.WriteAllText(plan, "<Plan><AddNodes Path='./DocumentTypes'><Document DocumentID='VB' Description=\"Vendor's bill\" /></AddNodes></Plan>");
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<DocumentManagementConfiguration><DocumentTypes><Document DocumentID='MyVB' Description=\"vendor's bill\" /></DocumentTypes></DocumentManagementConfiguration>");
+            new OneDotOneToOneDotTwoNewDocTypes().Upgrade(doc, plan, null);
+            Assert.AreEqual("vendor's bill_custom_1", doc.SelectSingleNode("//Document/@Description").Value);
+        }
+
         /// <summary>An operator and a group of the same invalid name: each gets its own new name.</summary>
         [Test]
         public void OperatorNameCleanupGivesTwoRecipientsOfOneStrippedNameDistinctNames()
