@@ -52,7 +52,7 @@ namespace VelraZo.DMInstaller {
                 cypDvaAdapterRecipients.Connect("DocuVault", "127.0.0.1");
 
                 // The vault list is read once. Names generated during this run are not added to
-                // it, so two invalid names that strip to the same text can get the same new name.
+                // it; they are checked separately against the names already assigned.
                 CypressRecipientCollection cypRecipientsInDV = cypDvaAdapterRecipients.GetRecipientsFromDV();
 
                 // Search operators in upgraded Document Management xml and
@@ -126,6 +126,18 @@ namespace VelraZo.DMInstaller {
         }
 
         /// <summary>
+        /// Returns true if the given name is already a new name in the collection of renames.
+        /// </summary>
+        private static bool IsNameAlreadyAssigned(string name, Collection<StringPair> recipsToRename) {
+            foreach (StringPair stringPair in recipsToRename) {
+                if (string.Equals(stringPair.StringTwo, name, StringComparison.Ordinal)) {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Renames a recipient or an operator group in a document, and loads it in the
         /// invalidNamesToUniqueNames collection.
         /// </summary>
@@ -146,6 +158,13 @@ namespace VelraZo.DMInstaller {
                     if (!CypressRecipientCommon.IsRecipientNameValid(strRecipName)) {
                         string strNewRecipName = StripIllegalRecipientNameCharsAndEnsureUnique(
                             strRecipName, recipsInDv);
+                        string strStrippedRecipName = CypressRecipientCommon.StripIllegalRecipientNameChars(strRecipName);
+                        int suffix = 0;
+                        while (recipsInDv.Contains(strNewRecipName) || IsNameAlreadyAssigned(strNewRecipName, recipsToRename)) {
+                            suffix++;
+                            strNewRecipName = string.Format(
+                                CultureInfo.InvariantCulture, "{0}_{1}", strStrippedRecipName, suffix);
+                        }
 
                         if (context != null) {
                             context.WriteLine(string.Format(
