@@ -18,6 +18,7 @@ namespace VelraZo.DMInstaller
     /// </summary>
     public class OneDotTwoToOneDotThreeOperatorNameCleanup : IUpgrader
     {
+        private Collection<string> namesGiven = new Collection<string>();
         /// <summary>
         /// Code for upgrading from 1.2 to 1.3
         /// </summary>
@@ -34,6 +35,7 @@ namespace VelraZo.DMInstaller
 
             //set up variables to reference the in memory DMItemLists.xml file
             XmlDocument docDMXml = (XmlDocument)navDMXml;
+            namesGiven.Clear();
             // Holds old and new name pairs, collected while the XML is edited and applied to the
             // vault afterwards.
             Collection<StringPair> recipsToRename = new Collection<StringPair>();
@@ -84,9 +86,9 @@ namespace VelraZo.DMInstaller
         }
 
         /// <summary>
-        /// Checks uniqueness only against the vault's recipients, not against names given earlier
-        /// in this pass, so two operators that strip to the same name can end up with the same new
-        /// name. For example, "ab" becomes "ab_1" when "ab" already exists.
+        /// Checks uniqueness against the vault's recipients and against names given earlier
+        /// in this pass, so two operators that strip to the same name get different new
+        /// names. For example, "ab" becomes "ab_1" when "ab" already exists.
         /// </summary>
         private string StripIllegalRecipientNameCharsAndEnsureUnique(string recipName, CypressRecipientCollection recipsInDv)
         {
@@ -94,11 +96,12 @@ namespace VelraZo.DMInstaller
 
             string newName = strippedName;
             int recipCount = 0;
-            while( recipsInDv.Contains( newName ) )
+            while( recipsInDv.Contains( newName ) || namesGiven.Contains( newName ) )
             {
                 recipCount++;
                 newName = String.Format( CultureInfo.InvariantCulture, "{0}_{1}", strippedName, recipCount );
             }
+            namesGiven.Add( newName );
 
             return newName;
         }
