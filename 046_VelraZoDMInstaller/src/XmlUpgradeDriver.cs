@@ -183,8 +183,9 @@ namespace VelraZo.DMInstaller
 
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                Sage.Diagnostics.EventLogger.LogException(ex);
             }
             finally
             {
