@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Xml;
@@ -113,7 +114,13 @@ namespace VelraZo.DMInstaller
                 // The XPath is evaluated against the root element of the schema file, and each
                 // matching node gets the action.
                 XmlNodeList nodes = docDMXml.DocumentElement.SelectNodes(xpath);
-                foreach (XmlNode node in nodes)
+                // Collect all matches first, so changes to the document cannot alter the set.
+                List<XmlNode> matchedNodes = new List<XmlNode>();
+                foreach (XmlNode match in nodes)
+                {
+                    matchedNodes.Add(match);
+                }
+                foreach (XmlNode node in matchedNodes)
                 {
                     switch (type)
                     {
