@@ -426,9 +426,9 @@ namespace VelraZo.DMItemLists
                 SetDocTypeActiveFromDocGroupSettings(docType);
             }
             docElement.SetAttribute(ACTIVE_ATTRIBUTE, XmlConvert.ToString(docType.IsActive));
-            // Every newly written type is marked as not deleted, so the Delete='false' query in
-            // SaveTo will find and replace it on the next save.
-            docElement.SetAttribute("Delete", "", "false");
+            // Every newly written type keeps its own deleted state; the Delete stamp in SaveTo
+            // lets the Delete='false' query find and replace it on the next save.
+            docElement.SetAttribute("Delete", "", XmlConvert.ToString(docType.IsDeleted));
             docElement.SetAttribute(RECEIVEDSTAMPID_ATTRIBUTE, docType.ReceivedStampId);
             docElement.SetAttribute(CODINGSTAMPID_ATTRIBUTE, docType.CodingStampId);
             docElement.SetAttribute(REVIEWEDSTAMPID_ATTRIBUTE, docType.ReviewedStampId);
@@ -565,7 +565,7 @@ namespace VelraZo.DMItemLists
 
                     // Get the security definitions of the display conditions.
                     XmlNodeList dmSecList =
-                        displayCondNode.SelectNodes("//DMSecurity/TypeInstance");
+                        displayCondNode.SelectNodes(".//DMSecurity/TypeInstance");
 
                     // Each security object may turn DisplayConditionsMet to false; once false,
                     // later TypeInstance nodes are skipped, so the result is a logical AND over
@@ -584,8 +584,9 @@ namespace VelraZo.DMItemLists
                         }
                         catch (Exception exc)
                         {
-                            // A failing security object is only traced; DisplayConditionsMet keeps
-                            // its previous value and the remaining entries are still processed.
+                            // A failing security object is traced and DisplayConditionsMet is set
+                            // to false, so the remaining entries are skipped.
+                            docType.DisplayConditionsMet = false;
                             Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                 "Exception when creating security object: {0}",
                                 exc.Message));

@@ -210,6 +210,24 @@ namespace DMSettings.Tests
         }
 
         [Test]
+        public void DeletedDocumentTypeStaysDeletedThroughLoadAndSave()
+        {
+            ServiceManager sm = new ServiceManager(false);
+            XmlDocument doc = ShippedSettings();
+            ((XmlElement)doc.SelectSingleNode("//DocumentTypes/Document[@DocumentID='APInvoice']")).SetAttribute("Delete", "true");
+            IndexList indexes = LoadIndexes(doc, sm);
+            DocumentGroupList groups = new DocumentGroupList(sm);
+            groups.CreateListPersist().LoadFrom(doc);
+            DocumentTypeList types = new DocumentTypeList(sm, indexes, false, groups);
+            types.CreateListPersist().LoadFrom(doc);
+            types.CreateListPersist().SaveTo(doc);
+
+            XmlNodeList saved = doc.SelectNodes("//DocumentTypes/Document[@DocumentID='APInvoice']");
+            Assert.AreEqual(1, saved.Count);
+            Assert.AreEqual("true", ((XmlElement)saved[0]).GetAttribute("Delete"));
+        }
+
+        [Test]
         public void CustomIndexIsAddedHiddenRemovedAndMarkedInUseOnTheServer()
         {
             ServiceManager sm = new ServiceManager(false);
