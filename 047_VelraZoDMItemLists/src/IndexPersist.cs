@@ -277,7 +277,7 @@ namespace VelraZo.DMItemLists
 		    {
                 // Only custom indexes are written back; changes to built-in indexes in memory are
                 // not saved here.
-                if (index.IsCustom)
+                if (index.IsCustom && !index.DeleteIndex)
 		        {
 		            XmlElement indexElement = xDoc.CreateElement(INDEX_ELEMENT);
 		            indexDefinitionsNode.AppendChild(indexElement);
