@@ -38,8 +38,7 @@ namespace VelraZo.DMItems
 			// set.
 			ArgumentValidator.ValidateNonEmptyString(logonId, "logonId", "DMOperator.Initialize");
 			// No Sage user id is given here, so every operator built this way has an empty
-			// SageUserId until it is set. Equals then treats all of them as equal, whatever their
-			// logon ids.
+			// SageUserId until it is set. Equals then compares them by their logon ids.
 			Initialize(logonId, "", "", "");
 		}
 
@@ -315,6 +314,9 @@ namespace VelraZo.DMItems
 			if (o == null)
 				return false;
 
+			if (string.IsNullOrEmpty(o.SageUserId) && string.IsNullOrEmpty(SageUserId))
+				return string.Equals(o.LogonId, LogonId, StringComparison.OrdinalIgnoreCase);
+
 			return (o.SageUserId == SageUserId);
 		}
 
@@ -356,9 +358,9 @@ namespace VelraZo.DMItems
 			}
 			else if (string.IsNullOrEmpty(SageUserId))
 			{
-				// Null or empty ids hash to 0. Any other id that is not a valid Sage id must parse
-				// as Int32, or the next branch throws FormatException.
-				return 0;
+				// Null or empty ids hash on the logon id. Any other id that is not a valid Sage id
+				// must parse as Int32, or the next branch throws FormatException.
+				return LogonId == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(LogonId);
 			}
 			else
 			{
