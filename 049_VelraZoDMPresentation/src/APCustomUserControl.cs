@@ -15,10 +15,10 @@ namespace VelraZo.DMPresentation
 		private System.Windows.Forms.Button cmdInvoiceDetails;
 		private System.Windows.Forms.Button cmdUnlink;
 		/// <summary>
-		/// Fixed at 42, unlike the designer height of 64; callers read it through InitialHeight,
+		/// Fixed at 64, the designer height; callers read it through InitialHeight,
 		/// and nothing in this class changes it.
 		/// </summary>
-		private readonly int _INITIAL_HEIGHT = 42;
+		private readonly int _INITIAL_HEIGHT = 64;
 		private System.ComponentModel.Container components = null;
 
 		public APCustomUserControl()
