@@ -735,8 +735,8 @@ namespace VelraZo.DMPresentation
         bAvailable = false;
         foreach (ListViewItem listViewItem in this.selectedList.Items)
         {
-          // This compares by reference, unlike the Equals-based Contains in SetListItems.
-          if (listViewItem.Tag == obj)
+          // This compares with Equals, like the Equals-based Contains in SetListItems.
+          if (object.Equals(listViewItem.Tag, obj))
           {
             bAvailable = true;
             break;

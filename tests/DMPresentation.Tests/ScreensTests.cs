@@ -258,6 +258,20 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>An item of the selected list is left out of the available list also when the two lists hold equal but distinct objects.</summary>
+        [Test]
+        public void AddRemoveListsShowAnEqualSelectedItemOnce()
+        {
+            using (Form form = new Form())
+            {
+                AddRemoveControl lists = new AddRemoveControl();
+                form.Controls.Add(lists);
+                form.Show();
+                lists.SetListItems(new object[] { 7 }, new object[] { 7, 8 });
+                Assert.That(((ListView)lists.Controls.Find("availableList", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text), Is.EqualTo(new[] { "8" }));
+            }
+        }
+
         /// <summary>The query screen opens over the web-UI control with the query's condition on its design panel; Add Condition adds the text-search condition (the shipped settings define its index).</summary>
         [Test]
         public void QueryScreenOpensWithTheQuerysConditions()
