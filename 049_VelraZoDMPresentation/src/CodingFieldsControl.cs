@@ -1176,6 +1176,7 @@ namespace VelraZo.DMPresentation
 			
 			if (index == null)
 			{
+				_SelectedItemInUse = false;
 				return;
 			}
 

@@ -590,6 +590,37 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>After a field in use in the vault (its type locked), a new field not yet named and then selected has its type open.</summary>
+        [Test]
+        public void ClassificationFieldsPageOpensTheTypeOfANewFieldAfterOneInUse()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, before.Replace("</IndexDefinitions>", "<Index IndexID='TS_DM_COSTCODE' IsCustom='true' InDVUse='true'><DisplaySpecification Type='TextBox'>"
+                + "<Description Value='Cost code' /></DisplaySpecification></Index></IndexDefinitions>"));
+            DocumentManager dm = TestRoot.Manager();
+            Assert.That(dm.Settings.IndexList["TS_DM_COSTCODE"].InDVUse, Is.True);
+            File.WriteAllText(file, before);
+            using (Form form = new Form())
+            {
+                CodingFieldsControl page = new CodingFieldsControl();
+                form.Controls.Add(page);
+                form.Show();
+                page.InitReferenceCache(dm);
+                ListView list = (ListView)page.Controls.Find("lstCodeFlds", true).Single();
+                ComboBox type = (ComboBox)page.Controls.Find("cmbType", true).Single();
+                ListViewItem used = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Cost code");
+                list.FocusedItem = used;
+                used.Selected = true;
+                Assert.That(type.Enabled, Is.False);
+                ((Button)page.Controls.Find("btnNewFld", true).Single()).PerformClick();
+                ListViewItem added = list.Items[list.Items.Count - 1];
+                list.FocusedItem = added;
+                added.Selected = true;
+                Assert.That(type.Enabled, Is.True);
+            }
+        }
+
         /// <summary>New on the classification fields page, then the name typed into the row's editor and the editor ended (Mono's ListView); the row is given back.</summary>
         static ListViewItem NameNewField(CodingFieldsControl page, string name)
         {
