@@ -521,10 +521,12 @@ namespace VelraZo.DMPresentation
                 System.Threading.Thread.Sleep(2000);
                 DMQueryResultsCollection results;
 
-                // This loop has no attempt limit. It queries every second until the document id
-                // appears, and blocks the UI thread until then.
+                // This loop queries every second until the document id appears, for about a
+                // minute at most, and blocks the UI thread until then.
+                int attempts = 60;
                 do
                 {
+                    attempts--;
                     results = DvaMessageHelper.DoQuery
                         (
                         DMXmlQueryExprHelper.DocId(DMDocId),
@@ -535,7 +537,7 @@ namespace VelraZo.DMPresentation
                         System.Threading.Thread.Sleep(1000);
                     }
                 }
-                while (results.Count == 0);
+                while (results.Count == 0 && attempts > 0);
 
                 System.Threading.Thread.Sleep(2000);
                 if (results.Count > 0)
