@@ -748,7 +748,7 @@ namespace VelraZo.DMPresentation {
             btnNext.Enabled     = (_CurrentPanel == ConfigPanels.Finish) ? false : true;        
             
             if(_bSetupMode) {
-                btnNext.Enabled     = (_CurrentPanel == ConfigPanels.EmailorFinish) ? false : true;
+                btnNext.Enabled     = (_CurrentPanel == ConfigPanels.EmailorFinish || _CurrentPanel == ConfigPanels.Finish) ? false : true;
             }
 
             if(_bSetupMode == false) {

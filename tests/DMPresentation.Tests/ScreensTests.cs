@@ -238,6 +238,23 @@ namespace DMPresentation.Tests
             Assert.That(after, Does.Not.Contain("LastSettingsSaveTime=\"0\"").And.Contain("SetupMode=\"False\""));
         }
 
+        /// <summary>In setup mode the Finish page (the last, saved as PanelID 10) keeps Next off: the wizard stays on it.</summary>
+        [Test]
+        public void SetupWizardStaysOnTheFinishPage()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            dm.Settings.ConfigurationSettings.CurrentPanel = 10;
+            using (Form frame = new ConfigFrame(dm))
+            {
+                frame.Show();
+                Application.DoEvents();
+                Control finish = frame.Controls.Find("ucFinish", true).Single();
+                Assert.That(finish.Visible, Is.True);
+                ((Button)frame.Controls.Find("btnNext", true).Single()).PerformClick();
+                Assert.That(finish.Visible, Is.True);
+            }
+        }
+
         /// <summary>Shown in the scaled wizard, the privileged and power operator, operator details and groups pages keep their anchored lists inside the page.</summary>
         [Test]
         public void SetupWizardPagesKeepTheirAnchoredListsInside()
