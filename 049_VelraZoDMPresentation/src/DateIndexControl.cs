@@ -50,7 +50,7 @@ namespace VelraZo.DMPresentation
 
                 //To be consistent with storage, the formatted value
                 //of the index must match the index format of this control, M/d/yyyy
-                return dt.Date.ToShortDateString();
+                return dt.Date.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             set
             {
@@ -67,9 +67,9 @@ namespace VelraZo.DMPresentation
                 }
                 else
                 {
-                    //If the value is a date, then use the date, otherwise get the cypress date
+                    //If the value is a date (the stored M/d/yyyy first), then use the date, otherwise get the cypress date
                     DateTime dt;
-                    if(DateTime.TryParse(value, out dt))
+                    if(DateTime.TryParseExact(value, "M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt) || DateTime.TryParse(value, out dt))
                     {
                         ((DateTimePickerExt2)InnerControl).Value = dt;
                     }

@@ -805,6 +805,25 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>On a day-first machine a date field gives its date as M/d/yyyy, as the query engine reads a condition's value, and takes it back so.</summary>
+        [Test]
+        public void DateFieldGivesAndTakesMonthFirstOnADayFirstMachine()
+        {
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                DocumentManager dm = TestRoot.Manager();
+                IIndexControl date = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_InvoiceDate"]);
+                date.Value = "3/14/2026";
+                Assert.That(date.Value, Is.EqualTo("3/14/2026"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         /// <summary>The factory makes the control of each index's display type, and a label when read-only.</summary>
         [Test]
         public void IndexControlFactoryMakesControlPerDisplayType()
