@@ -2434,8 +2434,8 @@ namespace VelraZo.DMPresentation
         }
 
         /// <summary>
-        /// Offers to save when a list is selected; it returns false only when validation fails
-        /// after the user chooses Yes. The result of SaveWorkflow is ignored.
+        /// Offers to save when a list is selected; it returns false only when validation or the
+        /// save fails after the user chooses Yes.
         /// </summary>
         public bool SaveChanges()
         {
@@ -2448,7 +2448,8 @@ namespace VelraZo.DMPresentation
                     {
                         if (!ValidateRequiredValues() || !ValidateAlertDays())
                             return false;
-                        SaveWorkflow();
+                        if (!SaveWorkflow())
+                            return false;
                     }
                 }
             }
@@ -3262,7 +3263,7 @@ namespace VelraZo.DMPresentation
                 rowNo = recipGridView.Rows.IndexOf(row);
             }
 
-            if (rowNo + 1 == recipGridView.Rows.Count - 1)
+            if (rowNo + 1 >= recipGridView.Rows.Count - 1)
                 return;
             DataTable dt = new DataTable();
             //To prevent validated threshold for orderby case,
