@@ -61,15 +61,21 @@ namespace VelraZo.DMPresentation
 			}
 			set
 			{
-				// The combo is filled first so that Contains can match the value; a value not in
-				// the list clears the selection.
+				// The combo is filled first so that the matching list position can be selected; a
+				// value not in the list clears the selection.
 				FillDropDown();
 
 				//We have already checked the old value with our own document. If we have this value in our combobox then check it.
-				if( InnerDropDown.Items.Contains(value) )
-					InnerDropDown.SelectedItem = value;
-				else
-					InnerDropDown.SelectedIndex = -1;
+				int index = -1;
+				for( int i = 0; _listItems != null && i < _listItems.Count && i < InnerDropDown.Items.Count; i++ )
+				{
+					if( ((DisplayItem)_listItems[i]).Value == value )
+					{
+						index = i;
+						break;
+					}
+				}
+				InnerDropDown.SelectedIndex = index;
 
 			}
 		}

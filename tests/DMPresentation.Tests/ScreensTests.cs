@@ -824,6 +824,17 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>An operator field set to an operator's stored id (shown by name) selects that operator and gives the id back.</summary>
+        [Test]
+        public void OperatorFieldSelectsTheOperatorOfItsStoredId()
+        {
+            DocumentManager dm = TestRoot.Manager();
+            dm.Settings.OperatorList.Add(new VelraZo.DMItems.DMOperator("ann", "DOM", "201", "jdoe"));
+            OperatorListIndexControl field = new OperatorListIndexControl(dm.Settings.IndexList["TS_AP_VendorName"], dm);
+            field.Value = "201";
+            Assert.That(field.Value, Is.EqualTo("201"));
+        }
+
         /// <summary>The factory makes the control of each index's display type, and a label when read-only.</summary>
         [Test]
         public void IndexControlFactoryMakesControlPerDisplayType()
