@@ -95,14 +95,15 @@ namespace VelraZo.DMPresentation
                 try
                 {
                     // Parsed as double first so text such as "12.6" is accepted and rounded;
-                    // Convert.ToInt64 rounds halves to even, so "2.5" becomes "2". Text that does
-                    // not parse leaves the box unchanged.
+                    // Convert.ToInt64 rounds halves to even, so "2.5" becomes "2". Empty text or
+                    // text that does not parse clears the box.
                     double number = Convert.ToDouble(value, CultureInfo.CurrentCulture);
                     long wholeNumber = Convert.ToInt64(number);
                     textBox.Text = wholeNumber.ToString(CultureInfo.CurrentCulture);
                 }
                 catch (Exception)
                 {
+                    textBox.Text = string.Empty;
                 }
             }
         }
