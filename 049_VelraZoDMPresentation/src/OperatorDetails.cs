@@ -364,7 +364,11 @@ namespace VelraZo.DMPresentation {
 					}
 					break;
 			}
-			// These lines run for every column, including after a cancelled check. They commit the
+			if (e.Cancel)
+			{
+				return;
+			}
+			// These lines run for every column once its check passes. They commit the
 			// cell and the bound row, then notify UpdateObjectEvent subscribers.
 			this.grdDetails.CurrentCell.EndEdit();
 			this.grdDetails.Binder.EndEdit();
