@@ -156,9 +156,9 @@ namespace VelraZo.DMPresentation
 
 					//439141 the delayed security role wizard does not add the DM task operators even though it is set so need to create it here 
 					SageRole dmTaskOps = null;
-					// Without Docuvault the task-operators role is created here and given its
-					// default categories. With Docuvault it is only looked up and may be null.
-					if (_isDvConfigured == false)
+					// With Docuvault the task-operators role is created here and given its
+					// default categories. Without Docuvault it is only looked up and may be null.
+					if (_isDvConfigured == true)
 					{
 						dmTaskOps = SecurityManager.GetSageRoleAndCreateIfDoesNotExist("DM Task Operators", false, true, "By default, members of this role have access to DM tasks.", sageRoles, true);
 						SecurityManager.AddActivityCategoriesToSageRole(dmTaskOps, SecurityManager.GetDefaultCategoriesForDMTaskOperatorRole(), true);
