@@ -495,14 +495,16 @@ namespace VelraZo.DMPresentation
             // Determine a unique Sage User Name for use by Sage users for this operator.
             SageUser sageUser = new SageUser();
             // The generated name is unique against the cached _users and limited to
-            // UpgradeHelper.LegacyMaxSecurityIdLength. Users created earlier in this same loop are
-            // not added to _users.
+            // UpgradeHelper.LegacyMaxSecurityIdLength. _users is reloaded after each user is
+            // created, so users created earlier in this same loop are included.
             sageUser.SageUserName = 
                 DM.SecurityUpgradeHelper.GetUniqueSageUserNameForDmOperator(oper.Name, _users, UpgradeHelper.LegacyMaxSecurityIdLength);
             sageUser.Domain = oper.Domain;
             sageUser.WindowsLogonId = oper.LogonId;
             sageUser.Description = oper.Name;
-            return SecurityManager.CreateSageUser(sageUser);
+            string newSageUserId = SecurityManager.CreateSageUser(sageUser);
+            _users = SageSecurityCache.GetAllSageUsers(true);
+            return newSageUserId;
         }
 
         /// <summary>

@@ -523,6 +523,28 @@ namespace DMPresentation.Tests
             Assert.That(_messages, Is.Empty);
         }
 
+        /// <summary>Two operators left without a suite user, whose names agree in their first 30 characters, each get a suite user of their own.</summary>
+        [Test]
+        public void SecurityMigrationWizardMakesASuiteUserForEachOperatorOfALongSharedName()
+        {
+            string file = Path.Combine(new VersionLocator().FolderPath, "DMServer", "Settings", "DocumentManagement.xml");
+            string before = WriteOperatorsAndSuiteUsers(file);
+            File.WriteAllText(file, File.ReadAllText(file).Replace("LogonID='ann' Domain='DOM' Name='Ann'", "LogonID='carl' Domain='DOM' Name='Accounts Payable Department Clerk 1'")
+                .Replace("Name='Bob'", "Name='Accounts Payable Department Clerk 2'"));
+            DocumentManager dm = TestRoot.Manager();
+            using (DmSecurityMigrationWizard wizard = new DmSecurityMigrationWizard(dm))
+            {
+                wizard.Show();
+                Application.DoEvents();
+                ((Button)wizard.Controls.Find("btnNext", true).Single()).PerformClick();
+                ((Button)wizard.Controls.Find("btnFinish", true).Single()).PerformClick();
+            }
+            File.WriteAllText(file, before);
+            string carl = dm.Settings.OperatorList.GetDMOperatorForCredentials("DOM", "carl").SageUserId, bob = dm.Settings.OperatorList.GetDMOperatorForCredentials("DOM", "bob").SageUserId;
+            Assert.That(new Sage.Business.Security.UserServices().RetrieveUserById(carl) && new Sage.Business.Security.UserServices().RetrieveUserById(bob) && carl != bob, Is.True, "a suite user made for each");
+            Assert.That(_messages, Is.Empty);
+        }
+
         /// <summary>
         /// Picking a suite user for the last unmapped operator through the cell's drop-down turns Finish on once
         /// the cell is left; a later pick in the same cell takes too.
