@@ -159,8 +159,8 @@ namespace VelraZo.DMPresentation
 
                 PermissionItem updatedPermission = this.chkPerms.SelectedItem as PermissionItem;
 
-                // HasPermission changes before handlers run, so a cancelling handler skips
-                // UpdatePermissions but leaves the item changed.
+                // HasPermission changes before handlers run. A cancelling handler skips
+                // UpdatePermissions and the previous value is put back.
                 updatedPermission.HasPermission = (e.NewValue == CheckState.Checked ? true : false);
 
                 bool processUpdate = true;
@@ -169,6 +169,11 @@ namespace VelraZo.DMPresentation
                     OnPermCheckEventArgs args = new OnPermCheckEventArgs(updatedPermission, false);
                     this.PermissionsChangedEvent(this, args);
                     processUpdate = !args.Cancel;
+                }
+                if (!processUpdate)
+                {
+                    updatedPermission.HasPermission = (e.CurrentValue == CheckState.Checked);
+                    e.NewValue = e.CurrentValue;
                 }
                 if (processUpdate && this._selectedOperatorOrRole != null)
                 {
@@ -269,7 +274,6 @@ namespace VelraZo.DMPresentation
             ISecurityItem newSelectedItem = this.lstUsers.SelectedItem as ISecurityItem;
             if (newSelectedItem != null)
             {
-                this._selectedOperatorOrRole = newSelectedItem;
                 bool processUpdate = true;
                 if (SelectedItemsChangedEvent != null)
                 {
@@ -277,10 +281,11 @@ namespace VelraZo.DMPresentation
                     SelectedItemsChangedEvent(this, args);
                     processUpdate = !args.Cancel;
                 }
-                // _selectedOperatorOrRole already points at the new item even when a handler
+                // _selectedOperatorOrRole keeps the previous item when a handler
                 // cancels.
                 if (processUpdate )
 	            {
+                    this._selectedOperatorOrRole = newSelectedItem;
                     UpdatePermissionsForSelectedItem(newSelectedItem);
 	            }
             }
