@@ -29,7 +29,7 @@ namespace VelraZo.DMPresentation
         
 			if(!string.IsNullOrEmpty(defaultOp))
 			{
-				InnerDropDown.Items.Add(defaultOp);
+				InnerDropDown.Items.Add(new DisplayItem(defaultOp));
 				Value= defaultOp;
 			}
 
