@@ -355,7 +355,7 @@ namespace VelraZo.DMQuery
 
                 //Finally, evaluate the conditions
 
-                it = tempNav.Select("//QueryCondition");
+                it = tempNav.Select(".//QueryCondition");
                 while (it.MoveNext())
                 {
                     QueryCondition condition = new QueryCondition(this);
