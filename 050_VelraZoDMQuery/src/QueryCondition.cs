@@ -975,7 +975,7 @@ namespace VelraZo.DMQuery
 			switch (index.DisplayType)
 			{
 				case Index.IndexDisplayType.TextBox:
-					if (this.ComparisonIndex.Id == "CP_DM_TEXT")
+					if (index.Id == "CP_DM_TEXT")
 						return _comparisonOperatorsForKeyword;
 					else
 						return _comparisonOperatorsForAlpha;
