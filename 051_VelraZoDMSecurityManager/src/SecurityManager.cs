@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Security.Cryptography;
 using VelraZo.DMCommon;
 
 namespace VelraZo.DMSecurityManager
@@ -244,8 +245,11 @@ namespace VelraZo.DMSecurityManager
             userServices.CachedUserClass.Description = newUser.Description;
 
             // Ensure non-default UserName works!  This attempts to force account on to log in as 
-            // specific user name with Windows account name.
-            userServices.CachedUserClass.UnhashedClearTextPassword = newUser.SageUserName;
+            // specific user name with Windows account name.  The clear text password is random.
+            byte[] passwordBytes = new byte[24];
+            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
+            rng.GetBytes(passwordBytes);
+            userServices.CachedUserClass.UnhashedClearTextPassword = Convert.ToBase64String(passwordBytes);
 
             // Complete user creation request
             userServices.SaveUser();
