@@ -62,12 +62,12 @@ namespace VelraZo.DMTasks
         }
 
         /// <summary>
-        /// Returns false before the form exists, so the window can't close or hide until
-        /// initialized.
+        /// Returns true before the form exists, so a window that was never opened can close;
+        /// hiding still waits until initialized.
         /// </summary>
         protected override bool PrepareClose()
         {
-            bool status = false;
+            bool status = true;
 
             if (IsContentWindowInitialized)
             {

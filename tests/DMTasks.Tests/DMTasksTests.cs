@@ -164,6 +164,16 @@ namespace DMTasks.Tests
             Assert.IsTrue(changed.WaitOne(10000));
         }
 
+        /// <summary>A query window whose screen was never made closes when asked.</summary>
+        [Test, Order(5)]
+        public void QueryWindowWithoutItsScreenCloses()
+        {
+            IContentWindow window = (IContentWindow)Activator.CreateInstance(typeof(QueryTask).Assembly.GetType("VelraZo.DMTasks.QueryContentWindow"), true);
+            window.Initialize(_shell);
+            Assert.IsTrue(window.CanClose());
+            window.Close();
+        }
+
         /// <summary>
         /// Three invoices in the vault and the user query "ACME invoices" (vendor is ACME), saved through 050; the query
         /// screen is opened by name through its task in the shown shell, as the shell's task list opens it.
