@@ -154,14 +154,14 @@ namespace VelraZo.DMTasks
         }
 
         /// <summary>
-        /// Counts exactly equal to 1 read as locked, so a count above 1 reads as unlocked.
+        /// Any count of 1 or more reads as locked.
         /// </summary>
         private bool IsSettingsLocked
         {
             get
             {
                 int refCount = _settingsRefCount.Count;
-                return (refCount == 1);
+                return (refCount >= 1);
             }
         }
 
@@ -170,7 +170,7 @@ namespace VelraZo.DMTasks
             get 
             {
                 int refcount = _securityWizardCount.Count;
-                return (refcount == 1);
+                return (refcount >= 1);
             }
         }
 

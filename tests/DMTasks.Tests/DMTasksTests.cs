@@ -132,6 +132,21 @@ namespace DMTasks.Tests
             Send(AppDriver.DMTaskExit, "DM-Query-UserQuery-Open invoices");
         }
 
+        /// <summary>Two clients that took the settings lock at once keep out a task until both let go.</summary>
+        [Test, Order(3)]
+        public void SettingsLockOfTwoClientsLocksOutOtherTasks()
+        {
+            using (TaskMonitor first = new TaskMonitor())
+            using (TaskMonitor second = new TaskMonitor())
+            {
+                first.LockSettings();
+                second.LockSettings();
+                Assert.AreEqual(1, new MessageResponseCollection(Send(AppDriver.DMTaskStart, "DM-Query-UserQuery-Open invoices")).ErrorCount);
+            }
+            Assert.AreEqual(0, new MessageResponseCollection(Send(AppDriver.DMTaskStart, "DM-Query-UserQuery-Open invoices")).ErrorCount);
+            Send(AppDriver.DMTaskExit, "DM-Query-UserQuery-Open invoices");
+        }
+
         [Test, Order(4)]
         public void QueryFolderListsTheSavedUserQueries()
         {
