@@ -103,10 +103,15 @@ namespace VelraZo.TestMail
     {
       // All fields are written to the shared static store before sending, so the routing plug-in's
       // GetSendingCredentials sees the same values.
+      // A blank or non-numeric port is reported before any field is stored.
+      int port;
+      if (!Int32.TryParse(this.txtSMTPServerPort.Text, out port))
+      {
+        MessageBox.Show(String.Format("SMTP Server Port must be a number."));
+        return;
+      }
       ServerName = this.txtSMTPServerName.Text;
-      // Throws FormatException or OverflowException on a blank or non-numeric port; no handler
-      // here catches it, and the earlier fields are already stored.
-      Port = Convert.ToInt32(this.txtSMTPServerPort.Text);
+      Port = port;
       AccountName = this.txtUserName.Text;
       Password = this.txtPassword.Password;
       FromAddress = String.IsNullOrEmpty(this.txtFromAddress.Text) ? String.Format("DoNotReply@{0}", GetDomain(ServerName)) : this.txtFromAddress.Text;
@@ -210,6 +215,11 @@ namespace VelraZo.TestMail
         {
           Trace.WriteLine(String.Format("This SmtpClient has a SendAsync call in progress. -or- Host is  null reference. -or- Host is equal to the empty string.-or- Port is zero. Exception: {0}", i));
           MessageBox.Show(String.Format("This SmtpClient has a SendAsync call in progress. -or- Host is  null reference. -or- Host is equal to the empty string.-or- Port is zero. Exception: {0}", i));
+        }
+        catch (FormatException fe)
+        {
+          Trace.WriteLine(String.Format("From or To email address is not in a recognized format. Exception: {0}", fe));
+          MessageBox.Show(String.Format("From or To email address is not in a recognized format. Exception: {0}", fe));
         }
         catch (SmtpFailedRecipientsException f)
         {
