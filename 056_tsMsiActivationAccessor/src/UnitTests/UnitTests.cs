@@ -75,7 +75,7 @@ namespace tsMsiActivationAccessor.UnitTests
 
 			// compare line by line
 			while (
-				((line1 = reader1.ReadLine()) != null) && 
+				((line1 = reader1.ReadLine()) != null) | 
 				((line2 = reader2.ReadLine()) != null)
 				) 
 			{
