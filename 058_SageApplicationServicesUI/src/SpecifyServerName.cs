@@ -187,7 +187,7 @@ namespace Sage.ApplicationServices.UI
 		{
 			ServerListForm serverListForm = new ServerListForm();
 			// On Cancel the typed name is kept unchanged.
-			if (DialogResult.OK == serverListForm.ShowDialog())
+			if (DialogResult.OK == serverListForm.ShowDialog() && !string.IsNullOrEmpty(serverListForm.ServerName))
 			{
 				this.tbxServerName.Text = serverListForm.ServerName;
 				this.btnOK.Enabled = true;
