@@ -42,7 +42,7 @@ namespace VelraZo.DMPresentation
 
       // Off the UI thread the control is added asynchronously through BeginInvoke, while the
       // properties and help settings below run immediately on the calling thread.
-      if (this.InvokeRequired) // DM CQ #107553 invoke actions against the UI thread
+      if (this.InvokeRequired) // invoke actions against the UI thread
       {
         this.pnlControls.BeginInvoke(new AddControlDelegate(AddControls), new object[] { label });
       }
@@ -67,7 +67,7 @@ namespace VelraZo.DMPresentation
     /// </summary>
     private void AddIndexControl(int YPos, VelraZo.DMIndex.Index.IndexDisplayType idxType, Control ctrl)
     {
-      if (this.InvokeRequired) // DM CQ #107553 invoke actions against the UI thread
+      if (this.InvokeRequired) // invoke actions against the UI thread
       {
         this.pnlControls.BeginInvoke(new AddControlDelegate(AddControls), new object[] { ctrl });
       }
@@ -88,7 +88,7 @@ namespace VelraZo.DMPresentation
       ctrl.Location = new Point(this.DocumentTypes.Location.X - _X_CTRL_OFFSET, YPos);
 
       _helpProvider.SetHelpFile(ctrl, null);
-      _helpProvider.SetHelpPage(ctrl, "Classification_ClassificationField.htm"); // CQ 99954 - Change ContextSensitiveHelp file to be appropriate for General Index Control
+      _helpProvider.SetHelpPage(ctrl, "Classification_ClassificationField.htm"); // Change ContextSensitiveHelp file to be appropriate for General Index Control
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ namespace VelraZo.DMPresentation
       // control lines up with the full width of the coding column.
       ctrl.InnerControl.Width = lblDocType.Width + this.DocumentTypes.Width + Math.Abs(lblDocType.Right - this.DocumentTypes.Left);
 
-      if (this.InvokeRequired) // DM CQ #107553 invoke actions against the UI thread
+      if (this.InvokeRequired) // invoke actions against the UI thread
       {
         this.pnlCustom.BeginInvoke(new AddControlDelegate(AddCustomControls), new object[] { ctrl.InnerControl });
       }
@@ -121,7 +121,7 @@ namespace VelraZo.DMPresentation
       
       _sCustomAccessibleDescription = ctrl.InnerControl.AccessibleDescription;
 
-      // DM CQ #104649 - Offset the newly added custom control by the collection of controls available on it by default
+      // Offset the newly added custom control by the collection of controls available on it by default
       pnlCustom.Height = ctrl.InnerControl.Height;
       _helpProvider.SetHelpFile(ctrl.InnerControl, null);
       _helpProvider.SetHelpPage(ctrl.InnerControl, "Classification_ClassificationField.htm");
@@ -154,11 +154,11 @@ namespace VelraZo.DMPresentation
 
         ctrlsToDisplay = new ArrayList();
 
-        // DM CQ #104370 We should keep track of former document type to keep its values
+        // We should keep track of former document type to keep its values
         DocumentType formerDocType = (docTypeFormer == null) ? docType : docTypeFormer;
         bool isKeepValue = !(docTypeFormer == null);
 
-        // DM CQ #104649 Adjust the height of the controls back to default and adjust it post loading of controls
+        // Adjust the height of the controls back to default and adjust it post loading of controls
         pnlControls.Height = 0;
         pnlCustom.Height = 0;
 
@@ -168,7 +168,6 @@ namespace VelraZo.DMPresentation
           CreateControlForIndex(formerDocType, activeDoc, activeIndex, ref CtrlCount, ref ctrlsToDisplay, isKeepValue);
         }
 
-        // DM CQ #104370 
         // If these are documents of different types, we should add the activeIndex from new documentType into controls
         if (docTypeFormer != null)
         {
@@ -181,14 +180,14 @@ namespace VelraZo.DMPresentation
           }
         }
 
-        // DM CQ #104414 - Custom control for all tenants - Adding custom control only when there is custom coding specification
+        // Custom control for all tenants - Adding custom control only when there is custom coding specification
         if (_docManager.ActiveDocument != null && !string.IsNullOrEmpty(_docManager.ActiveDocument.DocType.CustomDisplaySpecificationName))
         {
-          // CQ 85977 - NOBTSch20487 0.3.3 DM- Catch the error thrown from the Middle Layer
+          // Catch the error thrown from the Middle Layer
           ICustomCodingPaneControl custCtrl = null;
           try
           {
-            // CQ 104031: XNET - Updated the code to create a custom control based on the implementation specified in the DM settings options.
+            // Create a custom control based on the implementation specified in the DM settings options.
             custCtrl = CustomCodingPaneControlFactory.CreateCustomCodingPaneControl(this, _docManager);
           }
           catch (Exception ex)
@@ -199,7 +198,7 @@ namespace VelraZo.DMPresentation
               (ex.InnerException ?? ex).Message,
               DMResources.msgDmTitle,
               MessageBoxIcon.Error);
-          } // CQ 85977 - End of change
+          }
 
           // include custom control if the object returned is not null
           if (custCtrl != null)
@@ -215,7 +214,7 @@ namespace VelraZo.DMPresentation
             custCtrl.InnerControl.TabIndex = CtrlCount + 1;
             AddCustomControl(custCtrl);
 
-            // DM CQ #104649 - Offset the newly added custom control by the collection of controls available on it by default
+            // Offset the newly added custom control by the collection of controls available on it by default
             pnlCustom.Top = pnlControls.Height + pnlControls.Location.Y + pnlCustomBuffer.Height;
           }
         }
@@ -253,7 +252,7 @@ namespace VelraZo.DMPresentation
         // get the index for this index id
         Index idx = activeIndex.Parent;
         System.Diagnostics.Trace.Assert(!(idx == null));
-        // DM CQ #103925. Utilize the IIndexControl interface
+        // Utilize the IIndexControl interface
         IIndexControl indexCtrl = _ctrlGenerator.CreateIndexControl(
           idx,
           false,
@@ -265,7 +264,7 @@ namespace VelraZo.DMPresentation
         }
         _dynamicControls.Add(indexCtrl);
 
-        // DM CQ #103925. Utilize the ReadOnlyInCodingPane property and override the used settings in the ReadOnlyControl Generator 
+        // Utilize the ReadOnlyInCodingPane property and override the used settings in the ReadOnlyControl Generator 
         bool bReadOnly = activeIndex.ReadOnlyInCodingPane;
 
         SetControlAvailability(idx, activeDoc, indexCtrl.InnerControl, bReadOnly);
@@ -275,7 +274,7 @@ namespace VelraZo.DMPresentation
         // make it hidden for now, so that in case the any indexes to follow; these aren't visible
         // we'll go about fixing the yPos
         // we'll display this later at the page level
-        // DM CQ #104414 - Custom control for all tenants - Display controls only when all custom controls are loaded
+        // Custom control for all tenants - Display controls only when all custom controls are loaded
         indexCtrl.InnerControl.Hide();
 
         CtrlCount += 1;
@@ -288,7 +287,6 @@ namespace VelraZo.DMPresentation
         int YPos = (CtrlCount != 1) ? (((CtrlCount - 1) * _Y_OFFSET) + pnlCustomBuffer.Height)
           : pnlCustomBuffer.Height;
 
-        // Bug#116701 issue fixed w.r to Yposition update. 
         AddIndexLabel(YPos, activeIndex.Description);
         AddIndexControl(YPos, idx.DisplayType, indexCtrl.InnerControl);
 
@@ -303,7 +301,7 @@ namespace VelraZo.DMPresentation
     private void SetDocumentTypes()
     {
       // set the doc type location
-      this.DocumentTypes.Location = new Point(160, 7); // CQ NOBTSch16533 0.3.1 Bug#85172 - Changed the Y-offset to have a proper gap between dropdown and the edit control.
+      this.DocumentTypes.Location = new Point(160, 7); // The Y-offset gives a proper gap between dropdown and the edit control.
 
       // set the doc type size
       this.DocumentTypes.Size = new Size(this.CalculateControlWidthForString(String.Empty, this.DocumentTypes) + _DROP_DOWN_WIDTH, _COMBO_CTRL_HT);
@@ -319,7 +317,7 @@ namespace VelraZo.DMPresentation
       // Set the position of the Read Only Document Type the same as the DropdownCtrl
       lblReadonlyDocType.Size = this.DocumentTypes.Size;
       lblReadonlyDocType.Location = new Point(this.DocumentTypes.Location.X,
-        this.DocumentTypes.Location.Y + 4); // CQ NOBTSch16533 0.3.1 Bug#85172 - Increase Y-offset to have a proper offset from the dropdown for the readonly edit control.
+        this.DocumentTypes.Location.Y + 4); // The Y-offset gives a proper offset from the dropdown for the readonly edit control.
     }
 
     private void OnSetDocumentTypes(object o, EventArgs e)
@@ -416,10 +414,10 @@ namespace VelraZo.DMPresentation
     /// </summary>
     private void SetControlAvailability(Index idx, DMDocument activeDoc, Control ctrl, bool bReadOnly)
     {
-      // CQ NOBTSch14833 - 101 Disabling controls based on Stamps
+      // Disabling controls based on Stamps
 
       // First check the user permission
-      // CQ NOBTSch16635 0.3.1 Consider the read-only flag as well while setting the availibility
+      // Consider the read-only flag as well while setting the availibility
       if (bReadOnly || !idx.HasUserPermission
         || (DisableControl
           && ((idx.ReadOnlyAfterReceivedStamped && activeDoc.IsReceivedStamped)
@@ -561,7 +559,7 @@ namespace VelraZo.DMPresentation
 
     private void cmdHelp_Click(object sender, EventArgs e)
     {
-      // CQ NOBTSch18595 0.4.1 BUG#94521 - Reference the help file from the help folder.
+      // Reference the help file from the help folder.
 
       // Create the help path we will be using to navigate to the compiled help file.
       string helpPath = string.Format(CultureInfo.InvariantCulture, "{0}\\DM.chm",
@@ -668,7 +666,7 @@ namespace VelraZo.DMPresentation
     protected override void OnMouseWheel(MouseEventArgs e)
     {
       // We're suppressing the standard processing so a scroll action does not
-      // change the selection in combo boxes (DM CQ 93012).
+      // change the selection in combo boxes.
     }
     #endregion // Event Handlers
     #region Routing Tab Methods
@@ -738,7 +736,7 @@ namespace VelraZo.DMPresentation
 
           this.textBoxRouteComments.KeyPress += new KeyPressEventHandler(textBoxRouteComments_KeyPress);
 
-          // CQ #112155: Alternate date format issue
+          // Alternate date formats
           this.dateTimePickerRouteDue.Format = DateTimePickerFormat.Custom;
           // The pickers use the application culture's short date pattern explicitly instead of the
           // default long format.
@@ -1072,7 +1070,7 @@ namespace VelraZo.DMPresentation
 
       }
 
-      // DM CQ # 111862 - TRIM: DOC: Read-only editing of documents within a batch
+      // Read-only editing of documents within a batch
       if (null != _docManager && null != _docManager.ActiveDocument
         && null != _docManager.ActiveDocument.DocType
         && !string.IsNullOrEmpty(_docManager.ActiveDocument.DocType.CustomDisplaySpecificationName))

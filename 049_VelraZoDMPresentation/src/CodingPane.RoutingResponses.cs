@@ -40,8 +40,8 @@ namespace VelraZo.DMPresentation
             Route = 0,
             Respond = 1,
             DisplayActions = 2,
-            ReRoute = 3, //DM1040
-            MissingData = 4, //DM1040
+            ReRoute = 3,
+            MissingData = 4,
         }
 
         private enum RoutingResponseType
@@ -138,7 +138,6 @@ namespace VelraZo.DMPresentation
                 }
                 else if (cboRouteAction.SelectedItem.Equals("Forward"))
                 {
-                    //DM1028 
                     if (cboRouteForward.SelectedIndex != -1)
                     {
                         DataRowView row = (DataRowView)cboRouteForward.SelectedItem;
@@ -210,7 +209,7 @@ namespace VelraZo.DMPresentation
             // at most. If tracking stays InProgress for that long, the loop ends without calling
             // RefreshRoutingControls, so the routing controls are not refreshed here.
             int count = 200;
-            //DM1058..wait until routing has updated the tracking to show that the workflow has ended.
+            //wait until routing has updated the tracking to show that the workflow has ended.
             while (count > 0 && !completed)
             {
                 count--;
@@ -392,7 +391,7 @@ namespace VelraZo.DMPresentation
 
         private void RefreshUIAfterResponding(RoutingTracking tracking, List<Guid> newRecipients)
         {
-            //Defect 2386920.  If the workflow is parallel and no new recipients were added, there is no 
+            //If the workflow is parallel and no new recipients were added, there is no 
             //need to wait for a change to occur to the tracking event, we can just refreh RBR controls.  
             if ((tracking.WorkflowType == RoutingTrackingConstants.WorkflowType.Parallel) && (newRecipients.Count == 0))
             {
@@ -667,14 +666,14 @@ namespace VelraZo.DMPresentation
                             invokeData.DocumentId = cypressId.ToString();
                             _rbrDocumentHelper.RouteDocument(invokeData, RoutingSettingData, cypressId);
                                 
-                            //Due to defect 283908 it is necessary to invoke the update Ui logic AFTER coming back from routing
+                            //It is necessary to invoke the update Ui logic AFTER coming back from routing
                             //Clientless will not currently work with this version, needs a route tracking invoke of the host otherwise
                             //you could get a MessageLoggedIn window pop up and leave 
                             if (_docManager.Documents.CypressAdapter.GetControlType() != CypressAdapter.CypressControlTypes.Clientless)
                             {
                                 UpdateUI(false);
 
-                                //DM1057...set up a timer to update RBR controls in case the other forms has not updated the DB yet.
+                                //set up a timer to update RBR controls in case the other forms has not updated the DB yet.
                                 System.Windows.Forms.Timer refreshRouteTimer = new System.Windows.Forms.Timer();
                                 // The interval comes from the registry. Zero or a negative value
                                 // makes Timer.Interval throw, and that exception is caught by the
@@ -792,7 +791,6 @@ namespace VelraZo.DMPresentation
             }
         }
 
-        //DM1052
         public void ReapplyAvancedFilterCriteria()
         {
             // Re-filtering runs only after the routing lists have been loaded and when prefill on
@@ -869,7 +867,7 @@ namespace VelraZo.DMPresentation
         /// <summary>
         /// Handle Index Changing events and update controls if appropriate
         /// 
-        /// NOTE:This method gets called for any index that has a control, so we need to be carefull. See DM1052
+        /// NOTE:This method gets called for any index that has a control, so we need to be carefull.
         /// </summary>
         private void OnIndexChangeEvent(object sender, IndexChangeEventArgs e)
         {
@@ -961,7 +959,6 @@ namespace VelraZo.DMPresentation
                     IRouteTrackingResults trackingResults = new RouteTrackingResults();
                     tracking = trackingResults.RetrieveTrackingResults(routingTrackingId);
                     ResetDataGridViewRoutActionsDataSource(tracking);
-                    //DM1028
                     dataGridViewRouteActions.Rows[rowIndex].Selected = true;
                 }
                 Cursor = Cursors.Default;

@@ -406,7 +406,6 @@ namespace VelraZo.DMPresentation
 		#region Operator Removal
 		/// <summary>
 		/// Remove Operator who does not have a valid login.
-		/// Fogbugz case 37815.
 		/// </summary>
 		private void RemoveInvalidOperators()
 		{
@@ -571,7 +570,6 @@ namespace VelraZo.DMPresentation
 				if(!InitGroupDropDown())
 					LoadGroupOperators(_lstGrpOperatorsCache[LastGroupName], _lstOperatorsCache.OperatorIdList() );
 
-				//Fix for bug 129546 which was caused by fix to 127243
 				this.ScrollControlIntoView(lblHeader);
 			}
 			else

@@ -111,7 +111,7 @@ namespace VelraZo.DMPresentation
             // No task-operators role is passed at start-up; the helper accepts null here.
             RefreshOperatorsBasedOnDmOperatorsRole(sageRoles, null);
 
-            // STO-13995 - remove invalid operators from Operator List (those that are not available on the network)
+            // remove invalid operators from Operator List (those that are not available on the network)
             this.RemoveInvalidOperators();
 		}
 
@@ -154,7 +154,7 @@ namespace VelraZo.DMPresentation
 
                     SageRole sageRole = SecurityManager.GetSageRoleAndCreateIfDoesNotExist("DM Operators", true, false, "These are the DM Operators.", sageRoles, true);
 
-					//439141 the delayed security role wizard does not add the DM task operators even though it is set so need to create it here 
+					//the delayed security role wizard does not add the DM task operators even though it is set so need to create it here 
 					SageRole dmTaskOps = null;
 					// With Docuvault the task-operators role is created here and given its
 					// default categories. Without Docuvault it is only looked up and may be null.

@@ -11,7 +11,7 @@ using VelraZo.DMCommon;
 namespace VelraZo.DMPresentation
 {
  /// <summary>
- /// CR#017: A class to wrap the ComboBox to be used as a Stamp index control
+ /// A class to wrap the ComboBox to be used as a Stamp index control
  /// Lists the available stamps for selection
  /// </summary>
  public class StampIndexControl : IIndexControl, IDisposable

@@ -451,7 +451,7 @@ namespace VelraZo.DMPresentation
 				{
 					// Refresh Classification pane if not a received stamped doc.
 					//This has to be done to ensure that the classification pane contains only
-					//the classification stamps and no received stamps. CSBR-10582.
+					//the classification stamps and no received stamps.
 					bRefreshControls = !_docManager.ActiveDocument.IsReceivedStamped;
 					
 					try
@@ -1004,7 +1004,7 @@ namespace VelraZo.DMPresentation
 
 								// Turn this flag to false...because we don't want to show the
 								// warning when document type changes between queue changes
-								// (eg: Inbox->Query, Query->Batch) etc as this will be annoying [CSBR-04006].
+								// (eg: Inbox->Query, Query->Batch) etc as this will be annoying.
 								PromptDocTypeChange = false;
 
 								if (!bAnswer)
@@ -1032,7 +1032,7 @@ namespace VelraZo.DMPresentation
         /// </summary>
         private bool CheckForInvoiceDataLossOnDocTypeChange(DMDocument activeDoc, DocumentType docTypeOld, DocumentType docTypeNew)
         {
-            //CSBR-06528: confirm the TS_DM_InvoiceNumber length will not exceed new doc type's limits.
+            //confirm the TS_DM_InvoiceNumber length will not exceed new doc type's limits.
             try
             {
                 activeDoc.CheckForDataLengthProblem("TS_DM_InvoiceNumber", docTypeOld, docTypeNew);

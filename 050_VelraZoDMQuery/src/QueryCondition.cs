@@ -811,7 +811,7 @@ namespace VelraZo.DMQuery
 					//
 					// Any Index with an IdxType of Alpha is a character data type of
 					// varying length (CHAR, VARCHAR). Those values must be enclosed
-					// in single quotes (embedded quotes escaped). [WindowsSecurityManager Bug#33223]
+					// in single quotes (embedded quotes escaped).
 					//
 					inValue = CypressQueryExprHelper.GetQuotedCypressExpression(ComparisonValue);
 					break;

@@ -376,7 +376,7 @@ namespace Sage.Windows.Forms.SyncfusionExtensions
 		[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "The cyclomatic complexity of this method does not made the method difficult to understand.")]
 		private Boolean ProcessKey(Keys key)
         {
-            //Issue 2: ComboBoxAdv doesnot handle many events in TextBox in the overridden ProcessKey method
+            //ComboBoxAdv doesnot handle many events in TextBox in the overridden ProcessKey method
             if (TextBox.ReadOnly)
             {
                 return false;

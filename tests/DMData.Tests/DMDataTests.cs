@@ -16,7 +16,7 @@ using VelraZo.DMInterfaces;
 namespace DMData.Tests
 {
     /// <summary>
-    /// The server side of the two WCF contracts as 006 answers them (006 is hosted in a later issue):
+    /// The server side of the two WCF contracts as 006 answers them:
     /// local persistence under the server folders, the descriptors it received kept for the test.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]

@@ -39,7 +39,7 @@ namespace VelraZo.DMServiceExtensions.NUnit
         // Whichever document the all-documents query returns first gets tagged, so repeated runs
         // may tag different documents if that order changes.
         CypressDocId testId = docIdCollectionDV[0];
-        //Clear all the indexes on this document.  Probably not necessary to do this first but just to test the function, we will do it for now (see: bug # 63020)
+        //Clear all the indexes on this document.  Probably not necessary to do this first but just to test the function, we will do it for now
         dvAdapter.ClearAllIndexes(testId);
 
         //Now set the test indexes on it
