@@ -29,7 +29,7 @@ namespace Sage.Configuration
             }
             catch (TypeLoadException)
             {
-                binding = netTcp ? (Binding)new NetTcpBinding(SecurityMode.None) : new BasicHttpBinding();
+                binding = netTcp ? new NetTcpBinding(SecurityMode.None) : new BasicHttpBinding();
             }
 
             string uri = settings.GetValue(contractName, "Address");
@@ -46,7 +46,7 @@ namespace Sage.Configuration
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static Binding NewContextBinding(bool netTcp)
         {
-            return netTcp ? (Binding)new NetTcpContextBinding(SecurityMode.None) : new BasicHttpContextBinding();
+            return netTcp ? new NetTcpContextBinding(SecurityMode.None) : new BasicHttpContextBinding();
         }
     }
 }

@@ -248,7 +248,7 @@ namespace VelraZo.DMBusiness
         /// <summary>Adds a date as the vault keeps it; an unset date only clears the index.</summary>
         private static void AddDate(DMIndexesCollection idxs, string name, DateTime date)
         {
-            idxs.Add(name, date == DateTime.MinValue ? (object)"" : CypressTypeConverter.GetCypressDate(date));
+            idxs.Add(name, date == DateTime.MinValue ? "" : CypressTypeConverter.GetCypressDate(date));
         }
 
         private static void AddRecipient(DMIndexesCollection idxs, Guid operatorId, string idIndex, string nameIndex)

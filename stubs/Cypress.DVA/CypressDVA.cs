@@ -635,7 +635,7 @@ namespace Cypress.DVA
                 types.Add(int.Parse(stamp.GetAttribute("type"), CultureInfo.InvariantCulture));
                 transparent.Add(int.Parse(stamp.GetAttribute("transparency"), CultureInfo.InvariantCulture));
                 bitmaps.Add(Convert.FromBase64String(stamp.InnerText));
-                data.Add(stamp.HasAttribute("text") ? (object)stamp.GetAttribute("text") : stamp.HasAttribute("data") ? Convert.FromBase64String(stamp.GetAttribute("data")) : null);
+                data.Add(stamp.HasAttribute("text") ? stamp.GetAttribute("text") : stamp.HasAttribute("data") ? Convert.FromBase64String(stamp.GetAttribute("data")) : null);
             }
             stampTypes = types.ToArray();
             transparencies = transparent.ToArray();

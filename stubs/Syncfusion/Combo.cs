@@ -230,7 +230,7 @@ namespace Syncfusion.Windows.Forms.Tools
                 _listControl = value;
                 PopupControl = value;
                 if (value == null) return;
-                Control clicked = value is GridListControl ? (Control)((GridListControl)value).Grid : value;
+                Control clicked = value is GridListControl ? ((GridListControl)value).Grid : value;
                 clicked.MouseDown += OnListMouseDown;
             }
         }

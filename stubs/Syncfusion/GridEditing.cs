@@ -91,7 +91,7 @@ namespace Syncfusion.Windows.Forms.Grid
             get
             {
                 if (_renderer == null && CurrentCell.RowIndex >= 1)
-                    _renderer = IsCombo(GetCellInfo(CurrentCell.RowIndex, CurrentCell.ColIndex)) ? (GridCellRendererBase)new GridComboBoxCellRenderer() : new GridTextBoxCellRenderer();
+                    _renderer = IsCombo(GetCellInfo(CurrentCell.RowIndex, CurrentCell.ColIndex)) ? new GridComboBoxCellRenderer() : new GridTextBoxCellRenderer();
                 return _renderer;
             }
         }
@@ -201,7 +201,7 @@ namespace Syncfusion.Windows.Forms.Grid
             {
                 if (pd.IsReadOnly) return;
                 Type t = Nullable.GetUnderlyingType(pd.PropertyType) ?? pd.PropertyType;
-                object value = string.IsNullOrEmpty(text) && t != typeof(string) ? (object)DBNull.Value : Convert.ChangeType(text, t, CultureInfo.CurrentCulture);
+                object value = string.IsNullOrEmpty(text) && t != typeof(string) ? DBNull.Value : Convert.ChangeType(text, t, CultureInfo.CurrentCulture);
                 if (value is DBNull && !(item is System.Data.DataRowView)) value = null;
                 pd.SetValue(item, value);
             }

@@ -71,7 +71,7 @@ namespace WindowsInstaller
 				for (int c = 0; c < row.Length && c < cells.Length; c++)
 				{
 					if (cells[c].Length == 0) continue;
-					row[c] = t.IsInteger[c] ? (object)int.Parse(cells[c]) : cells[c];
+					row[c] = t.IsInteger[c] ? int.Parse(cells[c]) : cells[c];
 				}
 				t.Rows.Add(row);
 			}
@@ -164,7 +164,7 @@ namespace WindowsInstaller
 			IOrderedEnumerable<object[][]> ordered = null;
 			foreach (int[] o in _orderBy)
 			{
-				Func<object[][], IComparable> key = r => (IComparable)r[o[0]][o[1]] ?? (_tables[o[0]].IsInteger[o[1]] ? (IComparable)int.MinValue : "");
+				Func<object[][], IComparable> key = r => (IComparable)r[o[0]][o[1]] ?? (_tables[o[0]].IsInteger[o[1]] ? int.MinValue : "");
 				ordered = ordered == null ? rows.OrderBy(key) : ordered.ThenBy(key);
 			}
 			_result = new Queue<object[]>((ordered ?? rows).Select(r => _select.Select(s => r[s[0]][s[1]]).ToArray()));

@@ -73,7 +73,7 @@ namespace DMSettings.Tests
             XmlDocument context = new XmlDocument();
             context.LoadXml((string)state["ContextXml"]);
             string text = context.DocumentElement.GetAttribute("Text");
-            state["ReturnValue"] = new MessageTypeDescriptorReader(xmlTypeDescriptor).MessageId == "IsShown" ? (object)(text == "yes") : text;
+            state["ReturnValue"] = new MessageTypeDescriptorReader(xmlTypeDescriptor).MessageId == "IsShown" ? text == "yes" : text;
             return new SuccessResponse("TextService").Xml;
         }
     }
