@@ -10,8 +10,7 @@ namespace Sage.Xml
     {
         public static bool AttributeExists(XPathNodeIterator iterator, string attributeName)
         {
-            XPathNavigator navigator = iterator.Current.Clone();
-            return navigator.MoveToAttribute(attributeName, string.Empty);
+            return iterator.Current.Clone().MoveToAttribute(attributeName, string.Empty);
         }
 
         /// <summary>

@@ -558,8 +558,7 @@ namespace Cypress.DVA
             foreach (XmlElement doc in docs.DocumentElement.SelectNodes("document"))
             {
                 if (doc.GetAttribute("kind") != kind) continue;
-                XmlElement current = doc;
-                if (filter.Matches(name => ValuesOf(current, name)))
+                if (filter.Matches(name => ValuesOf(doc, name)))
                     ids.Add(int.Parse(doc.GetAttribute("id"), CultureInfo.InvariantCulture));
             }
             if (maxHits >= 0 && ids.Count > maxHits)
