@@ -52,7 +52,7 @@ namespace VelraZo.DMInstaller {
                 cypDvaAdapterRecipients.Connect("DocuVault", "127.0.0.1");
 
                 // The vault list is read once. Names generated during this run are not added to
-                // it; they are checked separately against the names already assigned.
+                // it; new names are also checked against the names already assigned.
                 CypressRecipientCollection cypRecipientsInDV = cypDvaAdapterRecipients.GetRecipientsFromDV();
 
                 // Search operators in upgraded Document Management xml and
@@ -106,17 +106,18 @@ namespace VelraZo.DMInstaller {
         /// </summary>
         /// <param name="recipName">Recipient name to strip and de-confilct.</param>
         /// <param name="recipsInDv">List of recipients that already exist in Document Vault.</param>
+        /// <param name="recipsToRename">Renames made earlier in this run, whose new names are taken too.</param>
         private string StripIllegalRecipientNameCharsAndEnsureUnique(
-            string recipName, CypressRecipientCollection recipsInDv) {
+            string recipName, CypressRecipientCollection recipsInDv, Collection<StringPair> recipsToRename) {
 
             string strStrippedRecipName = CypressRecipientCommon.StripIllegalRecipientNameChars(recipName);
             string strNewName = strStrippedRecipName;
 
             // Check to make sure the new name doesn't clash with an existing recipient
             int i = 0;
-            // The clash check is only against the vault. For example, "Ann" taken gives "Ann_1",
-            // then "Ann_2" if that is also taken.
-            while (recipsInDv.Contains(strNewName)) {
+            // The clash check is against the vault and the names given earlier in this run. For
+            // example, "Ann" taken gives "Ann_1", then "Ann_2" if that is also taken.
+            while (recipsInDv.Contains(strNewName) || IsNameAlreadyAssigned(strNewName, recipsToRename)) {
                 i++;
                 strNewName = string.Format(
                     CultureInfo.InvariantCulture, "{0}_{1}", strStrippedRecipName, i);
@@ -157,14 +158,7 @@ namespace VelraZo.DMInstaller {
 
                     if (!CypressRecipientCommon.IsRecipientNameValid(strRecipName)) {
                         string strNewRecipName = StripIllegalRecipientNameCharsAndEnsureUnique(
-                            strRecipName, recipsInDv);
-                        string strStrippedRecipName = CypressRecipientCommon.StripIllegalRecipientNameChars(strRecipName);
-                        int suffix = 0;
-                        while (recipsInDv.Contains(strNewRecipName) || IsNameAlreadyAssigned(strNewRecipName, recipsToRename)) {
-                            suffix++;
-                            strNewRecipName = string.Format(
-                                CultureInfo.InvariantCulture, "{0}_{1}", strStrippedRecipName, suffix);
-                        }
+                            strRecipName, recipsInDv, recipsToRename);
 
                         if (context != null) {
                             context.WriteLine(string.Format(
