@@ -376,9 +376,9 @@ class SMLocationTarget : TSCustomDataTarget
 			MessageTypeDescriptor fd = new MessageTypeDescriptor( "SMCommCenterRequest" ); 
 			fd.ExtendedXml = string.Format(System.Globalization.CultureInfo.InvariantCulture,
 				SMCommCenterRequestFormat,
-				System.Security.SecurityElement.Escape( this.AccountingDataFolder ),
-				System.Security.SecurityElement.Escape( this.AccountingUid ),
-				System.Security.SecurityElement.Escape( this.AccountingPwd ));
+				XmlStringEscape.Escape( this.AccountingDataFolder ),
+				XmlStringEscape.Escape( this.AccountingUid ),
+				XmlStringEscape.Escape( this.AccountingPwd ));
 
 			return fd.Xml;
 			}
