@@ -244,10 +244,10 @@ namespace DocuVaultServices
             else
             {
                 // Required roles such as DMUser and document-type roles are kept and only have the
-                // user added or removed; a user not belonging in the role is removed from it.
+                // user added or removed; a deleted user or one not belonging in the role is removed from it.
                 if (requiredRole || !userDeleted) //if required or if we aren't marking for delete
                 {
-                    AddOrUpdateUser(role, opDetails, perms, role.MemberList, !userBelongsInRole);
+                    AddOrUpdateUser(role, opDetails, perms, role.MemberList, userDeleted || !userBelongsInRole);
                 }
                 else
                 {

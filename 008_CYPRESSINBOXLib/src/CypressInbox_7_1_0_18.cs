@@ -2,10 +2,10 @@ namespace CYPRESSINBOXLib {
 #if DUPLICATE_TYPES // built once: Interop.CYPRESSINBOXLib.cs and _DCypressInboxEvents_SinkHelper.cs hold the shapes 002 and 040 use
     /// <summary>
     /// The outgoing interface the sink helper implements. ComVisible(false) keeps it out of type
-    /// library export, and InterfaceIsIUnknown declares it as IUnknown-based rather than dispatch.
+    /// library export, and InterfaceIsIDispatch declares it as the dispatch interface the control fires through.
     /// </summary>
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("579ABFAA-8486-11D3-8C1B-0060085A03E4")]
     public interface _DCypressInboxEvents {
     }

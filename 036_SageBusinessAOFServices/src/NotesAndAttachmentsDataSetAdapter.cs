@@ -223,8 +223,9 @@ namespace Sage.Business.AOF.Services
                                     drNewRow.Delete();
                                     break;
                                 case DataRowState.Modified:
-                                    // SetModified() only has an effect on an Unchanged row, so a canonical
-                                    // row that is already Added or Modified keeps its current state.
+                                    // SetModified() only has an effect on an Unchanged row, so the row
+                                    // just added is accepted first.
+                                    drNewRow.AcceptChanges();
                                     if (drNewRow.RowState == DataRowState.Unchanged)
                                     {
                                         drNewRow.SetModified();

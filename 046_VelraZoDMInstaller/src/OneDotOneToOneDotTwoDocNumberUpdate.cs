@@ -122,10 +122,6 @@ namespace VelraZo.DMInstaller
                         newIndexID = CypressIndexCommon.StripIllegalIndexNameChars(newIndexID, "");
                     }
 
-                    // The document's reference is set before the uniqueness suffix is added, so it
-                    // keeps the unsuffixed ID even when the definition gets "_2".
-                    docTypeIndexNode.Attributes["IndexID"].Value = newIndexID;
-
                     // Suffixes append to the previous result, e.g. "X" then "X_2" then "X_2_3".
                     short number = 2;
                     while (IndexExistsInDMXml((newIndexID), indexDefinitionsNode))
@@ -134,6 +130,10 @@ namespace VelraZo.DMInstaller
                             string.Format(CultureInfo.InvariantCulture, "{0}_{1}", newIndexID, number);
                         number++;
                     }
+
+                    // The document's reference is set after the uniqueness suffix is added, so it
+                    // names the new definition even when that gets "_2".
+                    docTypeIndexNode.Attributes["IndexID"].Value = newIndexID;
 
                     // Create a new job number index used the data from TS_DM_DocNumber
                     //

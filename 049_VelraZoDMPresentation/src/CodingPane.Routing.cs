@@ -417,8 +417,8 @@ namespace VelraZo.DMPresentation
           else
             dataGridViewRouteRecipients["UseAlternate", rowIndex].ReadOnly = false;
         }
-        // GetThresholdValue reports through selectionAvailable whether a value could be read. When
-        // it can't, the display is refreshed with null instead of a number.
+        // GetThresholdValue sets selectionAvailable when the threshold value still needs to be set,
+        // i.e. none could be read; the display is then refreshed with null instead of a number.
         bool selectionAvailable = false;
         double val = GetThresholdValue(ref selectionAvailable);
         if (selectionAvailable)

@@ -309,9 +309,10 @@ namespace VelraZo.DMPresentation
             testSMTP.AccountName = txtSMTPAccountName.Text;
             testSMTP.FromAddress = txtDfltEmail.Text;
             testSMTP.Password = txtSMTPAccountPassword.Text;
-            // Convert.ToInt16 throws on empty text or a value above 32767, so a port such as 40000
-            // fails here even though it passes the five-character limit.
-            testSMTP.Port = System.Convert.ToInt16(txtEPort.Text);
+            // As in UpdateEmailNotification, an empty port box leaves the dialog's port unchanged;
+            // any five-digit port is read.
+            if (txtEPort.Text.Trim().Length > 0)
+                testSMTP.Port = int.Parse(txtEPort.Text, Thread.CurrentThread.CurrentCulture);
             testSMTP.ServerName = txtSMTPServer.Text;
             testSMTP.ShowDialog();
         }

@@ -84,12 +84,12 @@ namespace VelraZo.DMQuery
                 else if (diffInParensCount < 0)
                 {
                     //Else if Parentheses Right is greater than left parentheses:
+                    //Add a Condition Evaluator Pred in QC to top, once
+                    evalStack.Peek().Add(new ConditionEvaluator(qc));
+
                     //A. for each of the difference:
                     for (int i = 0; i > diffInParensCount; i--)
                     {
-                        //Add a Condition Evaluator Pred in QC to top
-                        evalStack.Peek().Add(new ConditionEvaluator(qc));
-
                         //Pop container C
                         ConditionsEvaluator poppedContainer = evalStack.Pop();
 

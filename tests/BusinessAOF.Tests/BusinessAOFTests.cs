@@ -214,6 +214,14 @@ namespace BusinessAOF.Tests
             stale.Tables[0].Rows[0]["Notes"] = "changed";
             Write("EntityData", "VendorNotes", "VendorId,Notes", "V1", "changed elsewhere");
             Assert.Throws<DataUpdateException>(() => service.UpdateNotes(vendor, stale));
+
+            // A changed record gives changed notes.
+            DataSet record = new DataSet();
+            record.Tables.Add().Columns.Add("Notes");
+            record.Tables[0].Rows.Add("first|second").AcceptChanges();
+            record.Tables[0].Rows[0]["Notes"] = "first|changed";
+            DataSet canonical = NotesAndAttachmentsDataSetAdapter.GetCanonicalDataSetFromPervasiveDataSet(record, "Notes");
+            Assert.AreEqual(DataRowState.Modified, canonical.Tables[0].Rows[1].RowState);
         }
 
         [Test]

@@ -232,6 +232,20 @@ namespace DMInstaller.Tests
             Assert.AreEqual("vendor's bill_custom_1", doc.SelectSingleNode("//Document/@Description").Value);
         }
 
+        /// <summary>1.2's job number index meets a custom index of that ID: the job type takes the suffixed new one.</summary>
+        [Test]
+        public void DocNumberStepPointsTheTypeAtItsNewIndexWhenTheIdIsTaken()
+        {
+            EmptyVault();
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<DocumentManagementConfiguration><IndexDefinitions><Index IndexID='TS_DM_DocNumber'><DisplaySpecification Type='TextBox'><Description Value='Doc number' /></DisplaySpecification></Index>"
+                + "<Index IndexID='TS_DM_JobNumber'><DisplaySpecification Type='TextBox'><Description Value='Custom' /></DisplaySpecification></Index></IndexDefinitions>"
+                + "<DocumentTypes><Document DocumentID='DocJob' Description='Job'><Index IndexID='TS_DM_DocNumber' /></Document></DocumentTypes></DocumentManagementConfiguration>");
+            new OneDotOneToOneDotTwoDocNumberUpdate().Upgrade(doc, null, null);
+            Assert.AreEqual("TS_DM_JobNumber_2", doc.SelectSingleNode("//Document/Index/@IndexID").Value);
+            Assert.AreEqual("Job Number", doc.SelectSingleNode("//IndexDefinitions/Index[@IndexID='TS_DM_JobNumber_2']/DisplaySpecification/Description/@Value").Value);
+        }
+
         /// <summary>An operator and a group of the same invalid name: each gets its own new name.</summary>
         [Test]
         public void OperatorNameCleanupGivesTwoRecipientsOfOneStrippedNameDistinctNames()

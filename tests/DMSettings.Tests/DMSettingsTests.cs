@@ -310,6 +310,18 @@ namespace DMSettings.Tests
             doc.Set("TS_AP_InvoiceDate", new DateTime(2024, 2, 10).ToOADate());
             Assert.IsTrue(filter.EvaluateCriteria(query.ToXmlString(), doc));
 
+            // A last condition that closes two groups: Bolt and (late or (Acme and very late)).
+            Query nested = new Query();
+            nested.IndexListReference = indexes;
+            nested.AddCondition("TS_AP_VendorName", ComparisonOperators.Is, "Bolt");
+            nested.AddCondition(JoinOperators.And, "TS_AP_InvoiceDate", ComparisonOperators.IsAfter, "2024-01-31");
+            nested.AddCondition(JoinOperators.Or, "TS_AP_VendorName", ComparisonOperators.Is, "Acme");
+            nested.AddCondition(JoinOperators.And, "TS_AP_InvoiceDate", ComparisonOperators.IsAfter, "2024-03-31");
+            nested.GetCondition(1).NumLeftParends = 1;
+            nested.GetCondition(2).NumLeftParends = 1;
+            nested.GetCondition(3).NumRightParends = 2;
+            Assert.IsTrue(filter.EvaluateCriteria(nested.ToXmlString(), doc));
+
             QueryFileWriter writer = new QueryFileWriter(query);
             writer.ForceSave();
             Assert.AreEqual(2, new LocalQueryFolderReader(indexes).ReadQuery(Query.QueryType.UserQuery, "Acme or late").NumConditions());

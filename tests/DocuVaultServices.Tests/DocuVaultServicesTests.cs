@@ -279,6 +279,16 @@ namespace DocuVaultServices.Tests
                 string export = Export((Cypress.DVA.DvaExportTypes)Enum.Parse(typeof(Cypress.DVA.DvaExportTypes), kind[0]), kind[1]);
                 StringAssert.Contains(kind[2], export, kind[0]);
             }
+
+            // An operator marked deleted leaves the roles that stay (DMUser, the document types) too.
+            XmlDocument deleted = new XmlDocument();
+            deleted.Load(_settingsFile);
+            ((XmlElement)deleted.SelectSingleNode("//Operator[@LogonID='jdoe']")).SetAttribute("Delete", "true");
+            VelraZo.CypressDVAAdapters.CypressDvaAdapterResources adapter = new VelraZo.CypressDVAAdapters.CypressDvaAdapterResources();
+            adapter.Connect("DocuVault", "127.0.0.1");
+            new RoleManager("DocuVault").Configure(adapter, true, deleted);
+            adapter.Disconnect();
+            StringAssert.DoesNotContain("account_name=\"jdoe\"", Export(Cypress.DVA.DvaExportTypes.Role, "DocuVault_roles.xml"));
         }
         static string Synch(string targetId, string key, string value, params string[] more)
         {
