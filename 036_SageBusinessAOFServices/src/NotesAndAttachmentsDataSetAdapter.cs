@@ -226,10 +226,7 @@ namespace Sage.Business.AOF.Services
                                     // SetModified() only has an effect on an Unchanged row, so the row
                                     // just added is accepted first.
                                     drNewRow.AcceptChanges();
-                                    if (drNewRow.RowState == DataRowState.Unchanged)
-                                    {
-                                        drNewRow.SetModified();
-                                    }
+                                    drNewRow.SetModified();
                                     break;
                                 default:
                                     drNewRow.AcceptChanges();
