@@ -196,7 +196,8 @@ namespace Sage.Business.AOF.Services
                     // ignored.
                     DataRow drPervasive = pervasiveNoteTable.Rows[0];
 
-                    string rowValue = drPervasive[fieldName].ToString();
+                    // A deleted row's list is only readable through the Original version.
+                    string rowValue = (drPervasive.RowState == DataRowState.Deleted ? drPervasive[fieldName, DataRowVersion.Original] : drPervasive[fieldName]).ToString();
                     // A null or empty list field produces no canonical rows, so an empty list
                     // never shows up as one blank row.
                     if (!String.IsNullOrEmpty(rowValue))
@@ -215,11 +216,12 @@ namespace Sage.Business.AOF.Services
                             //the row been deleted AFTER the columns been copied
                             dsCanonical.Tables[0].Rows.Add(drNewRow);
                             // Each canonical row takes on the pervasive row's state: deleted rows
-                            // are added and then deleted, and an unchanged source gives unchanged
-                            // rows.
+                            // are added, accepted and then deleted (deleting a row that is only
+                            // added would remove it), and an unchanged source gives unchanged rows.
                             switch (drPervasive.RowState)
                             {
                                 case DataRowState.Deleted:
+                                    drNewRow.AcceptChanges();
                                     drNewRow.Delete();
                                     break;
                                 case DataRowState.Modified:

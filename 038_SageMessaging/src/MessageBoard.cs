@@ -79,8 +79,8 @@ namespace Sage.Messaging
             }
             catch (Exception e)
             {
+                // Logged only: this runs on a pool thread, where a rethrow would end the process.
                 EventLogger.LogException(e);
-                throw;
             }
         }
 

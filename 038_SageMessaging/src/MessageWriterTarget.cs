@@ -130,7 +130,7 @@ namespace Sage.Messaging
                 tw.WriteAttributeString("SourceType", "string");
 
                 //Write Argument
-                tw.WriteRaw(argument.ToString());
+                tw.WriteString(argument.ToString());
 
                 //Write end element Argument
                 tw.WriteEndElement();

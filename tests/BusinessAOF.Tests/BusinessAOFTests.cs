@@ -222,6 +222,11 @@ namespace BusinessAOF.Tests
             record.Tables[0].Rows[0]["Notes"] = "first|changed";
             DataSet canonical = NotesAndAttachmentsDataSetAdapter.GetCanonicalDataSetFromPervasiveDataSet(record, "Notes");
             Assert.AreEqual(DataRowState.Modified, canonical.Tables[0].Rows[1].RowState);
+            // A deleted record gives deleted notes.
+            record.Tables[0].AcceptChanges();
+            record.Tables[0].Rows[0].Delete();
+            canonical = NotesAndAttachmentsDataSetAdapter.GetCanonicalDataSetFromPervasiveDataSet(record, "Notes");
+            Assert.AreEqual(DataRowState.Deleted, canonical.Tables[0].Rows[1].RowState);
         }
 
         [Test]

@@ -132,6 +132,21 @@ namespace BusinessCRE.Tests
         }
 
         [Test]
+        public void AggregatesOfADecimalColumnSkipItsNullCells()
+        {
+            Func<Action<DataSet>, object> run = aggregate =>
+            {
+                DataSet set = Numbers(typeof(decimal), 2.5m, DBNull.Value, 7.5m);
+                aggregate(set);
+                return set.Tables[0].Rows[0][0];
+            };
+            Assert.AreEqual(10.0, run(s => Aggregates.SUM(s, "N")));
+            Assert.AreEqual(5.0, run(s => Aggregates.AVG(s, "N")));
+            Assert.AreEqual(2.5m, run(s => Aggregates.MIN(s, "N")));
+            Assert.AreEqual(7.5m, run(s => Aggregates.MAX(s, "N")));
+        }
+
+        [Test]
         public void SumOfACharColumnIsZeroNotACastError()
         {
             DataSet set = Numbers(typeof(char), 'a', 'b');

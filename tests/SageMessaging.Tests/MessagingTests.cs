@@ -132,7 +132,7 @@ namespace SageMessaging.Tests
             string[] earlier = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*WriterJob_*.xml");
             MessageTypeDescriptor mtd = new MessageTypeDescriptor("WriterJob");
             mtd["Order"] = "42";
-            string response = new XmlMessageWriterTarget().ReceiveMessage(mtd.Xml, "<Note>hello</Note>");
+            string response = new XmlMessageWriterTarget().ReceiveMessage(mtd.Xml, "Tom & <Jerry>");
             Assert.IsFalse(MessageResponse.Create("Writer", response).IsError, response);
 
             string file = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*WriterJob_*.xml").Except(earlier).Single();
@@ -140,7 +140,7 @@ namespace SageMessaging.Tests
             written.LoadXml(File.ReadAllText(file));
             File.Delete(file);
             Assert.AreEqual("42", written.SelectSingleNode("/Message/MessageTypeDescriptor/@Order").Value);
-            Assert.AreEqual("hello", written.SelectSingleNode("/Message/Argument[@SourceType='string']/Note").InnerText);
+            Assert.AreEqual("Tom & <Jerry>", written.SelectSingleNode("/Message/Argument[@SourceType='string']").InnerText);
         }
 
         [Test]

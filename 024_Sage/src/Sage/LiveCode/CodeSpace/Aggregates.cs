@@ -32,17 +32,22 @@ namespace Sage.LiveCode.CodeSpace
             }
 
             double sum = 0;
+            int valueCount = 0;
 
             if (dt.Rows.Count != 0)
             {
                 foreach (DataRow row in dt.Rows)
                 {
-                    // A DBNull value makes this conversion throw.
+                    // Null cells are skipped and not counted.
+                    if (row.IsNull(fieldName))
+                        continue;
                     double val = (double)Convert.ChangeType(row[fieldName], typeof(double));
                     sum += val;
+                    valueCount++;
                 }
-                // Empty tables skip the division, so the average is 0 rather than NaN.
-                sum /= dt.Rows.Count;
+                // Tables without values skip the division, so the average is 0 rather than NaN.
+                if (valueCount != 0)
+                    sum /= valueCount;
             }
 
 
@@ -65,7 +70,6 @@ namespace Sage.LiveCode.CodeSpace
                 return;
             }
 
-            // Decimal is not in the number list, so a decimal column sums to 0.
             if (!Aggregates.IsNumberType(dc.DataType))
             {
                 UpdateDataSetWithValue(dataSet, "SUM_RESULTS", typeof(double), 0);
@@ -76,6 +80,8 @@ namespace Sage.LiveCode.CodeSpace
 
             foreach (DataRow row in dt.Rows)
             {
+                if (row.IsNull(fieldName))
+                    continue;
                 double val = (double)Convert.ChangeType(row[fieldName], typeof(double));
                 sum += val;
             }
@@ -117,10 +123,10 @@ namespace Sage.LiveCode.CodeSpace
                 return;
             }
             ArrayList arrayList = new ArrayList();
+            // Null cells are left out: ArrayList sorting throws on DBNull among numbers.
             foreach (DataRow row in dt.Rows)
-                arrayList.Add(row[selectField]);
-            // ArrayList sorting throws if the values are not mutually comparable, such as DBNull
-            // among numbers.
+                if (!row.IsNull(selectField))
+                    arrayList.Add(row[selectField]);
             arrayList.Sort();
             if (arrayList.Count != 0)
                 UpdateDataSetWithValue(dataSet, "MIN_RESULTS", dc.DataType, arrayList[0]);
@@ -145,7 +151,8 @@ namespace Sage.LiveCode.CodeSpace
             }
             ArrayList arrayList = new ArrayList();
             foreach (DataRow row in dt.Rows)
-                arrayList.Add(row[selectField]);
+                if (!row.IsNull(selectField))
+                    arrayList.Add(row[selectField]);
             arrayList.Sort();
             if (arrayList.Count != 0)
                 UpdateDataSetWithValue(dataSet, "MAX_RESULTS", dc.DataType, arrayList[arrayList.Count - 1]);
@@ -165,14 +172,14 @@ namespace Sage.LiveCode.CodeSpace
         }
 
         /// <summary>
-        /// Decimal, signed byte and char do not count as numeric here.
+        /// Signed byte and char do not count as numeric here.
         /// </summary>
         private static bool IsNumberType(Type t)
         {
             bool numberType = false;
             if ((t == typeof(double)) || (t == typeof(UInt32)) || (t == typeof(Int32)) || (t == typeof(UInt16)) ||
                 (t == typeof(UInt64)) || (t == typeof(Int16)) || (t == typeof(Int64)) || (t == typeof(float)) ||
-                (t == typeof(byte)) )
+                (t == typeof(byte)) || (t == typeof(decimal)) )
                 numberType = true;
             return (numberType);
         }
