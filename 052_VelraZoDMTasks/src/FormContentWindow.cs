@@ -269,10 +269,10 @@ namespace VelraZo.DMTasks
 
         protected virtual void DoCleanUpOnClose(bool closeContentWindow)
         {
-            // The count is decremented whether or not the form was ever created.
-            _dmContentWindowCount--;
+            // Only a window whose form was created (and not yet cleaned up) was counted.
             if (_contentWindow != null)
             {
+                _dmContentWindowCount--;
                 UnregisterTask();
                 SendTaskExitMessage();
                 // The handler is detached before Close so that FormClosedHandler does not re-enter

@@ -179,14 +179,17 @@ namespace DMTasks.Tests
             Assert.IsTrue(changed.WaitOne(10000));
         }
 
-        /// <summary>A query window whose screen was never made closes when asked.</summary>
+        /// <summary>A query window whose screen was never made closes when asked, leaving the count of open form windows alone.</summary>
         [Test, Order(5)]
         public void QueryWindowWithoutItsScreenCloses()
         {
             IContentWindow window = (IContentWindow)Activator.CreateInstance(typeof(QueryTask).Assembly.GetType("VelraZo.DMTasks.QueryContentWindow"), true);
             window.Initialize(_shell);
             Assert.IsTrue(window.CanClose());
+            System.Reflection.FieldInfo count = window.GetType().BaseType.GetField("_dmContentWindowCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            int before = (int)count.GetValue(null);
             window.Close();
+            Assert.AreEqual(before, count.GetValue(null), "a window whose form was never made was never counted");
         }
 
         /// <summary>

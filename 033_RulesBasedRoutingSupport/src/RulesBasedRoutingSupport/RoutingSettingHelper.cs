@@ -218,12 +218,12 @@ namespace RulesBasedRoutingSupport
         {
             if (suiteManager != null)
             {
-                // Both statics hold the same object, so after the first release the second may act
-                // on an already released wrapper. Only a runtime callable wrapper has a COM
-                // reference to release.
+                // Both statics hold the same object, so it is released once and both are cleared.
+                // Only a runtime callable wrapper has a COM reference to release.
                 if (Marshal.IsComObject(suiteManager))
                     Marshal.ReleaseComObject(suiteManager);
                 suiteManager = null;
+                objectFactory = null;
             }
             if (objectFactory != null)
             {
