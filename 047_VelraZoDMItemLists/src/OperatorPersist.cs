@@ -316,7 +316,8 @@ namespace VelraZo.DMItemLists
         {
             // Only direct children of Operators are searched, and the first match wins.
             // Comparisons are exact and case-sensitive, with a null logonId or domain compared as
-            // "". An element lacking a Domain attribute never matches, even for an empty domain.
+            // "". An element without a Domain attribute (SaveTo omits an empty domain) counts as
+            // domain "".
             foreach (XmlNode child in operators.ChildNodes)
             {
                 XmlElement element = child as XmlElement;
@@ -324,7 +325,6 @@ namespace VelraZo.DMItemLists
                     && element.Name == OPERATOR_ELEMENT
                     && element.HasAttribute("LogonID")
                     && element.GetAttribute("LogonID") == (logonId ?? "")
-                    && element.HasAttribute("Domain")
                     && element.GetAttribute("Domain") == (domain ?? ""))
                 {
                     return element;

@@ -119,11 +119,11 @@ namespace VelraZo.DMPresentation
                 TextBox ctl = (TextBox)this.InnerControl;
                 try
                 {
-                    // Incoming text is normalised to two decimals, so for example "5" becomes
-                    // "5.00" in an invariant-like culture. Unparsable input leaves the current
-                    // text unchanged, with no error raised.
+                    // Incoming text is read in the current culture and shown with two decimals
+                    // after a point, as the field is typed and parsed, so "5" becomes "5.00".
+                    // Unparsable input leaves the current text unchanged, with no error raised.
                     double d = Convert.ToDouble(value, System.Threading.Thread.CurrentThread.CurrentCulture);
-                    ctl.Text = d.ToString("0.00", System.Threading.Thread.CurrentThread.CurrentCulture);
+                    ctl.Text = d.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -147,8 +147,8 @@ namespace VelraZo.DMPresentation
                 try
                 {
                     // Returns a boxed double. Empty or unparsable text yields null, which callers
-                    // treat as "no value".
-                    double cypressValue = Convert.ToDouble(ctl.Text, System.Threading.Thread.CurrentThread.CurrentCulture);
+                    // treat as "no value". The field's decimal sign is always a point.
+                    double cypressValue = Convert.ToDouble(ctl.Text, System.Globalization.CultureInfo.InvariantCulture);
                     return cypressValue;
                 }
                 catch (Exception)
@@ -178,7 +178,7 @@ namespace VelraZo.DMPresentation
                 {
                     // Any parse failure falls into the catch below, which drops the last
                     // character. For example, "12a" becomes "12".
-                    double d = (double)double.Parse(this.InnerControl.Text, System.Threading.Thread.CurrentThread.CurrentCulture);
+                    double d = (double)double.Parse(this.InnerControl.Text, System.Globalization.CultureInfo.InvariantCulture);
 
                     int pos = this.InnerControl.Text.LastIndexOf('.');
                     //decimal point not provided yet
@@ -188,7 +188,7 @@ namespace VelraZo.DMPresentation
 
                         // Rewriting from the parsed double normalises the text, for example
                         // dropping leading zeros: "007" becomes "7".
-                        dInt = d.ToString(System.Threading.Thread.CurrentThread.CurrentCulture);
+                        dInt = d.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                         // IndexRef.Length caps the count of integer digits. Negative numbers get
                         // one extra character for the sign. For example, with Length 3, "12345"
@@ -229,7 +229,7 @@ namespace VelraZo.DMPresentation
                                 // than truncated. For example, "1.236" becomes "1.24" ("f" gives
                                 // two decimals by default).
                                 double db = Math.Round(d, 2);
-                                this.InnerControl.Text = db.ToString("f", System.Threading.Thread.CurrentThread.CurrentCulture);
+                                this.InnerControl.Text = db.ToString("f", System.Globalization.CultureInfo.InvariantCulture);
                                 TextBox tb = this.InnerControl as TextBox;
                                 tb.SelectionStart = tb.Text.Length;
                             }
@@ -358,7 +358,7 @@ namespace VelraZo.DMPresentation
                 {                  
                     // This is only a parse check. Failure selects all the text and cancels, so
                     // focus stays in the field until the text parses or is emptied.
-                    double val = (double)double.Parse(this.InnerControl.Text, System.Threading.Thread.CurrentThread.CurrentCulture);
+                    double val = (double)double.Parse(this.InnerControl.Text, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch

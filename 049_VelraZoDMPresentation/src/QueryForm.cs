@@ -1087,8 +1087,9 @@ namespace VelraZo.DMPresentation
                 this.Cursor = Cursors.Default;
             }
             // A nonzero modal parent window runs the search at once, so the form opens on results
-            // rather than on the conditions.
-            if( _modalParentWindow != 0 )
+            // rather than on the conditions. A query that failed to load is not run: the design
+            // panel shows its load error and disables Find Now instead.
+            if( _modalParentWindow != 0 && _query != null )
             {
                 DoQuery() ;
             }

@@ -330,19 +330,20 @@ namespace VelraZo.DMQuery
         /// <summary>
         /// One XmlDocument is reused for every query. Each LoadXml call replaces the previous
         /// content, so no query may keep a reference into the document after CreateQuery returns.
-        /// If any definition fails to parse, the exception leaves queryCollection as a partial
-        /// collection that is no longer null, and the getter will not refill it.
+        /// The collection is built in a local and assigned only when every definition has parsed,
+        /// so a parse failure leaves queryCollection unchanged and the getter tries again.
         /// </summary>
         private void FillCollection( DMInterfaces.IXmlFileInfo[] queryArray, ref QueryCollection queryCollection )
         {
             XmlDocument doc = new XmlDocument();
             
-            queryCollection = new QueryCollection();
+            QueryCollection collection = new QueryCollection();
             foreach ( DMInterfaces.IXmlFileInfo qInfo in queryArray )
             {
                 Query query = CreateQuery( doc, qInfo );               
-                queryCollection.Add( query ); 
+                collection.Add( query ); 
             }
+            queryCollection = collection;
         }
 
         /// <summary>

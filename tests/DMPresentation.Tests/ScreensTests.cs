@@ -304,6 +304,27 @@ namespace DMPresentation.Tests
             }
         }
 
+        /// <summary>A query opened by a name that cannot be read: the screen shows its load error and runs no search, even one asked for on opening.</summary>
+        [Test]
+        public void QueryScreenOfAnUnreadableQueryRunsNoSearch()
+        {
+            Exception thrown = null;
+            System.Threading.ThreadExceptionEventHandler record = (s, e) => thrown = e.Exception;
+            Application.ThreadException += record;
+            try
+            {
+                using (QueryForm form = new QueryForm("Missing", Query.QueryType.UserQuery, TestRoot.Manager(), QueryForm.QueryWindowStyle.StandaloneWindow))
+                {
+                    form.ModalParentWindow = 1;
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.That(form.Query, Is.Null);
+                    Assert.That(thrown, Is.Null);
+                }
+            }
+            finally { Application.ThreadException -= record; }
+        }
+
         /// <summary>The query screen, shown, over a new query of the settings' query indexes with the conditions added.</summary>
         static QueryForm ShowQueryScreen(Action<Query> addConditions, out Query query)
         {
@@ -839,6 +860,27 @@ namespace DMPresentation.Tests
                 IIndexControl date = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_InvoiceDate"]);
                 date.Value = "3/14/2026";
                 Assert.That(date.Value, Is.EqualTo("3/14/2026"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>On a comma-decimal machine a number field reads a typed point as the decimal point and shows its value so.</summary>
+        [Test]
+        public void NumberFieldTakesAndShowsAPointOnACommaMachine()
+        {
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                DocumentManager dm = TestRoot.Manager();
+                IIndexControl amount = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_Amount"]);
+                amount.InnerControl.Text = "12.5";
+                Assert.That(amount.CypressValue, Is.EqualTo(12.5));
+                amount.Value = "7";
+                Assert.That(amount.Value, Is.EqualTo("7.00"));
             }
             finally
             {

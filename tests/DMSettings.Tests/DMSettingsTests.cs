@@ -22,7 +22,7 @@ namespace DMSettings.Tests
 {
     /// <summary>The server side of the persistence contracts as 006 answers them: local files under DMServer.</summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
-    public class ServerSide : IXmlPersistService, IXmlNodeValueService
+    public class ServerSide : IXmlPersistService, IXmlNodeValueService, ICategoryReader
     {
         static XmlFileSpec Spec(string mtd, string file) { return new XmlFileSpec(new MessageTypeDescriptorReader(mtd)["Category"], file); }
 
@@ -62,6 +62,20 @@ namespace DMSettings.Tests
         public string ReadSingleNode(string category, string fileSpec, string xpath) { throw new NotSupportedException(); }
         public string DeleteNodes(string category, string fileSpec, string xpath) { throw new NotSupportedException(); }
         public string ReadOuterXml(string category, string fileSpec, string xpath) { throw new NotSupportedException(); }
+        public string GetCategoryList(string fileSpec, string fileNameXPath, string[] categories) { throw new NotSupportedException(); }
+
+        public string GetCategoryContents(string fileSpec, string[] categories)
+        {
+            MessageResponseCollection responses = new MessageResponseCollection();
+            foreach (string category in categories)
+            {
+                SuccessResponse response = new SuccessResponse("GetCategoryContents");
+                foreach (string file in Directory.GetFiles(ServerLocator.BuildLocalFolderPath(category), fileSpec))
+                    response.ReturnParams.Add(new ReturnParam(category, XmlFileInfoConvert.ToXml(new LocalXmlPersist().GetXmlFileInfo(new XmlFileSpec(category, Path.GetFileName(file)))), "xsd:string"));
+                responses.Add(response);
+            }
+            return responses.Xml;
+        }
     }
 
     /// <summary>A DM service as the service extensions answer: the Text attribute of the ContextXml node.</summary>
@@ -107,7 +121,7 @@ namespace DMSettings.Tests
             DataRegistry.OpenKeyedValueSet(DataScope.LocalMachine, "DocumentManagement", "DVServices").SetValue("Server", "Port", port.ToString(CultureInfo.InvariantCulture));
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Timberline\General").SetValue("CompressDMXml", "false");
             _host = new ServiceHost(new ServerSide());
-            foreach (Type contract in new[] { typeof(IXmlPersistService), typeof(IXmlNodeValueService) })
+            foreach (Type contract in new[] { typeof(IXmlPersistService), typeof(IXmlNodeValueService), typeof(ICategoryReader) })
             {
                 System.ServiceModel.Channels.Binding binding = null;
                 EndpointAddress address = null;
@@ -207,6 +221,16 @@ namespace DMSettings.Tests
             Assert.AreEqual("s3cret", email.EmailSettings.SMTPAccountPassword);
             Assert.AreEqual(3, settings.CurrentPanel);
             Assert.IsFalse(settings.SetupMode);
+
+            // An operator without a domain is saved without a Domain attribute; a rename keeps its old name.
+            DMOperator local = new DMOperator("local");
+            local.SageUserId = "8";
+            local.Name = "Local";
+            ops.Add(local);
+            ops.CreateListPersist().SaveTo(saved);
+            local.Name = "Local clerk";
+            ops.CreateListPersist().SaveTo(saved);
+            Assert.AreEqual("Local", local.OldName);
         }
 
         [Test]
@@ -327,6 +351,20 @@ namespace DMSettings.Tests
             Assert.AreEqual(2, new LocalQueryFolderReader(indexes).ReadQuery(Query.QueryType.UserQuery, "Acme or late").NumConditions());
             writer.Delete();
             Assert.IsFalse(File.Exists(Path.Combine(_server, "Queries", "User", "Acme or late.xml")));
+        }
+
+        [Test]
+        public void QueryListThatFailsToParseIsNotKeptPartly()
+        {
+            string broken = Path.Combine(_server, "Queries", "User", "Broken.xml");
+            File.WriteAllText(broken, "<DMQuery><QueryName>Broken</QueryName><QueryType>Nonsense</QueryType></DMQuery>");
+            try
+            {
+                QueryFolderReader reader = new QueryFolderReader(LoadIndexes(ShippedSettings(), new ServiceManager(false)));
+                Assert.Throws<DMBaseException>(() => reader.UserQueries.GetHashCode());
+                Assert.Throws<DMBaseException>(() => reader.UserQueries.GetHashCode()); // no partial list kept from the failed fill
+            }
+            finally { File.Delete(broken); }
         }
 
         [Test]
