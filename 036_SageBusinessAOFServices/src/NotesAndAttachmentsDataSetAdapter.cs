@@ -215,23 +215,17 @@ namespace Sage.Business.AOF.Services
                             CopyAllColumnValuesExcluding(pervasiveNoteTable.Columns, drPervasive, drNewRow, fieldName);
                             //the row been deleted AFTER the columns been copied
                             dsCanonical.Tables[0].Rows.Add(drNewRow);
-                            // Each canonical row takes on the pervasive row's state: deleted rows
-                            // are added, accepted and then deleted (deleting a row that is only
-                            // added would remove it), and an unchanged source gives unchanged rows.
+                            // Each canonical row takes on the pervasive row's state. The row just
+                            // added is accepted first: deleting a row that is only added would
+                            // remove it, and SetModified() only has an effect on an Unchanged row.
+                            drNewRow.AcceptChanges();
                             switch (drPervasive.RowState)
                             {
                                 case DataRowState.Deleted:
-                                    drNewRow.AcceptChanges();
                                     drNewRow.Delete();
                                     break;
                                 case DataRowState.Modified:
-                                    // SetModified() only has an effect on an Unchanged row, so the row
-                                    // just added is accepted first.
-                                    drNewRow.AcceptChanges();
                                     drNewRow.SetModified();
-                                    break;
-                                default:
-                                    drNewRow.AcceptChanges();
                                     break;
                             }
                         }

@@ -849,43 +849,25 @@ namespace DMPresentation.Tests
         }
 
         /// <summary>On a day-first machine a date field gives its date as M/d/yyyy, as the query engine reads a condition's value, and takes it back so.</summary>
-        [Test]
+        [Test, SetCulture("en-GB")]
         public void DateFieldGivesAndTakesMonthFirstOnADayFirstMachine()
         {
-            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
-            try
-            {
-                DocumentManager dm = TestRoot.Manager();
-                IIndexControl date = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_InvoiceDate"]);
-                date.Value = "3/14/2026";
-                Assert.That(date.Value, Is.EqualTo("3/14/2026"));
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-            }
+            DocumentManager dm = TestRoot.Manager();
+            IIndexControl date = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_InvoiceDate"]);
+            date.Value = "3/14/2026";
+            Assert.That(date.Value, Is.EqualTo("3/14/2026"));
         }
 
         /// <summary>On a comma-decimal machine a number field reads a typed point as the decimal point and shows its value so.</summary>
-        [Test]
+        [Test, SetCulture("de-DE")]
         public void NumberFieldTakesAndShowsAPointOnACommaMachine()
         {
-            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                DocumentManager dm = TestRoot.Manager();
-                IIndexControl amount = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_Amount"]);
-                amount.InnerControl.Text = "12.5";
-                Assert.That(amount.CypressValue, Is.EqualTo(12.5));
-                amount.Value = "7";
-                Assert.That(amount.Value, Is.EqualTo("7.00"));
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-            }
+            DocumentManager dm = TestRoot.Manager();
+            IIndexControl amount = new IndexControlFactory(dm).CreateIndexControl(dm.Settings.IndexList["TS_AP_Amount"]);
+            amount.InnerControl.Text = "12.5";
+            Assert.That(amount.CypressValue, Is.EqualTo(12.5));
+            amount.Value = "7";
+            Assert.That(amount.Value, Is.EqualTo("7.00"));
         }
 
         /// <summary>An operator field set to an operator's stored id (shown by name) selects that operator and gives the id back.</summary>
